@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Collections.Generic;
+using com.pellano.slingo.data;
+
+public class DevCheatsRequest : AbstractSlingoGameRequest {
+	
+	private CurrencyType type;
+	private int value;
+	private  Dictionary<string, object> customJson;
+	
+	public DevCheatsRequest(CurrencyType type, int value, System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+		path = "slingo/game/service/dev-cheats.json";
+		this.type = type;
+		this.value = value;
+		IsDisposable = true;
+	}
+
+    public DevCheatsRequest(Dictionary<string, object> json, System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+        path = "slingo/game/service/dev-cheats.json";
+        customJson = json;
+        IsDisposable = true;
+    }
+
+    public override SlingoRequestType GetRequestType() {
+		return SlingoRequestType.DEV_CHEATS;
+	}
+
+	override protected Dictionary<string,object> GetFormData(Dictionary<string,object> formData) {
+
+		if (customJson != null)
+			return customJson;
+			
+		
+		switch(type) { 
+		case CurrencyType.COINS:
+			formData.Add("setCoins",value);
+			break;
+		case CurrencyType.HEARTS:
+			formData.Add("setHearts",value);	
+			break;
+		case CurrencyType.PREMIUM_GOLD:
+			formData.Add("setPremiumGold",value);
+			break;
+		case CurrencyType.RINGOS:
+			formData.Add("setRingos",value);
+			break;
+		}
+		
+		return formData;
+	}
+	
+	
+
+	public override System.Collections.Generic.Dictionary<string, object> GetRequestOperation() {
+		return null;
+	}
+}

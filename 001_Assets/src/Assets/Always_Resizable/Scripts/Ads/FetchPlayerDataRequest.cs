@@ -1,0 +1,30 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class FetchPlayerDataRequest : AbstractSlingoGameRequest {
+	
+	public FetchPlayerDataRequest(System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+		path = "slingo/game/service/player-data.json";
+		IsDisposableAfterRetry = true;
+
+	}
+
+	public override SlingoRequestType GetRequestType() {
+		return SlingoRequestType.FETCH_PLAYER_DATA;
+	}
+	
+	public override WWWForm GetParameters(string playerToken) {
+		WWWForm form = new WWWForm();
+		form.AddField("game_session", playerToken);
+		return form;
+	}
+	
+	override protected Dictionary<string,object> GetFormData(Dictionary<string,object> formData) {
+		
+		return formData;
+	}
+
+	public override System.Collections.Generic.Dictionary<string, object> GetRequestOperation() {
+		return null;
+	}
+}

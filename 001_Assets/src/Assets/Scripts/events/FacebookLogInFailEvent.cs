@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.events
+{
+	public class FacebookLogInFailEvent : BaseEvent
+	{
+		public FacebookLogInFailEvent()
+		{
+			type = SlingoEventType.FACEBOOK_LOGIN_FAIL;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.events
+{
+    public class FullCardEvent : BaseEvent
+    {
+        public FullCardEvent()
+        {
+            type = SlingoEventType.FULL_CARD;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace com.pellano.slingo.events
+{
+    public class HideActivityIndicatorEvent : BaseEvent
+    {
+
+        public HideActivityIndicatorEvent()
+        {
+            type = SlingoEventType.HIDE_ACTIVITY_INDICATOR;
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.events
+{
+    public class ImpliedCurrencyChangedEvent : BaseEvent
+    {
+        public ImpliedCurrencyChangedEvent()
+        {
+            type = SlingoEventType.IMPLIED_CURRENCY_CHANGED_EVENT;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.events
+{
+    public class MinigameStartEvent : BaseEvent
+    {
+        public MinigameStartEvent()
+        {
+            type = SlingoEventType.MINIGAME_START;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.events
+{
+    public class RewardClaimEvent : BaseEvent
+    {
+        public RewardClaimEvent()
+        {
+            type = SlingoEventType.REWARD_CLAIM;
+        }
+    }
+}

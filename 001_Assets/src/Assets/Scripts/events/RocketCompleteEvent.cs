@@ -1,0 +1,12 @@
+namespace com.pellano.slingo.events
+{
+    public class RocketCompleteEvent : BaseEvent
+    {
+
+        public RocketCompleteEvent()
+        {
+            type = SlingoEventType.ROCKET_COMPLETE;
+        }
+
+    }
+}

@@ -1,0 +1,12 @@
+namespace com.pellano.slingo.events
+{
+    public class RocketStartEvent : BaseEvent
+    {
+
+        public RocketStartEvent()
+        {
+            type = SlingoEventType.ROCKET_START;
+        }
+
+    }
+}

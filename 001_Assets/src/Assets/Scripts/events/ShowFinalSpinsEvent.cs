@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.events
+{
+    public class ShowFinalSpinsEvent : BaseEvent
+    {
+        public ShowFinalSpinsEvent()
+        {
+            type = SlingoEventType.SHOW_FINAL_SPINS;
+        }
+    }
+}

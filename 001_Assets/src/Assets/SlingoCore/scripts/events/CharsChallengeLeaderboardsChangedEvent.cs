@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.events
+{
+    public class CharsChallengeLeaderboardsChangedEvent : BaseEvent
+    {
+        public CharsChallengeLeaderboardsChangedEvent()
+        {
+            type = SlingoEventType.CHARS_CHALLENGE_LEADERBOARDS_CHANGED;
+        }
+    }
+}

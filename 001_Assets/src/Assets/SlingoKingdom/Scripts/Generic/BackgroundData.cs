@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BackgroundData {
+	public string themeId;
+	public UIAtlas refAtlas;
+}

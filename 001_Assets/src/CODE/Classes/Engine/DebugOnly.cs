@@ -1,0 +1,12 @@
+using com.pellano.slingo.data;
+using com.pellano.slingo.events;
+using UnityEngine;
+
+public class DebugOnly : MonoBehaviour {
+	
+	void Start () {
+		gameObject.SetActive ( false );
+		enabled = false;
+	}
+	
+}

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System;
+using com.pellano.slingo.data;
+using com.pellano.slingo.data.io;
+using com.pellano.slingo.events;
+using UnityEngine;
+
+public class DialogCheats : MonoBehaviour
+{
+	public UILabel label;
+	public UIButton DropdownButton;
+	public UIPanel DropdownBackground;
+	public GameObject DropdownItem;
+	public UIGrid Grid;
+
+	//Others items
+	public UIButton ClaimShareButton;
+	public UIInput ShareIdInput;
+	public UIInput SenderIdInput;
+
+	void Awake()
+	{	
+		EventDelegate.Add(DropdownButton.onClick, OnDropdownClick);
+
+		int numDialogTypes = Enum.GetValues(typeof(DialogType)).Length;
+		for (int i = 0; i < numDialogTypes; i++)
+		{
+			DialogType dialogType = (DialogType) i;
+			GameObject dropdownItem = NGUITools.AddChild(Grid.gameObject, DropdownItem);
+			UIButton gridItem = dropdownItem.GetComponent<UIButton>();
+			UILabel labelText = gridItem.gameObject.GetComponentInChildren<UILabel>();
+			labelText.text = dialogType.ToString();
+			
+			EventDelegate.Add(gridItem.onClick, () => OnGridItemClick(dialogType));
+			
+			dropdownItem.SetActive(true);
+		}
+		DropdownBackground.gameObject.SetActive(false);
+		DropdownItem.SetActive(false);
+		
+		
+
+	}
+
+	void OnDestroy()
+	{
+		EventDelegate.Remove(DropdownButton.onClick, OnDropdownClick);
+		
+		if ( Grid != null ) {
+			foreach ( UIButton button in Grid.GetComponentsInChildren<UIButton>() ) {
+				button.onClick.Clear();
+			}
+		}
+	}
+
+	void OnDropdownClick()
+	{
+		DropdownBackground.gameObject.SetActive(!DropdownBackground.gameObject.activeSelf);
+	}
+	
+	void OnGridItemClick(DialogType dialogType)
+	{
+		GameObject poppedDialog = PopupManager.Instance.RequestPushDialog(dialogType);
+		
+		if (poppedDialog != null)
+		{
+			switch (dialogType)
+			{
+				case DialogType.ERROR:
+					MessagingController c = poppedDialog.GetComponent<MessagingController>();
+					c.Configure(ErrorMessagingData.GetErrorDefinition(0, true), ()=>{LoadingManager.SwitchToScene(SceneMode.TitleScreenMode);});
+					break;
+			}
+			
+		}
+		
+		DropdownButton.GetComponentInChildren<UILabel>().text = dialogType.ToString();
+			
+		OnDropdownClick();
+		
+		EventDispatcher.TriggerEvent(new CheatEvent(new ToggleMenuCheatParams()));
+		
+	}
+	
+	//List of buttons:
+	public void OnClaimShareIdClick()
+	{
+		List<string> param = new List<string>();
+		param.Add("claimShareIdCheat");
+		param.Add(ShareIdInput.label.text);
+		param.Add(SenderIdInput.label.text);
+	}
+}

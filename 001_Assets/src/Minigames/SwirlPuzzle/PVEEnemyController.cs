@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class PVEEnemyController : MonoBehaviour
+{
+	protected SpriteLoader spriteLoader;
+
+	#region Mono Messages
+	void Start ()
+	{
+		spriteLoader = gameObject.GetComponent<SpriteLoader>();
+	}
+	#endregion
+
+	public virtual void ChangeState (PVEEnemyState state)
+	{
+		spriteLoader.OnChangeState(state.ToString());
+	}
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Slingo.Client.Webservices;
+using Slingo.Client.Webservices.Messages.ManageLifecycle;
+
+/// <summary>
+/// Command to unlock a level.
+/// </summary>
+public class UnlockLevelCheat : BaseCheat {
+    public UnlockLevelCheat() {
+        commandName = "unlocklevel";
+        description = "Unlock [levelId] level. e.g. /unlocklevel L24. If levelId not provide, unlock all levels.";
+        targetScene = SceneMode.MapMode;
+    }
+    
+    public override void OnCommand(List<string> args = null) {
+        string levelId = "L1";
+        if (args != null && args.Count > 0) {
+            levelId = args[0];
+        } else {
+            levelId = "L" + DataManager.Instance.GetSlingoConfig().MapData[7].maxLevel;
+        }
+
+        int ringo = 0;
+        if(args != null && args.Count > 1 && !int.TryParse(args[1], out ringo)){
+            ringo = 3; //Default ringo in tution
+        }
+
+        if (NetworkWrapper.Instance.IsOnline) 
+        {
+            Dictionary<string, object> context = new Dictionary<string, object>();
+            context.Add("setLevel", levelId);   
+            context.Add("ringos", ringo);   
+            
+            NetworkWrapper.Instance.DevCheats(context, OnServerCallback);
+        }
+    }
+
+    public void OnServerCallback(bool isSuccessed) 
+    {
+        if (isSuccessed) 
+        {
+            NetworkWrapper.Instance.FetchPlayerData();
+        }
+    }
+}

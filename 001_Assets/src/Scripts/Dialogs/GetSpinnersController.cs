@@ -1,0 +1,46 @@
+using UnityEngine;
+
+using com.pellano.elrevia.data;
+using com.pellano.elrevia.events;
+
+public class GetSpinnersController : BasePopup
+{
+    public UILabel title;
+    public UILabel caption;
+    public UILabel buttonLabel;
+    public UIButton actionButton;
+    
+    // ConfirmClickedEvent is triggered when the player confirms the dialog
+    public event ConfirmClickedDelegate ConfirmClickedEvent;
+    public delegate void ConfirmClickedDelegate(GameObject go);
+    
+    void Awake()
+    {
+        PopupType = DialogType.GET_MORE_SPINNERS;
+    }
+    
+    void Start()
+    {
+        title.text = Localization.Localize( "more_spinners_dialog_title" );
+        caption.text = Localization.Localize( "more_spinners_dialog_caption" );
+        buttonLabel.text = Localization.Localize( "more_spinners_dialog_button_label" );
+
+        EventDelegate.Add( actionButton.onClick, OnActionButtonClicked );
+    }
+
+	void OnDestroy()
+	{
+        EventDelegate.Remove( actionButton.onClick, OnActionButtonClicked );
+	}
+
+	void OnActionButtonClicked()
+	{
+	    if(ConfirmClickedEvent != null)
+		{
+			ConfirmClickedEvent( this.gameObject );
+		}
+		
+		EventDelegate.Remove( actionButton.onClick, OnActionButtonClicked );
+		StartCoroutine(Dismiss());
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Request player status when displaying ads  
+/// </summary>
+public class PlayerAdStatusRequest : AbstractSlingoGameRequest
+{
+    public PlayerAdStatusRequest(Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) 
+        : base(successCallback, failCallback)
+    {
+        path = "slingo/game/service/ads/player-ad-status.json";
+    }
+
+    public override SlingoRequestType GetRequestType()
+    {
+        return SlingoRequestType.PLAYER_AD_STATUS;
+    }
+
+    protected override Dictionary<string, object> GetFormData(Dictionary<string, object> formData)
+    {
+        return formData;
+    }
+
+    public override Dictionary<string,object> GetRequestOperation()
+    {
+        return null;
+    }
+}

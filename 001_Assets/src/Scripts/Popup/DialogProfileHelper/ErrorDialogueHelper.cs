@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+
+
+public class ErrorDialogueHelper : AbstractDialogHelper {
+
+    public ErrorDialogueHelper()
+        : base()
+    {
+        priority = 7;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class HeartsHappyHourHelper : AbstractDialogHelper 
+{
+    public HeartsHappyHourHelper()
+        : base()
+    {        
+        
+    }
+}

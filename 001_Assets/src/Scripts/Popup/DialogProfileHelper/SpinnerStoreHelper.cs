@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class SpinnerStoreHelper : AbstractDialogHelper
+{    
+    public SpinnerStoreHelper() 
+	    : base()
+	{
+	    priority = 4;
+	}
+
+	protected override void AddEventListeners()
+	{
+		if(dialog != null)
+		{
+			StorePopup confirmButton = dialog.GetComponent<StorePopup>();
+			if(confirmButton != null)
+			{
+				confirmButton.PurchaseClickedEvent += OnSpinnerDialogPurchase;
+			}
+		}
+	}
+
+	protected override void RemoveEventListeners()
+	{	
+		if(dialog != null)
+		{
+			StorePopup confirmButton = dialog.GetComponent<StorePopup>();
+			if(confirmButton != null)
+			{
+				confirmButton.PurchaseClickedEvent -= OnSpinnerDialogPurchase;
+			}
+		}
+	}
+	
+	private void OnSpinnerDialogPurchase(PurchaseItem item)
+	{
+        RemoveEventListeners();
+		com.pellano.elrevia.events.EventDispatcher.TriggerEvent(new com.pellano.elrevia.events.StorePurchaseEvent(item, "premiumStores"));
+	}
+}

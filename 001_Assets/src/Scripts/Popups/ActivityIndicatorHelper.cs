@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ActivityIndicatorHelper : AbstractDialogHelper
+{
+    public ActivityIndicatorHelper()
+    {
+        priority = 6;
+    }
+}

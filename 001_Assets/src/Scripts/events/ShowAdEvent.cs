@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.events
+{
+	public class ShowAdEvent : BaseEvent
+	{
+		public ShowAdEvent()
+		{
+			type = SlingoEventType.SHOW_AD;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace com.pellano.slingo.events
+{
+    public class SpinLoadEvent : BaseEvent
+    {
+
+        public SpinLoadEvent()
+        {
+            type = SlingoEventType.SPIN_LOAD;
+        }
+
+    }
+}

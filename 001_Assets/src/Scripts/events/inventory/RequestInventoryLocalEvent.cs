@@ -1,0 +1,11 @@
+namespace com.pellano.slingo.events
+{
+    public class RequestInventoryLocalEvent : BaseEvent
+    {
+
+        public RequestInventoryLocalEvent()
+        {
+            type = SlingoEventType.REQUEST_INVENTORY_LOCAL;
+        }
+    }
+}
