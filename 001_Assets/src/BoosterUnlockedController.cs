@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using com.pellano.elrevia;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using System.Collections.Generic;
 using com.pellano.elrevia.data;
 using com.pellano.elrevia.player;

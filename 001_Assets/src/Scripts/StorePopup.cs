@@ -132,7 +132,7 @@ public class StorePopup : BasePopup
         {
             com.pellano.elrevia.analytics.DrareVanManager.Instance.UiEvent("default_store_close");
         }
-        com.pellano.elrevia.events.EventDispatcher.TriggerEvent(new com.pellano.elrevia.events.PurchaseCancelledEvent());
+        com.pellano.slingo.events.EventDispatcher.TriggerEvent(new com.pellano.slingo.events.PurchaseCancelledEvent());
         purchaseClicksEnabled = false;
         base.OnClose();
     }

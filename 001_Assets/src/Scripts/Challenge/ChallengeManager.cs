@@ -3,14 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using BStage.Development.MCM;
-using BStage.Development.MCM.Tweaks;
+using TelmeVan.Development.MCM;
+using static TelmeVan.Development.MCM.Tweaks;
 using com.pellano.slingo.events;
 using com.pellano.slingo.data;
 using com.pellano.slingo.player;
 using com.pellano.slingo.analytics;
 using com.pellano.network;
-using BStage.Web;
+using TelmeVan.Web;
 
 namespace com.pellano.challenge
 {

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using BStage.Development.MCM;
+using TelmeVan.Development.MCM;
 using UnityEngine;
 using com.pellano.slingo.analytics;
 using com.pellano.slingo.data;
@@ -274,7 +274,7 @@ public class WinPopup : BaseLevelPopup
             TutorialManager.Instance.PlayNextTutorial();
         }
 
-        if (BStage.Development.MCM.Tweaks.GetBool("apptentiveEnabled", true) &&
+        if (TelmeVan.Development.MCM.Tweaks.GetBool("apptentiveEnabled", true) &&
             DataManager.Instance.GetCurrentLevelIdAsInt() >= 5)
         {
             ShowApptentivePopup();
@@ -288,7 +288,7 @@ public class WinPopup : BaseLevelPopup
         EventDispatcher.TriggerEvent(new PopupClosedEvent(DialogType.WIN));
     }
 
-    [BStage.Development.MCM.Tweaks.BindTrigger(Description = "Show AppTentive popup")]
+    [TelmeVan.Development.MCM.Tweaks.BindTrigger(Description = "Show AppTentive popup")]
     public static void ShowApptentivePopup(string v = "")
     {
         AppTentitive.Engage("level_end");

@@ -1,7 +1,7 @@
 using com.pellano.slingo.events;
 using com.pellano.slingo.engine.game;
 using com.pellano.slingo.data;
-using BStage.Core;
+using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
     using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using com.pellano.slingo.events;
-using BStage.Core;
+using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
     using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;

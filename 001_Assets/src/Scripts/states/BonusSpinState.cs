@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using com.pellano.slingo.events;
 using com.pellano.slingo.data;
 using com.pellano.slingo.engine.game;
-using BStage.Core;
+using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
     using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;

@@ -1,4 +1,4 @@
-using BStage.Core;
+using TelmeVan.Core;
 using com.pellano.slingo.data.objectives;
 using com.pellano.slingo.events;
 using com.pellano.slingo.data;

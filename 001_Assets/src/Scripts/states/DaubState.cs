@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using com.pellano.slingo.events;
 using com.pellano.slingo.analytics;
-using BStage.Core;
+using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
     using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;

@@ -8,7 +8,7 @@ using com.pellano.slingo.data.objectives;
 using com.pellano.slingo.engine.game;
 using com.pellano.slingo.game;
 using com.pellano.slingo.events.sources;
-using BStage.Core;
+using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
     using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;

@@ -3,7 +3,7 @@ using UnityEngine;
 using com.pellano.elrevia.config;
 using com.pellano.elrevia.data;
 using com.pellano.elrevia.hud;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 public class GetBoostersController : MonoBehaviour
 {

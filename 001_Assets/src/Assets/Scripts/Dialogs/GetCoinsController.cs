@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using com.pellano.elrevia.data;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 public class GetCoinsController : BasePopup
 {

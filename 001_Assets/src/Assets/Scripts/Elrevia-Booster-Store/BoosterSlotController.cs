@@ -4,7 +4,7 @@ using com.pellano.elrevia.data;
 using com.pellano.elrevia.popups;
 using System.Collections.Generic;
 using Facebook.Unity;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using com.pellano.elrevia.logs;
 
 public class BoosterSlotController : MonoBehaviour

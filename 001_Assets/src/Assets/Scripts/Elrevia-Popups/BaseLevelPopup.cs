@@ -3,7 +3,7 @@ using UnityEngine;
 using com.pellano.elrevia.data;
 using System.Collections.Generic;
 using Facebook.Unity;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using com.pellano.elrevia.player;
 
 public abstract class BaseLevelPopup : BasePopup
@@ -27,14 +27,14 @@ public abstract class BaseLevelPopup : BasePopup
     protected void Awake()
     {
         // Listeners
-        EventDispatcher.AddListener(ElreviaEventType.SERVER_FRIEND_DATA_RETRIEVED, OnFriendDataRetrieved);
+        EventDispatcher.AddListener(SlingoEventType.SERVER_FRIEND_DATA_RETRIEVED, OnFriendDataRetrieved);
     }
 
     protected override void RemoveEventListeners()
     {
         base.RemoveEventListeners();
         // Listeners
-        EventDispatcher.RemoveListener(ElreviaEventType.SERVER_FRIEND_DATA_RETRIEVED, OnFriendDataRetrieved);
+        EventDispatcher.RemoveListener(SlingoEventType.SERVER_FRIEND_DATA_RETRIEVED, OnFriendDataRetrieved);
     }
 
     public override void OnClose()

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 public class InputBlockerAnimator : MonoBehaviour
 {
@@ -56,11 +56,11 @@ public class InputBlockerAnimator : MonoBehaviour
 	}
 	
 	void OnEnable() {
-		EventDispatcher.AddListener(ElreviaEventType.GAME_COMPLETE, OnGameComplete);
+		EventDispatcher.AddListener(SlingoEventType.GAME_COMPLETE, OnGameComplete);
 	}
 	
 	void OnDisable() {
-		EventDispatcher.RemoveListener(ElreviaEventType.GAME_COMPLETE, OnGameComplete);
+		EventDispatcher.RemoveListener(SlingoEventType.GAME_COMPLETE, OnGameComplete);
 	}
 	
 	void OnGameComplete(IEvent e) {

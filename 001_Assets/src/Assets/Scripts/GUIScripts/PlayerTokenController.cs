@@ -1,5 +1,5 @@
 using System.Collections;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using com.pellano.elrevia.player;
 using com.pellano.elrevia.logger;
 using UnityEngine;
@@ -288,9 +288,9 @@ public class PlayerTokenController : MonoBehaviour {
 	{
 		if(!isListenerRegistered)
 		{
-			EventDispatcher.AddListener(ElreviaEventType.POPUP_CLOSED, OnPopupClosed);
-			EventDispatcher.AddListener(ElreviaEventType.CLOUD_REVEALED, OnCloudReveal);
-			EventDispatcher.AddListener(ElreviaEventType.PLAYER_DATA_CHANGED, OnPlayerDataChanged);
+			EventDispatcher.AddListener(SlingoEventType.POPUP_CLOSED, OnPopupClosed);
+			EventDispatcher.AddListener(SlingoEventType.CLOUD_REVEALED, OnCloudReveal);
+			EventDispatcher.AddListener(SlingoEventType.PLAYER_DATA_CHANGED, OnPlayerDataChanged);
 			isListenerRegistered = true;
 		}
 	}
@@ -299,9 +299,9 @@ public class PlayerTokenController : MonoBehaviour {
 	{
 		if(isListenerRegistered)
 		{
-			EventDispatcher.RemoveListener(ElreviaEventType.POPUP_CLOSED, OnPopupClosed);
-			EventDispatcher.RemoveListener(ElreviaEventType.CLOUD_REVEALED, OnCloudReveal);
-			EventDispatcher.RemoveListener(ElreviaEventType.PLAYER_DATA_CHANGED, OnPlayerDataChanged);
+			EventDispatcher.RemoveListener(SlingoEventType.POPUP_CLOSED, OnPopupClosed);
+			EventDispatcher.RemoveListener(SlingoEventType.CLOUD_REVEALED, OnCloudReveal);
+			EventDispatcher.RemoveListener(SlingoEventType.PLAYER_DATA_CHANGED, OnPlayerDataChanged);
 			isListenerRegistered = false;
 		}
 	}

@@ -8,7 +8,7 @@ using Facebook.Unity;
 
 using com.pellano.elrevia.data;
 using com.pellano.elrevia.config;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using com.pellano.elrevia.player;
 
 /// <summary>
@@ -57,8 +57,8 @@ public class GateAskFriendsDialogController : BasePopup
 		    throw new System.Exception( "GateAskFriendsDialogController - CountdownTimer is null." );
 		}
 		
-		EventDispatcher.AddListener(ElreviaEventType.INTERNET_CONNECTION_CHANGE, this.OnInternetConnectionChange);
-		EventDispatcher.AddListener( ElreviaEventType.GAME_CONFIG_UPDATE, this.OnGameConfigUpdate);
+		EventDispatcher.AddListener(SlingoEventType.INTERNET_CONNECTION_CHANGE, this.OnInternetConnectionChange);
+		EventDispatcher.AddListener( SlingoEventType.GAME_CONFIG_UPDATE, this.OnGameConfigUpdate);
 	}
 	
 	
@@ -184,9 +184,9 @@ public class GateAskFriendsDialogController : BasePopup
 		EventDelegate.Remove(unlockButton.onClick, this.OnUnlockButtonClick);	
 		EventDelegate.Remove(fbConnectButton.onClick, this.OnFBConnectButtonClick);	
 		
-		EventDispatcher.RemoveListener(ElreviaEventType.INTERNET_CONNECTION_CHANGE, this.OnInternetConnectionChange );
-		EventDispatcher.RemoveListener( ElreviaEventType.GAME_CONFIG_UPDATE, this.OnGameConfigUpdate);
-		EventDispatcher.RemoveListener(ElreviaEventType.PURCHASE_COMPLETE, this.OnSpinnerStorePurchase);
+		EventDispatcher.RemoveListener(SlingoEventType.INTERNET_CONNECTION_CHANGE, this.OnInternetConnectionChange );
+		EventDispatcher.RemoveListener( SlingoEventType.GAME_CONFIG_UPDATE, this.OnGameConfigUpdate);
+		EventDispatcher.RemoveListener(SlingoEventType.PURCHASE_COMPLETE, this.OnSpinnerStorePurchase);
 	}
 	
 	void InitializeAvatars(List<string> friends)
@@ -310,7 +310,7 @@ public class GateAskFriendsDialogController : BasePopup
 		if ( NetworkWrapper.Instance.IsOnline )
 		{
 			PopupManager.Instance.RequestPushDialog( DialogType.STORE );
-			EventDispatcher.AddListener( ElreviaEventType.PURCHASE_COMPLETE, this.OnSpinnerStorePurchase );
+			EventDispatcher.AddListener( SlingoEventType.PURCHASE_COMPLETE, this.OnSpinnerStorePurchase );
 		}
 		else
 		{
@@ -320,7 +320,7 @@ public class GateAskFriendsDialogController : BasePopup
 	
 	void OnSpinnerStorePurchase(IEvent evt)
 	{
-		EventDispatcher.RemoveListener( ElreviaEventType.PURCHASE_COMPLETE, this.OnSpinnerStorePurchase );
+		EventDispatcher.RemoveListener( SlingoEventType.PURCHASE_COMPLETE, this.OnSpinnerStorePurchase );
 		AttemptToPurchaseUnlock();
 	}
 
@@ -332,14 +332,14 @@ public class GateAskFriendsDialogController : BasePopup
 		}
 		else if( !FB.IsLoggedIn )
 		{		
-		    EventDispatcher.AddListener(ElreviaEventType.FACEBOOK_LOGGED_IN, OnFacebookLogin);
+		    EventDispatcher.AddListener(SlingoEventType.FACEBOOK_LOGGED_IN, OnFacebookLogin);
 		    NetworkWrapper.Instance.CommenceFacebookLogin();
 		}
 	}
 
 	void OnFacebookLogin(IEvent evt)
 	{
-		EventDispatcher.RemoveListener(ElreviaEventType.FACEBOOK_LOGGED_IN, this.OnFacebookLogin);
+		EventDispatcher.RemoveListener(SlingoEventType.FACEBOOK_LOGGED_IN, this.OnFacebookLogin);
 		
 		Player player = DataManager.Instance.GetCurrentPlayer();
 		

@@ -1,5 +1,5 @@
 using com.pellano.slingo.data;
-using TelmeVan.Development.MCM.Tweaks;
+using static TelmeVan.Development.MCM.Tweaks;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using BStage.Development.MCM;
+using TelmeVan.Development.MCM;
 
 public class AssetBundleSettings : ScriptableObject
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using com.pellano.elrevia.analytics;
 
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using com.pellano.elrevia.states;
 
 public class ElreviaStateMachine : IDisposable {
@@ -24,9 +24,9 @@ public class ElreviaStateMachine : IDisposable {
 		InitializeStates();
 		InitializeTransitions();
 		
-		EventDispatcher.AddListener(ElreviaEventType.CHANGE_GAME_STATE, OnChangeGameState);
-		EventDispatcher.AddListener(ElreviaEventType.GAME_PAUSE, OnGamePause);
-		EventDispatcher.AddListener(ElreviaEventType.GAME_UNPAUSE, OnGameUnpause);
+		EventDispatcher.AddListener(SlingoEventType.CHANGE_GAME_STATE, OnChangeGameState);
+		EventDispatcher.AddListener(SlingoEventType.GAME_PAUSE, OnGamePause);
+		EventDispatcher.AddListener(SlingoEventType.GAME_UNPAUSE, OnGameUnpause);
 	}
 	
 	private void InitializeStates()
@@ -111,9 +111,9 @@ public class ElreviaStateMachine : IDisposable {
 
 	public void Dispose()
 	{
-		EventDispatcher.RemoveListener(ElreviaEventType.CHANGE_GAME_STATE, OnChangeGameState);
-		EventDispatcher.RemoveListener(ElreviaEventType.GAME_PAUSE, OnGamePause);
-		EventDispatcher.RemoveListener(ElreviaEventType.GAME_UNPAUSE, OnGameUnpause);
+		EventDispatcher.RemoveListener(SlingoEventType.CHANGE_GAME_STATE, OnChangeGameState);
+		EventDispatcher.RemoveListener(SlingoEventType.GAME_PAUSE, OnGamePause);
+		EventDispatcher.RemoveListener(SlingoEventType.GAME_UNPAUSE, OnGameUnpause);
 	}
 
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using com.pellano.elrevia.data.mapData;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 namespace com.pellano.elrevia.states
 {
@@ -14,7 +14,7 @@ namespace com.pellano.elrevia.states
 		
 		public override void Enter()
 		{
-			EventDispatcher.AddListener(ElreviaEventType.MATRIX_DECONSTRUCT_ANIM_COMPLETE, OnMatrixDeconstructComplete);
+			EventDispatcher.AddListener(SlingoEventType.MATRIX_DECONSTRUCT_ANIM_COMPLETE, OnMatrixDeconstructComplete);
 			
 			// end the tutorial if it is on
 			if (TutorialManager.Instance.IsTutorialConstructed)
@@ -29,7 +29,7 @@ namespace com.pellano.elrevia.states
 		
 		public override void Exit()
 		{
-			EventDispatcher.RemoveListener(ElreviaEventType.MATRIX_DECONSTRUCT_ANIM_COMPLETE, OnMatrixDeconstructComplete);
+			EventDispatcher.RemoveListener(SlingoEventType.MATRIX_DECONSTRUCT_ANIM_COMPLETE, OnMatrixDeconstructComplete);
 		}
 		
 		private void PlayResultAnim()
@@ -139,7 +139,7 @@ namespace com.pellano.elrevia.states
 		
 		private void OnMatrixDeconstructComplete(IEvent evt)
 		{
-			EventDispatcher.RemoveListener(ElreviaEventType.MATRIX_DECONSTRUCT_ANIM_COMPLETE, OnMatrixDeconstructComplete);
+			EventDispatcher.RemoveListener(SlingoEventType.MATRIX_DECONSTRUCT_ANIM_COMPLETE, OnMatrixDeconstructComplete);
 			UIManager.instance.StartCoroutine(SwitchToMap());
 		}
 

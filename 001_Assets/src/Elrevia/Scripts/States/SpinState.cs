@@ -4,7 +4,7 @@ using UnityEngine;
 using com.pellano.elrevia.data;
 using com.pellano.elrevia.data.powerups;
 using com.pellano.elrevia.engine.game;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 namespace com.pellano.elrevia.states
 {
@@ -59,7 +59,7 @@ namespace com.pellano.elrevia.states
 			yield return UIManager.instance.reelSetController.StartCoroutine(UIManager.instance.reelSetController.WaitApplyReelEventsFinish());
 			if (pestChanges.Count > 0)
 			{
-				EventDispatcher.AddListener(ElreviaEventType.CELL_FLIP_COMPLETE, OnCellFlipComplete);
+				EventDispatcher.AddListener(SlingoEventType.CELL_FLIP_COMPLETE, OnCellFlipComplete);
 				UIManager.instance.matrixController.SetDevilkinChanges(pestChanges);
 				UIManager.instance.reelSetController.SetDevilkinChanges(pestChanges);
 			}
@@ -83,7 +83,7 @@ namespace com.pellano.elrevia.states
 
 		private void OnCellFlipComplete(IEvent evt)
 		{
-			EventDispatcher.RemoveListener(ElreviaEventType.CELL_FLIP_COMPLETE, OnCellFlipComplete);
+			EventDispatcher.RemoveListener(SlingoEventType.CELL_FLIP_COMPLETE, OnCellFlipComplete);
 			SpinEndEvent spinEnd = new SpinEndEvent(ElreviaKingdom.instance.currentGame.GetCurrentSpinType(), ElreviaKingdom.instance.currentGame.gameData.GetCurrentSpinResult());
 			EventDispatcher.TriggerEvent(spinEnd);
 			EventDispatcher.TriggerEvent(new ChangeGameStateEvent(GameState.PRE_DAUB_STATE));

@@ -1,6 +1,6 @@
 using UnityEngine;
 using com.pellano.elrevia.analytics;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 public class HeartStoreHelper : AbstractDialogHelper 
 {
@@ -106,8 +106,8 @@ public class HeartStoreHelper : AbstractDialogHelper
         if (NetworkWrapper.Instance.IsOnline)
         {
             PopupManager.Instance.RequestPushDialog(DialogType.STORE);
-            EventDispatcher.AddListener(ElreviaEventType.PURCHASE_CANCELLED, OnSpinnerStoreCancel);
-            EventDispatcher.AddListener(ElreviaEventType.PURCHASE_COMPLETE, OnSpinnerStorePurchase);
+            EventDispatcher.AddListener(SlingoEventType.PURCHASE_CANCELLED, OnSpinnerStoreCancel);
+            EventDispatcher.AddListener(SlingoEventType.PURCHASE_COMPLETE, OnSpinnerStorePurchase);
         }
         else
         {
@@ -118,8 +118,8 @@ public class HeartStoreHelper : AbstractDialogHelper
     //If we quit transaction, we clear out all pending purchase actions
     private void OnSpinnerStoreCancel(IEvent evt)
     {
-    	EventDispatcher.RemoveListener(ElreviaEventType.PURCHASE_CANCELLED, OnSpinnerStoreCancel);
-        EventDispatcher.RemoveListener(ElreviaEventType.PURCHASE_COMPLETE, OnSpinnerStorePurchase);
+    	EventDispatcher.RemoveListener(SlingoEventType.PURCHASE_CANCELLED, OnSpinnerStoreCancel);
+        EventDispatcher.RemoveListener(SlingoEventType.PURCHASE_COMPLETE, OnSpinnerStorePurchase);
 
 		PurchaseManager.instance.ClearPurchaseActions();        
     }
@@ -127,8 +127,8 @@ public class HeartStoreHelper : AbstractDialogHelper
     //Only when we are successful from the gold store, do we execute the pending purchase
     private void OnSpinnerStorePurchase(IEvent evt)
     {
-    	EventDispatcher.RemoveListener(ElreviaEventType.PURCHASE_CANCELLED, OnSpinnerStoreCancel);
-        EventDispatcher.RemoveListener(ElreviaEventType.PURCHASE_COMPLETE, OnSpinnerStorePurchase);
+    	EventDispatcher.RemoveListener(SlingoEventType.PURCHASE_CANCELLED, OnSpinnerStoreCancel);
+        EventDispatcher.RemoveListener(SlingoEventType.PURCHASE_COMPLETE, OnSpinnerStorePurchase);
 
         PurchaseItem heartItem = purchaseAction.GetItem();
 

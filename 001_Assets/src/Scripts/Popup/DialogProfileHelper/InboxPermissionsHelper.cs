@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 public class InboxPermissionsHelper : AbstractDialogHelper {
 

@@ -35,6 +35,6 @@ public class SpinnerStoreHelper : AbstractDialogHelper
 	private void OnSpinnerDialogPurchase(PurchaseItem item)
 	{
         RemoveEventListeners();
-		com.pellano.elrevia.events.EventDispatcher.TriggerEvent(new com.pellano.elrevia.events.StorePurchaseEvent(item, "premiumStores"));
+		com.pellano.slingo.events.EventDispatcher.TriggerEvent(new com.pellano.slingo.events.StorePurchaseEvent(item, "premiumStores"));
 	}
 }

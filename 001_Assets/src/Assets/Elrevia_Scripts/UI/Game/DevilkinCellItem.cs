@@ -1,4 +1,4 @@
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using com.pellano.elrevia.engine.game;
 using Holoville.HOTween;
 using System;

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using com.pellano.elrevia.utility;
 using com.pellano.elrevia.signals;
 
@@ -26,13 +26,13 @@ public class ExtraGoldenBallsController : MonoBehaviour {
     }
 
     private void OnEnable() {
-        EventDispatcher.AddListener(ElreviaEventType.EXTRA_SPINS_ENTER, OnExtraSpinsEnter);
-        EventDispatcher.AddListener(ElreviaEventType.EXTRA_SPINS_EXIT, OnExtraSpinsExit);
+        EventDispatcher.AddListener(SlingoEventType.EXTRA_SPINS_ENTER, OnExtraSpinsEnter);
+        EventDispatcher.AddListener(SlingoEventType.EXTRA_SPINS_EXIT, OnExtraSpinsExit);
     }
 
     private void OnDisable() {
-        EventDispatcher.RemoveListener(ElreviaEventType.EXTRA_SPINS_ENTER, OnExtraSpinsEnter);
-        EventDispatcher.RemoveListener(ElreviaEventType.EXTRA_SPINS_EXIT, OnExtraSpinsExit);
+        EventDispatcher.RemoveListener(SlingoEventType.EXTRA_SPINS_ENTER, OnExtraSpinsEnter);
+        EventDispatcher.RemoveListener(SlingoEventType.EXTRA_SPINS_EXIT, OnExtraSpinsExit);
     }
 
     private void OnExtraSpinsEnter(IEvent e) {

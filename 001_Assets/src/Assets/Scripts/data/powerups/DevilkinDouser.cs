@@ -2,7 +2,7 @@ namespace com.pellano.slingo.data.powerups
 {
 	using System;
 	using com.pellano.slingo.events;
-	using BStage.Core;
+	using TelmeVan.Core;
 	
 	[Serializable]
 	public class DevilkinDouser : Powerup

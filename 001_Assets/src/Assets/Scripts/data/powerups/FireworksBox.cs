@@ -6,7 +6,7 @@ namespace com.pellano.slingo.data.powerups
 	
 	using UnityEngine;
 	
-	using BStage.Core;
+	using TelmeVan.Core;
 	using com.pellano.slingo.engine.game;
 	using com.pellano.slingo.events;
 	using com.pellano.slingo.states;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using com.pellano.elrevia.data;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 public class HeartsHappyHourPopup : BasePopup
 {

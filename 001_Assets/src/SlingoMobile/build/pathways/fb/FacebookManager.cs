@@ -9,7 +9,7 @@ using Facebook.MiniJSON;
 
 using UnityEngine;
 
-using BStage.Core;
+using TelmeVan.Core;
 
 using com.pellano.slingo;
 using com.pellano.slingo.events;

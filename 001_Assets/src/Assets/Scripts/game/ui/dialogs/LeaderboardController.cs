@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using com.pellano.elrevia.dialogs;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 using com.pellano.elrevia.app;
 using com.pellano.elrevia.data.managers;
 using com.pellano.elrevia.ui.tabs;

@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using StringUtils = com.pellano.slingo.util.StringUtils;
+using StringUtils = global::StringUtils;
 using com.pellano.slingo.data;
 using com.pellano.slingo;
 using com.pellano.slingo.analytics;
@@ -224,7 +224,7 @@ public class LevelPopup : BaseLevelPopup {
         if (currentPlayer != null) {
             bool isMapSimplificationOn = (dataManager.GetLevelIdAsInt(currentPlayer.MaximumLevelIdReached) < 5);
 
-            bool isEnabled = BStage.Development.MCM.Tweaks.GetBool("showNewPup", !currentPlayer.HasNewPowerUpDialogTutorialsShownInGame);
+            bool isEnabled = TelmeVan.Development.MCM.Tweaks.GetBool("showNewPup", !currentPlayer.HasNewPowerUpDialogTutorialsShownInGame);
 
             if (isEnabled) {
                 if (!isMapSimplificationOn) {

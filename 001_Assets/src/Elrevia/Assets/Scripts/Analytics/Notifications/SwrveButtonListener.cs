@@ -6,7 +6,7 @@ namespace com.pellano.elrevia.analytics
     using System.Collections.Generic;
     using Swrve.Unity;
 
-    using BStage.Core;
+    using TelmeVan.Core;
 
     internal class SwrveButtonListener : Swrve.Messaging.ISwrveCustomButtonListener
     {

@@ -1,10 +1,10 @@
 using UnityEngine;
 using PathologicalGames;
 using com.pellano.elrevia.analytics;
-using BStage.Core;
-using com.pellano.elrevia.events;
+using TelmeVan.Core;
+using com.pellano.slingo.events;
 
-using BStage.Development;
+using TelmeVan.Development;
 
 public class AnimSpawner : MonoBehaviour
 {

@@ -1,14 +1,14 @@
-using BStage.Debugger;
+using TelmeVan.Debugging;
 
 using System;
 using System.Collections;
 using UnityEngine;
 
-using BStage.Core;
-using BStage.Development;
-using BStage.Development.MCM;
+using TelmeVan.Core;
+using TelmeVan.Development;
+using TelmeVan.Development.MCM;
 using com.pellano.elrevia.analytics;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 public static class AnimationExtensions
 {

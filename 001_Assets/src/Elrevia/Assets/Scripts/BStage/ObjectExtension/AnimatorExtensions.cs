@@ -1,8 +1,8 @@
-using BStage.Development;
-using BStage.Development.MCM;
+using TelmeVan.Development;
+using TelmeVan.Development.MCM;
 
 using com.pellano.elrevia.analytics;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 using System;
 using System.Collections;
@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using BStage.Core;
+using TelmeVan.Core;
 
 public static class AnimatorExtensions
 {

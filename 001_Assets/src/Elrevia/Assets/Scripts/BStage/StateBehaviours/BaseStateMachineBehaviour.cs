@@ -1,4 +1,4 @@
-using BStage.Debugger;
+using TelmeVan.Debugging;
 using UnityEngine;
 
 public class BaseStateMachineBehaviour : StateMachineBehaviour

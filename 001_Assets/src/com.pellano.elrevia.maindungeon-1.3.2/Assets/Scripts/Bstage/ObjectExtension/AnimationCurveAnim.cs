@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using BStage.Core;
+using TelmeVan.Core;
 
 public class AnimationCurveAnim : MonoBehaviour
 {

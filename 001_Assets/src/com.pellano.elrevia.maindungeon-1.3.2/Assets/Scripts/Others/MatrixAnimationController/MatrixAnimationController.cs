@@ -1,5 +1,5 @@
 using UnityEngine;
-using com.pellano.elrevia.events;
+using com.pellano.slingo.events;
 
 public class MatrixAnimationController : MonoBehaviour 
 {

@@ -8,7 +8,7 @@ using com.pellano.slingo.events;
 using com.pellano.slingo.states;
 using com.pellano.slingo.view.roundLayouts;
 
-using Core = BStage.Core;
+using Core = TelmeVan.Core;
 
 namespace com.pellano.slingo.data.powerups
 {

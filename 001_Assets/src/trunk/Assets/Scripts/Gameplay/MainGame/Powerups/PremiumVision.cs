@@ -40,7 +40,7 @@ namespace com.pellano.slingo.data.powerups {
         public override void OnIntroAnimationComplete() {
             base.OnIntroAnimationComplete();
             this.StartPremiumVisionEffect();
-            BStage.Core.Coroutiner.StartCoroutine(this.DelayDonePregameBegin(0.5f));
+            TelmeVan.Core.Coroutiner.StartCoroutine(this.DelayDonePregameBegin(0.5f));
         }
 
         private IEnumerator DelayDonePregameBegin(float delay) {

@@ -1,0 +1,13 @@
+namespace TelmeVan.Utils
+{
+    /// <summary>
+    /// The framework's log: hands on to Unity's console.
+    /// </summary>
+    public static class Debug
+    {
+        public static void Log(string message)
+        {
+            UnityEngine.Debug.Log(message);
+        }
+    }
+}
