@@ -251,6 +251,7 @@ namespace UnityEngine
 		/// <summary>Runs one frame.</summary>
 		public static void Step()
 		{
+			WWW.WaitForPending();
 			Time.Advance();
 			BeforeFrame?.Invoke();
 			foreach (MonoBehaviour mb in behaviours.ToArray())

@@ -11,3 +11,7 @@ namespace TelmeVan.Utils
         }
     }
 }
+
+// The framework's debugging and web namespaces: the game imports them, and uses nothing from them.
+namespace TelmeVan.Debugging { }
+namespace TelmeVan.Web { }

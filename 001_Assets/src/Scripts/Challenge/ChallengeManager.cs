@@ -10,6 +10,7 @@ using com.pellano.slingo.data;
 using com.pellano.slingo.player;
 using com.pellano.slingo.analytics;
 using com.pellano.network;
+using Facebook.MiniJSON;
 using TelmeVan.Web;
 
 namespace com.pellano.challenge
