@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
@@ -93,7 +94,7 @@ namespace GameServer
 			{
 				HttpListenerContext c;
 				try { c = await listener.GetContextAsync(); } catch (Exception) { return; }
-				Serve(c);
+				_ = Task.Run(() => Serve(c));
 			}
 		}
 
@@ -156,7 +157,7 @@ namespace GameServer
 		// JSON in the shapes MiniJSON gives: Dictionary<string,object>, List<object>, long, double, string, bool, null.
 		static object Parse(string json)
 		{
-			using (JsonDocument doc = JsonDocument.Parse(json)) return ToObj(doc.RootElement);
+			using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip })) return ToObj(doc.RootElement);
 		}
 
 		static object ToObj(JsonElement e)
@@ -173,7 +174,7 @@ namespace GameServer
 			}
 		}
 
-		static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Converters = { new DoubleWithPoint() } };
+		static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping, Converters = { new DoubleWithPoint() } };
 
 		// MiniJSON reads a number without '.' as long: doubles the game casts with (double) (GateResult.unlockDate) keep a ".0".
 		sealed class DoubleWithPoint : JsonConverter<double>

@@ -79,6 +79,7 @@ namespace GameServer
 		object Run(string op, PlayerState p, Dictionary<string, object> d)
 		{
 			if (p != null) Refresh(p);
+			if (op.StartsWith("challenge/", StringComparison.Ordinal)) CurrentChallenge();
 			Challenge c = d.ContainsKey("challengeId") ? challenges.FirstOrDefault(x => x.Id == L(d["challengeId"])) : null;
 			string err;
 			switch (op)
@@ -147,7 +148,7 @@ namespace GameServer
 					foreach (var kv in D(data["shareReward"])) Add(p, kv.Key, L(kv.Value));
 					return Ok(p, "claimed", true, "shareId", share, "reward", data["shareReward"]);
 				case "challenge/active":
-					c = CurrentChallenge();
+					c = challenges.Last();
 					return Ok(null, "challenge", ChallengeJson(c), "leaderboard", Board(c, 100));
 				case "challenge/result": return Ok(null, "challenge", c == null ? null : ChallengeJson(c), "leaderboard", c == null ? new List<object>() : Board(c, 100));
 				case "challenge/leaderboard": return c == null ? Refused("no such challenge") : Ok(null, "leaderboard", Board(c, L(Get(d, "limit")) > 0 ? L(d["limit"]) : 100));

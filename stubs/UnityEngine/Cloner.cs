@@ -70,24 +70,47 @@ namespace UnityEngine
 
 		static void remapFields(Component c, Dictionary<Object, Object> map)
 		{
+			var copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			foreach (FieldInfo f in userFields(c.GetType()))
+				f.SetValue(c, remap(f.GetValue(c), map, copies));
+		}
+
+		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		// Serialized data is copied by value, as Unity does; references to objects of the cloned hierarchy point at the clones.
+		static object remap(object value, Dictionary<Object, Object> map, Dictionary<object, object> copies)
+		{
+			if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum) return value;
+			if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : value;
+			if (copies.TryGetValue(value, out object done)) return done;
+			if (value is Delegate d)
+				return d.Target is Object t && map.TryGetValue(t, out Object target) && d.GetInvocationList().Length == 1 ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : value;
+			if (value is Array array)
 			{
-				object value = f.GetValue(c);
-				if (value is Object o) { if (map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped); }
-				else if (value is Array array && !(value is byte[]))
-				{
-					var copy = (Array)array.Clone();
-					for (int i = 0; i < copy.Length; i++)
-						if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object mapped)) copy.SetValue(mapped, i);
-					f.SetValue(c, copy);
-				}
-				else if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
-				{
-					var copy = (IList)Activator.CreateInstance(value.GetType());
-					foreach (object e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out Object mapped) ? mapped : e);
-					f.SetValue(c, copy);
-				}
+				if (value is byte[]) return value;
+				var copy = (Array)array.Clone();
+				copies[value] = copy;
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(remap(copy.GetValue(i), map, copies), i);
+				return copy;
 			}
+			Type type = value.GetType();
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var copy = (IList)Activator.CreateInstance(type);
+				copies[value] = copy;
+				foreach (object e in (IList)value) copy.Add(remap(e, map, copies));
+				return copy;
+			}
+			if (type.IsClass && type.IsSerializable)
+			{
+				object copy = memberwiseClone.Invoke(value, null);
+				copies[value] = copy;
+				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						f.SetValue(copy, remap(f.GetValue(copy), map, copies));
+				return copy;
+			}
+			return value;
 		}
 	}
 }

@@ -241,6 +241,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return false; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool multiTouchEnabled { get; set; }
+		public static int touchCount { get { return 0; } }
+		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 		internal static void Reset() { down.Clear(); next.Clear(); frame = -1; }
 	}
 

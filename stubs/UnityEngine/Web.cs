@@ -67,6 +67,8 @@ namespace UnityEngine
 		public string error { get { return done ? errorText : null; } }
 		public byte[] bytes { get { return done ? body : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(body) : ""; } }
+		public Texture2D texture { get { return new Texture2D(1, 1, TextureFormat.RGBA32, false); } }
+		public AssetBundle assetBundle { get { return new AssetBundle(); } }
 		public Dictionary<string, string> responseHeaders { get { return done ? headersReceived : new Dictionary<string, string>(); } }
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
