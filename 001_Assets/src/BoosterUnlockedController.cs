@@ -3,9 +3,9 @@ using System.Collections;
 using com.pellano.elrevia;
 using com.pellano.slingo.events;
 using System.Collections.Generic;
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.player;
-using com.pellano.elrevia.ui.popups;
+using com.pellano.slingo.data;
+using com.pellano.slingo.player;
+using com.pellano.slingo.ui.popups;
 
 public class BoosterUnlockedController : OpenGraphSharePopup
 {
@@ -52,6 +52,6 @@ public class BoosterUnlockedController : OpenGraphSharePopup
     protected override IEnumerator Dismiss()
     {
         PopupManager.Instance.RequestPop(gameObject, true);
-        return null;
+        yield break;
     }
 }

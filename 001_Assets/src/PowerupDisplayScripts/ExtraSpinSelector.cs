@@ -17,7 +17,7 @@ public class ExtraSpinSelector : MonoBehaviour
         EventDelegate.Add(PurchaseButton.onClick, OnPurchaseButtonClicked);
     }
 
-    public void Configure(PurchaseItem purchaseItem, com.pellano.elrevia.player.Player player)
+    public void Configure(PurchaseItem purchaseItem, com.pellano.slingo.player.Player player)
     {
         SetPurchaseItem(purchaseItem); 
     }

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using com.pellano.elrevia.analytics;
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.network.requests;
-using com.pellano.elrevia.player;
-using com.seltabex.utilities;
+using com.pellano.slingo.data;
+using com.pellano.slingo.player;
 
 public class PowerupCardItem : MonoBehaviour
 {    

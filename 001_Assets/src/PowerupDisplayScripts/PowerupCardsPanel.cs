@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.pellano.elrevia.animations;
 
 public class PowerupCardsPanel : MonoBehaviour
 {

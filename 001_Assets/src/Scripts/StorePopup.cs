@@ -41,7 +41,7 @@ public class StorePopup : BasePopup
         {
             // Get the store items and sort from least expensive to more expensive
             PurchaseItem[] items = store.GetItems();
-            Array.Sort(items,
+            if (items != null) Array.Sort(items,
                           delegate (PurchaseItem item1, PurchaseItem item2)
                           {
                               return item1.cost.CompareTo(item2.cost);
@@ -99,7 +99,7 @@ public class StorePopup : BasePopup
 
                 if (NetworkWrapper.Instance.IsOnline)
                 {
-                    com.pellano.elrevia.analytics.DrareVanManager.Instance.UiEvent("default_store_open");
+                    com.pellano.slingo.analytics.DrareVanManager.Instance.UiEvent("default_store_open");
                 }
             }
         }
@@ -130,7 +130,7 @@ public class StorePopup : BasePopup
     {
         if (NetworkWrapper.Instance.IsOnline)
         {
-            com.pellano.elrevia.analytics.DrareVanManager.Instance.UiEvent("default_store_close");
+            com.pellano.slingo.analytics.DrareVanManager.Instance.UiEvent("default_store_close");
         }
         com.pellano.slingo.events.EventDispatcher.TriggerEvent(new com.pellano.slingo.events.PurchaseCancelledEvent());
         purchaseClicksEnabled = false;

@@ -167,6 +167,7 @@ public class TopBarManager : MonoBehaviour
     private void Start()
     {
         HideRewardVideoButton();
+        Initialize(DataManager.Instance.GetSlingoConfig().HeartFillIntervalMs);
     }
 
     public void OnDestroy()

@@ -81,7 +81,7 @@ public class Store
 	{
 		return purchaseItems.Where(
 				delegate(PurchaseItem purchaseItem) { 
-					return purchaseItem.description == PowerupType.PUP_FIREWORKS_BOX.ToString();
+					return purchaseItem.description == externalId;
 			}).ToArray();
 	}
 	

@@ -1,5 +1,5 @@
 using com.pellano.slingo.engine.game;
-using com.pellano.slingo.util;
+using com.pellano.slingo.utils;
 using System.Collections.Generic;
 using UnityEngine;
 namespace com.pellano.slingo.data

@@ -20,7 +20,7 @@ public class JokerCupGameController : StandardMiniGame
 
 	bool isWin;
 
-	readonly List<GameObject> jcgStates = new List<GameObject>();
+	public List<GameObject> jcgStates = new List<GameObject>();
 
 	WinLossCallout endResultAnim;
 

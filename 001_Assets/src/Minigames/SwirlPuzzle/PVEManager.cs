@@ -29,7 +29,7 @@ public class PVEManager : MonoBehaviour
 	
 	string currentLevelId;
 	SlingoEngine slingoEngine;
-	SlingoStateMachine stateManager;
+	ElreviaStateMachine stateManager;
 
     float winSlingoCount;
 

@@ -84,7 +84,7 @@ namespace com.pellano.slingo {
 					if (entry.Value == null) {
 						throw new Exception("ServerConfig.ParseFromServer() encountered null value for key:" + entry.Key.ToString() );
 					}
-					config[entry.Key] = entry.Value.ToString();
+					config[entry.Key] = entry.Value is bool ? entry.Value.ToString().ToLower() : entry.Value.ToString();
 				}
 				
 				return true;
@@ -140,7 +140,7 @@ namespace com.pellano.slingo {
 			if (config.ContainsKey(key) || TelmeVan.Development.MCM.Tweaks.HasTweak(key))	
 			{
 				try {
-					return (T) Convert.ChangeType(this[key], typeof(T));
+					return (T) Convert.ChangeType(TelmeVan.Development.MCM.Tweaks.Get(key, config.ContainsKey(key) ? this[key] : null), typeof(T));
 				}
 				catch (Exception) {
 				}

@@ -428,7 +428,7 @@ namespace com.pellano.challenge
 
     public ChallengeStartRequest ChallengeStart(LevelToken levelToken, int challengeId, List<PurchaseItem> itemsToPurchase)
     {
-      if (levelToken.CurrentState != LevelToken.State.INITIAL_STATE) throw new System.ArgumentException("ChallengeStart() must be the first method called for this level token.");
+      if (levelToken.CurrentState != LevelToken.State.START_STATE) throw new System.ArgumentException("ChallengeStart() must be the first method called for this level token.");
       return NetworkWrapper.Instance.ChallengeStart(levelToken, challengeId, itemsToPurchase, OnChallengeStartSuccess, OnChallengeStartFailed);
     }
 
@@ -460,7 +460,7 @@ namespace com.pellano.challenge
 
     public ChallengeCoinsRequest ChallengeCoins(LevelToken levelToken, int challengeId, CoinAwardType type, int amount)
     {
-      if (levelToken.CurrentState == LevelToken.State.INITIAL_STATE) throw new System.ArgumentException("ChallengeStart() must be the first method called for this level token.");
+      if (levelToken.CurrentState == LevelToken.State.START_STATE) throw new System.ArgumentException("ChallengeStart() must be the first method called for this level token.");
       
       if (levelToken.CurrentState == LevelToken.State.END_STATE) throw new System.ArgumentException("This level token is no longer valid as ChallengeEnd() was called on it.");
       
@@ -489,7 +489,7 @@ namespace com.pellano.challenge
     
     public ChallengeEndRequest ChallengeEnd(LevelToken levelToken, Player player, int challengeId, ChallengeScoreResults result, Challenge challenge, Action completed)
     {
-      if (levelToken.CurrentState == LevelToken.State.INITIAL_STATE) throw new System.ArgumentException("ChallengeStart() must be the first method called for this level token.");
+      if (levelToken.CurrentState == LevelToken.State.START_STATE) throw new System.ArgumentException("ChallengeStart() must be the first method called for this level token.");
 
       if (levelToken.CurrentState == LevelToken.State.END_STATE) throw new System.ArgumentException("This level token is no longer valid as ChallengeEnd() was called on it.");
 

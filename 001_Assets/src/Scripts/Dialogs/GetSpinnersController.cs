@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using com.pellano.elrevia.data;
+using com.pellano.slingo.data;
 using com.pellano.slingo.events;
 
 public class GetSpinnersController : BasePopup

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.player;
+using com.pellano.slingo.data;
+using com.pellano.slingo.player;
 
 /// <summary>
 /// Gift dialog controller.
@@ -60,7 +60,7 @@ public class GiftDialogController : BasePopup
         }
    
         Gift g = DataManager.Instance.GetGiftByType(GiftType.COINS);
-        g.qty = ElreviaConfig.COIN_AMOUNT_PER_GIFT;
+        g.qty = SlingoConfig.COIN_AMOUNT_PER_GIFT;
         SetFriendGiftData(g);
       
         sendButton.isEnabled = false;

@@ -21,7 +21,7 @@ public class UserMessagingController : BasePopup
         }
     }
 
-    private void onDestroy()
+    private void OnDestroy()
     {
         EventDelegate.Remove(ActionButton.onClick, OnClose);
     }

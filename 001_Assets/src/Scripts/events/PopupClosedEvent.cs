@@ -1,4 +1,3 @@
-using com.pellano.slingo.popup;
 
 namespace com.pellano.slingo.events
 {

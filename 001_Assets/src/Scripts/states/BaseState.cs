@@ -4,7 +4,7 @@ using com.pellano.slingo.data;
 using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
-    using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;
+    using FiniteStateMachine = ElreviaStateMachine;
 
 	public class BaseState : IState {
         public BaseState() {

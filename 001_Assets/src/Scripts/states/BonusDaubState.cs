@@ -5,7 +5,7 @@ using com.pellano.slingo.events;
 using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
-    using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;
+    using FiniteStateMachine = ElreviaStateMachine;
     using SlingoGame = com.pellano.slingo.engine.game.SlingoGame;
     using Cell = com.pellano.slingo.engine.game.Cell;
     using SpinResultData = com.pellano.slingo.data.SpinResultData;
@@ -91,7 +91,7 @@ namespace com.pellano.slingo.states {
             }
 
             // check if we need to explode any balls
-            if(cellsDaubed >= (cols * rows) || currentGame.gameData.GetRemainingSpinsCount() <= 0) {
+            if(cellsDaubed + currentGame.matrix.matrixData.VoidCells.Count >= (cols * rows) || currentGame.gameData.GetRemainingSpinsCount() <= 0) {
 
                 // board is totally daubed or no more balls, so we need to explode whatever balls are in the tube
                 if(currentGame.gameData.GetRemainingSpinsCount() > 0) {

@@ -7,7 +7,7 @@ using com.pellano.slingo.engine.game;
 using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
-    using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;
+    using FiniteStateMachine = ElreviaStateMachine;
 
     public class BonusSpinState : BaseState {
         public BonusSpinState() {

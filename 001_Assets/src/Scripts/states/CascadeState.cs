@@ -7,7 +7,7 @@ using com.pellano.slingo.engine.game;
 using UnityEngine;
 
 namespace com.pellano.slingo.states {
-    using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;
+    using FiniteStateMachine = ElreviaStateMachine;
 
     public class CascadeState : BaseState {
         InputBlockerController inputBlockerController = new InputBlockerController();

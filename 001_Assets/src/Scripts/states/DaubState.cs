@@ -6,7 +6,7 @@ using com.pellano.slingo.analytics;
 using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
-    using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;
+    using FiniteStateMachine = ElreviaStateMachine;
     using UnityEngine;
 
 	public class DaubState : BaseState {

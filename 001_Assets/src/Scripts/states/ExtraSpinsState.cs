@@ -7,11 +7,10 @@ using com.pellano.slingo.data;
 using com.pellano.slingo.data.objectives;
 using com.pellano.slingo.engine.game;
 using com.pellano.slingo.game;
-using com.pellano.slingo.events.sources;
 using TelmeVan.Core;
 
 namespace com.pellano.slingo.states {
-    using FiniteStateMachine = BStage.FiniteStateMachine.FiniteStateMachine;
+    using FiniteStateMachine = ElreviaStateMachine;
     using UnityEngine;
     using com.pellano.slingo.analytics;
 
@@ -146,7 +145,7 @@ namespace com.pellano.slingo.states {
                     this.purchaseAction.Execute();
                 }
                 else {
-                    SlingoKingdom.instance.currentGame.gameData.AddExtraSpins(cost, SpinType.EXTRA_PREMIUM);
+                    SlingoKingdom.instance.currentGame.gameData.AddExtraSpins(spins, SpinType.EXTRA_PREMIUM);
                     DataManager.Instance.AddPremiumGold(-cost, "tutorial", null);
                     this.OnPurchaseComplete(spins);
                 }
@@ -209,7 +208,7 @@ namespace com.pellano.slingo.states {
             this.RemoveSpinnerStoreListeners();
             int spins = this.purchaseAction.GetSpins();
 
-            if(DataManager.Instance.GetCurrentPlayer().PremiumGold >= spins) {
+            if(DataManager.Instance.GetCurrentPlayer().PremiumGold >= (spins == SlingoKingdom.instance.currentGame.gameData.GetNumSpinsOptionA() ? 5 : 10)) {
                 PurchaseManager.instance.ExecutePurchaseActionStack();
             }
             else {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.pellano.slingo.analytics;
-using com.pellano.slingo.analytics.events;
 
 
 public class ObjectUtils 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using com.pellano.slingo.events;
-using com.pellano.slingo.network;
 
 public class BallController : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using com.pellano.chroma;
 using com.pellano.network;
 using System.Collections;
 using System.Collections.Generic;

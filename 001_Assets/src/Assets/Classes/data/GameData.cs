@@ -49,7 +49,7 @@ namespace com.pellano.slingo.data
 
         private int premiumSpins;
 
-        public static int DefaultNumStartingSpins { get; set; }
+        public static int DefaultNumStartingSpins { get; set; } = 10;
         public int NumStartingSpins { get; set; }
 
         public int NumDevilkinPests { get; set; }
@@ -181,7 +181,7 @@ namespace com.pellano.slingo.data
                     premiumSpins += numExtraSpins;
                     break;                    
                 case SpinType.REGULAR:
-                    ownedExtraSpins += numExtraSpins;
+                    NumStartingSpins += numExtraSpins;
                     break;
                 case SpinType.EXTRA_COIN:                    
                     // spin adding with Coins

@@ -31,7 +31,7 @@ namespace com.pellano.slingo.data
             data.Add("id", id);
             data.Add("mapId", mapId);
             data.Add("unlockDate", unlockDate);
-            data.Add("metaData", Json.Serialize(metaData));
+            data.Add("metadata", Json.Serialize(metaData));
             data.Add("locked", locked);
 
             return Json.Serialize(data);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using com.pellano.slingo.data.objectives;
+using com.pellano.slingo.engine.game;
 
 namespace com.pellano.slingo.data
 {

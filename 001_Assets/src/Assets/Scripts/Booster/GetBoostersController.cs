@@ -1,8 +1,6 @@
 using UnityEngine;
 
-using com.pellano.elrevia.config;
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.hud;
+using com.pellano.slingo.data;
 using com.pellano.slingo.events;
 
 public class GetBoostersController : MonoBehaviour
@@ -35,7 +33,7 @@ public class GetBoostersController : MonoBehaviour
 		DataManager data = DataManager.Instance;
 		int levelIndex = data.GetLevelIndexById(levelData.levelId);
 		int unlockedIndex = data.GetLastUnlockedLevelIndex();
-        ElreviaConfig elreviaConfig = data.GetElreviaConfig();
+        SlingoConfig elreviaConfig = data.GetSlingoConfig();
         
     }
 }

@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.popups;
+using com.pellano.slingo.data;
+using com.pellano.slingo.ui.popups;
 using System.Collections.Generic;
 using Facebook.Unity;
 using com.pellano.slingo.events;
-using com.pellano.elrevia.logs;
+using com.pellano.slingo.log;
 
 public class BoosterSlotController : MonoBehaviour
 {
@@ -34,7 +34,7 @@ public class BoosterSlotController : MonoBehaviour
     public void Configure(PowerupData inventoryPowerup)
     {
         this.inventoryPowerup = inventoryPowerup;
-        Dictionary<PowerupType, PowerupData> allPowerupData = DataManager.Instance.GetElreviaConfig().Powerups;
+        Dictionary<PowerupType, PowerupData> allPowerupData = DataManager.Instance.GetSlingoConfig().Powerups;
         
         // get the relevant powerup data (for pricing, description, etc.)
         if(this.inventoryPowerup != null && allPowerupData.ContainsKey(inventoryPowerup.Type))

@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
-using com.pellano.elrevia.data;
+using com.pellano.slingo.data;
 using System.Collections.Generic;
 using Facebook.Unity;
 using com.pellano.slingo.events;
-using com.pellano.elrevia.player;
+using com.pellano.slingo.player;
 
 public abstract class BaseLevelPopup : BasePopup
 {
@@ -55,9 +55,9 @@ public abstract class BaseLevelPopup : BasePopup
     {
         this.levelId = levelId;
         if(levelId != null) {
-            if(DataManager.Instance.GetElreviaConfig().Levels.ContainsKey(levelId))
+            if(DataManager.Instance.GetSlingoConfig().Levels.ContainsKey(levelId))
             {
-                levelData = DataManager.Instance.GetElreviaConfig().Levels[levelId];
+                levelData = DataManager.Instance.GetSlingoConfig().Levels[levelId];
             }
             
             Player player = DataManager.Instance.GetCurrentPlayer();
@@ -277,7 +277,7 @@ public abstract class BaseLevelPopup : BasePopup
     {
         MapManager mapManager = MapManager.instance;
         bool levelCompletedNextUnlocked = DataManager.Instance.IsCurrentSceneAMap();
-        ElreviaConfig elreviaConfig = DataManager.Instance.GetElreviaConfig();
+        SlingoConfig elreviaConfig = DataManager.Instance.GetSlingoConfig();
         string nextMapNodeId = elreviaConfig.GetNextMapNodeId(levelId);
         
         // If we have unlocked a ringo we don't show ads

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.popups;
+using com.pellano.slingo.data;
+using com.pellano.slingo.ui.popups;
 
 public abstract class BasePopup : MonoBehaviour
 {
@@ -58,7 +58,6 @@ public abstract class BasePopup : MonoBehaviour
 
     private void Start()
     {
-        PopupType = DialogType.UNDEFINED;
     }
 
     private void Update()

@@ -1,7 +1,6 @@
 using System.Collections;
 using com.pellano.slingo.events;
-using com.pellano.elrevia.player;
-using com.pellano.elrevia.logger;
+using com.pellano.slingo.player;
 using UnityEngine;
 
 public class PlayerTokenController : MonoBehaviour {
@@ -307,7 +306,7 @@ public class PlayerTokenController : MonoBehaviour {
 	}
 	
 	void OnPlayerDataChanged(IEvent evt) {
-		Initialize();
+		if(NetworkWrapper.Instance.IsOnline && Facebook.Unity.FB.IsLoggedIn) NetworkWrapper.Instance.GetProfileImage("me",OnFBCallback); // only the picture follows the player data: no second input blocker or node subscription
 	}
 	
 	//reveal complete event occurs after animation is done

@@ -38,7 +38,7 @@ public class PlayerTokenSpline : MonoBehaviour {
 	
 	public void Initialize() {
 		
-		foreach(string nodeId in DataManager.Instance.GetElreviaConfig().MapNodes)
+		foreach(string nodeId in DataManager.Instance.GetSlingoConfig().MapNodes)
 		{
 			if(MapManager.instance.ContainsMapNode(nodeId))
             {

@@ -2,8 +2,8 @@ using System;
 
 using UnityEngine;
 
-using com.pellano.elrevia.game;
-using com.pellano.elrevia.network;
+using com.pellano.slingo.game;
+using com.pellano.network;
 
 [System.Serializable]
 public class DialogEntry {

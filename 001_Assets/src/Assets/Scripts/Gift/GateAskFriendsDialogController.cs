@@ -6,10 +6,9 @@ using System.Collections.Generic;
 
 using Facebook.Unity;
 
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.config;
+using com.pellano.slingo.data;
 using com.pellano.slingo.events;
-using com.pellano.elrevia.player;
+using com.pellano.slingo.player;
 
 /// <summary>
 /// Gate unlock ask friends dialog controller.

@@ -150,7 +150,8 @@ public class LoadingManager : MonoBehaviour {
             yield break;
         }
 
-        RewardAdsManager.Instance.Init(null);
+        RewardAdsManager.Instance.Init(DataManager.Instance.serverConfig);
+        com.pellano.slingo.AdManager.instance.CreateAndPreloadAdIfNonExistent();
 
         completedSteps++;
         UpdateProgress();
@@ -167,9 +168,10 @@ public class LoadingManager : MonoBehaviour {
 
         // Start setting up the data manager
         if (!DataManager.Instance.IsInitialized()) {
-            Player player = DataManager.Instance.GetCurrentPlayer();
+            Player player;
             using (new TimeProfiler("Data Manager", true)) {
                 yield return StartCoroutine(DataManager.Instance.Initialize(ConfigManager.Instance.Config));
+                player = DataManager.Instance.GetCurrentPlayer();
                 if (DataManager.Instance.CurrentScene == SceneMode.NONE) {
                     if (player != null) {
                         if (player.MaximumLevelIdReached == null) {
@@ -578,7 +580,7 @@ public class LoadingManager : MonoBehaviour {
         var popupType = popup != null ? popup.PopupType : DialogType.UNDEFINED;
 
         if (popupType == DialogType.ERROR) {
-            StopCoroutine("Start"); // abort initialization due to error
+            StopAllCoroutines(); // abort initialization due to error
         }
     }
 }

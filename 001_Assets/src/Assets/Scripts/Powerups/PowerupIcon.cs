@@ -1,6 +1,5 @@
 using System;
 using com.pellano.slingo.data;
-using com.pellano.slingo.invbalance;
 using DG.Tweening;
 using UnityEngine;
 
@@ -246,7 +245,7 @@ public class PowerupIcon : MonoBehaviour
 	//
 	// Display Powerup
 	//
-	protected void SetSprite(PowerupType powerupType, int powerupTypeModifier)
+	protected void SetSprite(PowerupType powerupType, int powerupTypeModifier = 0)
 	{
 		PowerupSprite.spriteName = PowerupUtils.GetSpriteName(powerupType, powerupTypeModifier);
 	}

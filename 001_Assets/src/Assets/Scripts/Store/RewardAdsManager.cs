@@ -106,9 +106,9 @@ public class RewardAdsManager
         }
 
         IRewardAdPlacement rewardAdPlacement = this.GetRewardAdPlacement(adType);
-        if (rewardAdPlacement != null)
+        if (rewardAdPlacement == null)
         {
-            rewardAdPlacement.IsLimitReached();
+            return false;
         }
 
         if (Agent.isRewardedVideoAvailable())

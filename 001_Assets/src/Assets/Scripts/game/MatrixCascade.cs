@@ -51,6 +51,7 @@ namespace com.pellano.slingo.engine.game
                 List<MatrixPattern> patterns = set.getPatterns();
                 foreach (MatrixPattern p in patterns)
                 {
+                    if (p.isComplete()) continue;
                     bool complete = p.checkComplete(matrixData.cellSet);
                     if (complete)
                     {
@@ -79,6 +80,7 @@ namespace com.pellano.slingo.engine.game
 
             MatrixSymbol replacementSymbol = new MatrixSymbol(new SymbolData(SymbolType.SYM_NUMBER, nextValidValue));
             cell.symbol = replacementSymbol;
+            if (cell.IsDaubed) { cell.Undaub(); daubedCellCount--; }
         }
 
         protected override void initializeCells()

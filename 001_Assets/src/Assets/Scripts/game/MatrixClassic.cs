@@ -232,8 +232,9 @@ namespace com.pellano.slingo.engine.game
                 }
 
                 // remove this coordinate from the list
-                validCoordinates.Remove(cell.coordinates);
+                validCoordinates.Remove(rewardData.Coordinates);
             }
+            matrixData.CellBlockers.ForEach(blocker => validCoordinates.Remove(blocker.Coordinates));
 
             // if this is new to the user, mysteries need to resolve down to score multiplers so it can ensure
             // they do not win during the tutorial phase.

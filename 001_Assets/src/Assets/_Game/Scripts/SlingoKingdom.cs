@@ -7,9 +7,7 @@ using com.pellano.slingo.analytics;
 using com.pellano.slingo.data;
 using com.pellano.slingo.engine.game;
 using com.pellano.slingo.engine.game.classic;
-using com.pellano.slingo.engine.game.simulator;
 using com.pellano.slingo.log;
-using com.pellano.slingo.time;
 using com.pellano.slingo.player;
 using UnityEngine;
 using com.pellano.slingo.events;
@@ -38,10 +36,10 @@ public class SlingoKingdom : MonoBehaviour
 	public LevelData CurrentLevelData { get; protected set; }
 	public Challenge ActiveChallenge { get; protected set; }
 	public bool IsChallenge { get { return ActiveChallenge != null; } }
-	public SlingoStateMachine GameStateMachine { get; private set; }
+	public ElreviaStateMachine GameStateMachine { get; private set; }
 
 	private SlingoEngine slingoEngine;
-	private SlingoStateMachine stateManager;
+	private ElreviaStateMachine stateManager;
 
 	public PowerupManager powerupManager;
 
@@ -115,7 +113,7 @@ public class SlingoKingdom : MonoBehaviour
 		// If we have a challenge START LevelToken with challenge and contain items to purchase
 		if (IsChallenge)
 		{
-			GameStateMachine = new SlingoStateMachine();
+			GameStateMachine = new ElreviaStateMachine();
 			currentGame = slingoEngine.CreateChallengeGameWithLevelData(CurrentLevelData, slingoConfig);
 			currentGame.HasLevelEnded = false;
 		}
@@ -167,8 +165,8 @@ public class SlingoKingdom : MonoBehaviour
 
 	public void StartBonusGame()
 	{
-		currentGame = slingoEngine.CreateBonusGame(currentGame);
-		EventDispatcher.TriggerEvent(new ChangeGameStateEvent("BonusSpinState"));
+		currentGame = slingoEngine.CreateBonusGame(currentGame) ?? currentGame;
+		EventDispatcher.TriggerEvent(new ChangeGameStateEvent(currentGame is SlingoGameClassicBonus ? "BonusSpinState" : "ResultState"));
 	}
 
 	public void ResetGame()
@@ -183,7 +181,7 @@ public class SlingoKingdom : MonoBehaviour
 		{
 			try
 			{
-				GameStateMachine = new SlingoStateMachine();
+				GameStateMachine = new ElreviaStateMachine();
 				currentGame = slingoEngine.CreateGame(levelId, conf);
 				currentGame.HasLevelEnded = false;
 			} catch (System.Collections.Generic.KeyNotFoundException e) {
@@ -194,7 +192,7 @@ public class SlingoKingdom : MonoBehaviour
 
 	public void StartNewGameByLevelData(LevelData levelData, SlingoConfig conf)
 	{
-		GameStateMachine = new SlingoStateMachine();
+		GameStateMachine = new ElreviaStateMachine();
 		currentGame = slingoEngine.CreateGameWithLevelData(levelData, conf);
 		currentGame.HasLevelEnded = false;
 	}

@@ -4,16 +4,10 @@ using System.Linq;
 using UnityEngine;
 using PathologicalGames;
 using com.pellano.slingo.events;
-using com.pellano.slingo.preferences;
 using com.pellano.slingo.engine.game;
-using Com.Pellano.Slingo.Scripts.data.purchase;
 using com.pellano.slingo.player;
-using com.pellano.slingo.administration;
 using System;
-using com.pellano.slingo.userinput.actions;
-using com.pellano.slingo.projectdata;
 using SimpleJSON;
-using com.pellano.slingo.exchange;
 
 public class HopperController : GameElementController 
 {
@@ -280,13 +274,12 @@ public class HopperController : GameElementController
                 BallController ballController = ballInstance.GetComponent<BallController>();
                 ballController.explosionLabel.text = string.Format("{0:N0}", score);
                 StartCoroutine(ballController.Explode());
-                SlingoKingdom.instance.currentGame.gameData.AddScore(score, false, false);
                 poolCount--;
                 yield return new WaitForSeconds(0.2f);
             }
         }
 
-        yield return explosionsFinished;
+        while (!explosionsFinished) yield return null;
     }
 
     public void DespawnBall()

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.pellano.slingo.data;
 using com.pellano.slingo.data.cellItems;
 using com.pellano.slingo.events;
-using com.pellano.slingo.data.io;
 using UnityEngine;
 
 public class CellCheatPanel : MonoBehaviour

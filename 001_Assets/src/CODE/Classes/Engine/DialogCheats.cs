@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using com.pellano.slingo.data;
-using com.pellano.slingo.data.io;
 using com.pellano.slingo.events;
 using UnityEngine;
 

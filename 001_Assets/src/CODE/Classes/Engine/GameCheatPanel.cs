@@ -3,7 +3,6 @@ using UnityEngine;
 
 using com.pellano.slingo.data;
 using com.pellano.slingo.data.cellItems;
-using com.pellano.slingo.data.io;
 using com.pellano.slingo.engine.game;
 using com.pellano.slingo.events;
 
@@ -33,7 +32,7 @@ public class GameCheatPanel : MonoBehaviour
 			gridItemGO.name = string.Format( "GridItem_{0}-{1}", cell.coordinates.x, cell.coordinates.y );
 			UILabel gridItemLabel = gridItemGO.GetComponent<UILabel>();
 
-			List<CellItem> cellRewards = cell.getRewards();
+			List<com.pellano.slingo.data.cellItems.CellItem> cellRewards = cell.getRewards();
 			string cellRewardText = string.Empty;
 
 			if ( cellRewards != null && cellRewards.Count > 0 ) {

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using com.pellano.elrevia.analytics;
+using com.pellano.slingo.analytics;
 
 using com.pellano.slingo.events;
-using com.pellano.elrevia.states;
+using com.pellano.slingo.states;
 
 public class ElreviaStateMachine : IDisposable {
 	
@@ -80,7 +80,7 @@ public class ElreviaStateMachine : IDisposable {
 		CurrentStateId = stateId;
 
 		BaseState nextState;
-		if (StateTypes[stateId] != null)
+		if (StateTypes.ContainsKey(stateId))
 		{
 			nextState = (BaseState) Activator.CreateInstance(StateTypes[stateId]);
 		}

@@ -1,10 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using com.pellano.elrevia.data.mapData;
 using com.pellano.slingo.events;
+using ElreviaKingdom = SlingoKingdom;
 
-namespace com.pellano.elrevia.states
+namespace com.pellano.slingo.states
 {
 	public class ResultState : BaseState
 	{
@@ -15,6 +15,7 @@ namespace com.pellano.elrevia.states
 		public override void Enter()
 		{
 			EventDispatcher.AddListener(SlingoEventType.MATRIX_DECONSTRUCT_ANIM_COMPLETE, OnMatrixDeconstructComplete);
+			ElreviaKingdom.instance.currentGame.HasLevelEnded = true;
 			
 			// end the tutorial if it is on
 			if (TutorialManager.Instance.IsTutorialConstructed)
@@ -94,7 +95,7 @@ namespace com.pellano.elrevia.states
 						PlayerPrefs.SetInt("seenL100nis", 1);
 					}
 				}
-				else if (levelData.playCount <= 1)
+				else if (levelData == null || levelData.playCount <= 1)
 				{
 					NISManager.instance.startOutroNIS();
 				}

@@ -1,12 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.data.powerups;
-using com.pellano.elrevia.engine.game;
+using com.pellano.slingo.data;
+using com.pellano.slingo.data.powerups;
+using com.pellano.slingo.engine.game;
 using com.pellano.slingo.events;
+using ElreviaKingdom = SlingoKingdom;
 
-namespace com.pellano.elrevia.states
+namespace com.pellano.slingo.states
 {
 	public class SpinState : BaseState
 	{
@@ -16,7 +17,7 @@ namespace com.pellano.elrevia.states
 		{
 			DaubState.ConsecutiveDaubCount = 0;
 			
-			ElreviaGame game = ElreviaKingdom.instance.currentGame;
+			SlingoGame game = ElreviaKingdom.instance.currentGame;
 			string sndStr = game.GetCurrentSpinType() == SpinType.REGULAR ? "GSKSpinLoop" : "GSKExtraSpinReelSpin1Shot";
 			AudioManager.instance.Play(sndStr);
 

@@ -407,9 +407,9 @@ public class PurchaseManager : BaseManager
 
 		GameObject dialog = PopupManager.Instance.RequestPushDialog(DialogType.ERROR);
 		MessagingController sw = dialog.GetComponent<MessagingController>();
-		ErrorMessagingData.ErrorDefinition definition = new ErrorMessagingData.ErrorDefinition("purchase_cancel_caption");
+		ErrorMessagingData.ErrorDefinition definition = new ErrorMessagingData.ErrorDefinition("purchase_cancel_caption", false);
 		definition.ErrorTitle = Localization.Get("purchase_cancel_title");
-        sw.Configure(definition);
+        sw.Configure(definition, null);
 
 		Dictionary<string,object> prd = new Dictionary<string, object>();
 		prd["event"] = "purchase_cancel";
@@ -425,7 +425,7 @@ public class PurchaseManager : BaseManager
 
 	private void onFailed(PurchasableItem item) 
 	{
-		ErrorMessagingData.ErrorDefinition definition = new ErrorMessagingData.ErrorDefinition("purchase_fail_caption");
+		ErrorMessagingData.ErrorDefinition definition = new ErrorMessagingData.ErrorDefinition("purchase_fail_caption", false);
 
 		Dictionary<string,object> prd = new Dictionary<string, object>();		
 		prd["event"] = "purchase_unibill_failed";		
@@ -436,7 +436,8 @@ public class PurchaseManager : BaseManager
 		NetworkWrapper.Instance.LogRemote("INFO", "iap", "Unibill returned failure to complete purchase.", prd);
 
 		DrareVanManager.Instance.ErrorEvent("purchase_failed::" + item.Id + ": " + definition.ErrorMessage);
-		EventDispatcher.TriggerEvent(new HideActivityIndicatorEvent());
+		DisplayErrorDialogue();
+		EventDispatcher.TriggerEvent(new PurchaseCancelledEvent());
 	}
 
 	public void OnStoreList(Dictionary<string, object> responseObject)
@@ -498,18 +499,18 @@ public class PurchaseManager : BaseManager
 					}
 				}
 			}
-			
-			bool ready= dataSet;
-			dataSet = true;
-			if (isInitialized && ready != dataSet) 
-			{
-				InitializeUnibiller();
-			}
 		}
 
 		premiumStores = premium;
 		standardStores = standard;
 		allStores = all;
+
+		bool ready= dataSet;
+		dataSet = true;
+		if (isInitialized && ready != dataSet) 
+		{
+			InitializeUnibiller();
+		}
 
 		EventDispatcher.RemoveListener(SlingoEventType.STORE_PURCHASE, OnStorePurchase);
 		EventDispatcher.AddListener(SlingoEventType.STORE_PURCHASE, OnStorePurchase);

@@ -1,5 +1,5 @@
 using UnityEngine;
-using com.pellano.elrevia.analytics;
+using com.pellano.slingo.analytics;
 using com.pellano.slingo.events;
 
 public class HeartStoreHelper : AbstractDialogHelper 

@@ -1,6 +1,6 @@
 using UnityEngine;
-using com.pellano.elrevia.data;
-using com.pellano.elrevia.player;
+using com.pellano.slingo.data;
+using com.pellano.slingo.player;
 using System;
 
 

@@ -63,8 +63,8 @@ namespace com.pellano.slingo.engine
             // Copy the full level data and pass it to the game for future reference
             data.LevelData = (LevelData)level.DeepClone();
             data.matrix = (MatrixData)level.matrix.DeepClone();
-            data.reelSet = (ReelDataSet)level.reels.DeepClone();
-            data.bonusReelSet = (ReelDataSet)level.bonusReels.DeepClone();
+            data.reelSet = (ReelSet)level.reels.DeepClone();
+            data.bonusReelSet = (ReelSet)level.bonusReels.DeepClone();
 
             data.powerups = level.powerups;
             data.NumDevilkinPests = level.NumDevilkinPests;
@@ -86,7 +86,7 @@ namespace com.pellano.slingo.engine
 
             data.MiniGameConfig = (MiniGameConfig)(conf.MiniGameConfig.DeepClone());
 
-            data.Scores = (Dictionary<ScoreType, double>)(conf.Scores.DeepClone());
+            data.Scores = conf.Scores.DeepClone();
             return data;
         }
 

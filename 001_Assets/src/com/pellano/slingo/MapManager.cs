@@ -8,7 +8,6 @@ using com.pellano.slingo;
 using com.pellano.slingo.analytics;
 using com.pellano.slingo.audio;
 using com.pellano.slingo.events;
-using com.pellano.slingo.plugins.facebook;
 using com.pellano.slingo.player;
 using com.pellano.slingo.data;
 using com.adjust.sdk;
@@ -474,7 +473,7 @@ public class MapManager : MonoBehaviour
 		drag.draggableCamera = DragCamera;
 		
 		mapNodesDict.Add(id, node);
-		if(MapNodesReady())
+		if(MapNodesReady() && MapNodesLoadedEvent != null)
 			MapNodesLoadedEvent();
 	}
 	
@@ -627,7 +626,7 @@ public class MapManager : MonoBehaviour
 	{
 		if(SwrveComponent.Instance != null && SwrveComponent.Instance.SDK.IsMessageDispaying())
 		{
-			com.pellano.slingo.analytics.SwrveMessageListener.SwrveMessageDismissedEvent += OnSwrveMessageDismissed;
+			com.pellano.elrevia.analytics.SwrveMessageListener.SwrveMessageDismissedEvent += OnSwrveMessageDismissed;
 		}
 		else if(player != null)
 		{
@@ -637,7 +636,7 @@ public class MapManager : MonoBehaviour
 	
 	private void OnSwrveMessageDismissed()
 	{
-		com.pellano.slingo.analytics.SwrveMessageListener.SwrveMessageDismissedEvent -= OnSwrveMessageDismissed;
+		com.pellano.elrevia.analytics.SwrveMessageListener.SwrveMessageDismissedEvent -= OnSwrveMessageDismissed;
 		if(player != null)
 		{
 			ShowDailyPowerupDialog(player.GetConsecutiveDays());

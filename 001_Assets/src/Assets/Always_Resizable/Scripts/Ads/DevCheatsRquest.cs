@@ -28,7 +28,7 @@ public class DevCheatsRequest : AbstractSlingoGameRequest {
 	override protected Dictionary<string,object> GetFormData(Dictionary<string,object> formData) {
 
 		if (customJson != null)
-			return customJson;
+			{ foreach (KeyValuePair<string, object> pair in customJson) formData[pair.Key] = pair.Value; return formData; }
 			
 		
 		switch(type) { 

@@ -1,5 +1,5 @@
 using com.pellano.slingo.events;
-using com.pellano.elrevia.engine.game;
+using com.pellano.slingo.engine.game;
 using Holoville.HOTween;
 using System;
 using System.Collections.Generic;

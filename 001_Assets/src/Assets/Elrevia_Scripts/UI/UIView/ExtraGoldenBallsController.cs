@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using com.pellano.slingo.events;
-using com.pellano.elrevia.utility;
-using com.pellano.elrevia.signals;
 
 
 public class ExtraGoldenBallsController : MonoBehaviour {

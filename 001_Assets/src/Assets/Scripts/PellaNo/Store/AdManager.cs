@@ -171,6 +171,7 @@ namespace com.pellano.slingo
 		private void AdMobLoadedEvent(object sender, System.EventArgs e)
 		{
 			MainThreadQueue.Instance.QueueAction(() => {
+				TimeToShowAd = true;
 			});
 		}
 
@@ -195,6 +196,7 @@ namespace com.pellano.slingo
 			MainThreadQueue.Instance.QueueAction(() => {
                 AdsAreShowing = false;
 				DestroyInterstitial();
+				CreateAndPreloadAdIfNonExistent();
 
                 AdjustEvent adEvent = new AdjustEvent("<adjust-event-token>");
                 Adjust.trackEvent(adEvent);

@@ -1,8 +1,6 @@
 /// <summary>
 /// An action that is taken when a player attempts to buy coins from the shop
 /// </summary>
-using DataLayer.Enums;
-using App.Common;
 
 public class PurchaseCoinsAction : IPurchaseAction
 {
@@ -25,7 +23,7 @@ public class PurchaseCoinsAction : IPurchaseAction
 	/// </summary>
 	public void Execute()
 	{
-		com.pellano.slingo.events.EventDispatcher.TriggerEvent(new com.pellano.slingo.events.StorePurchaseEvent(purchaseItem, "standardStores"));
+		com.pellano.slingo.events.EventDispatcher.TriggerEvent(new com.pellano.slingo.events.StorePurchaseEvent(purchaseItem, PurchaseManager.NON_PREMIUM_STORES));
 		if (PurchaseActionCompleteEvent != null)
 		{
 			PurchaseActionCompleteEvent(purchaseItem);

@@ -2,9 +2,7 @@
 /// An action that is taken when a player attempts to buy final spins
 /// </summary>
 using System;
-using App.Common;
 using System.Collections.Generic;
-using DataLayer.Enums;
 public class PurchaseFinalSpinsAction: IDisposable, IPurchaseAction
 {
 	public delegate void PurchaseActionCompleteDelegate(int spins);

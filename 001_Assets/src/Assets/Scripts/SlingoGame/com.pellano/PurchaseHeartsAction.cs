@@ -1,7 +1,6 @@
 /// <summary>
 /// An action that is taken when a player attempts to buy hearts from the shop
 /// </summary>
-using DataLayer.Enums;
 public class PurchaseHeartsAction : IPurchaseAction
 {
 	public delegate void PurchaseActionCompleteDelegate();

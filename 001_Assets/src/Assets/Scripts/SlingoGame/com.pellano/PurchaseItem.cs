@@ -1,9 +1,7 @@
 using System;
 
 using System.Collections.Generic;
-using App.Common;
 using com.pellano.slingo.events;
-using DataLayer.Enums;
 
 public class PurchaseItem
 {

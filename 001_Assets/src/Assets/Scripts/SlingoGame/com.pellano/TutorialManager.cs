@@ -51,8 +51,8 @@ public sealed class TutorialManager
 
     public bool IsTutorialConstructed
     {
-        get { return tutorial.IsTutorialConstructed; }
-        set { tutorial.IsTutorialConstructed = value; }
+        get { return tutorial != null && tutorial.IsTutorialConstructed; }
+        set { if (tutorial != null) tutorial.IsTutorialConstructed = value; }
     }
 
     public void UpdateController(TutorialBase tutorial)

@@ -59,7 +59,7 @@ namespace com.pellano.slingo.data.powerups
 		
 		public override void Destroy()
 		{
-			EventDispatcher.RemoveListener(SlingoEventType.SPIN_END, OnSpinEnd);
+			RemoveEventListeners();
 
 			base.Destroy();
 		}

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using com.pellano.slingo.map;
 using com.pellano.slingo.player;
 using com.pellano.slingo.analytics;
 using com.pellano.slingo.utils;

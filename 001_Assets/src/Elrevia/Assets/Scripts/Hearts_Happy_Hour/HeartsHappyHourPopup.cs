@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using com.pellano.elrevia.data;
+using com.pellano.slingo.data;
 using com.pellano.slingo.events;
 
 public class HeartsHappyHourPopup : BasePopup
@@ -72,7 +72,7 @@ public class HeartsHappyHourPopup : BasePopup
 		}
 	}
 
-	void onDestroy()
+	void OnDestroy()
 	{
         EventDelegate.Remove( ActionButton.onClick, OnClose );
         EventDelegate.Remove( closeButton.onClick, OnClose );

@@ -5,6 +5,7 @@ using com.pellano.slingo.engine.game;
 
 namespace com.pellano.slingo.engine.game
 {
+    using CellItem = com.pellano.slingo.data.cellItems.CellItem;
     /**
         Class describing a cell in the slingo matrix. can have daub status and hold a symbol
         @note the class doesnt have a reference to its parent set

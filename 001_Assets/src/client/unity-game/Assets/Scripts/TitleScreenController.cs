@@ -8,8 +8,6 @@ using com.pellano.slingo.analytics;
 using com.pellano.slingo.data;
 using com.pellano.slingo.events;
 using com.pellano.slingo.game;
-using com.pellano.slingo.leaderboards;
-using com.pellano.slingo.networking;
 using com.pellano.slingo.utils;
 using com.adjust.sdk;
 

@@ -41,16 +41,17 @@ namespace com.pellano.slingo.player
             currency.Add(CurrencyType.COINS.ToString(), 0);
             currency.Add(CurrencyType.PREMIUM_GOLD.ToString(), 50);
             currency.Add(CurrencyType.HEARTS.ToString(), 5);
+            currency.Add(CurrencyType.RINGOS.ToString(), 0);
             serverData.Add("currency", currency);
 
             serverData.Add("xp", 0);
             serverData.Add("lastPlayedMapLevel", INITIAL_MAP_LEVEL);
-            serverData.Add("currentLevelId", INITIAL_MAP_LEVEL);
+            serverData.Add("currentMapLevel", INITIAL_MAP_LEVEL);
             serverData.Add("maxLevelReached", INITIAL_MAP_LEVEL);
             serverData.Add("slots", MAX_FRIEND_ASSISTS);
             serverData.Add("fux", false);
 
-            this.playerData.ParseServerData(serverData);
+            ParseServerData(serverData);
             Initialize();
         }
 
@@ -650,6 +651,7 @@ namespace com.pellano.slingo.player
                 playerData.SetCurrency(CurrencyType.HEARTS, hearts);
                 playerData.SetCurrency(CurrencyType.COINS, coins);
                 playerData.SetCurrency(CurrencyType.PREMIUM_GOLD, ringos);
+                playerData.SetCurrency(CurrencyType.RINGOS, Convert.ToInt32(currency["RINGOS"]));
             }
             catch (Exception)
             {

@@ -8,9 +8,12 @@ public class TimeUtils
 {
     private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
+    /// <summary>How far the server's clock is ahead of the device's, in seconds (kept by NetworkWrapper from serverTimeMS).</summary>
+    public static long ServerOffsetSecs;
+
     public static long PredictedRealTimeSecs()
     {
-        return (long)(DateTime.UtcNow - Epoch).TotalSeconds;
+        return (long)(DateTime.UtcNow - Epoch).TotalSeconds + ServerOffsetSecs;
     }
 
     public static int UnixTimeStamp()

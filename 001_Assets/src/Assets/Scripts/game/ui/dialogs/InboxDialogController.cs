@@ -2,10 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using com.pellano.elrevia.localization;
-using com.pellano.elrevia.data.managers;
-using com.pellano.elrevia.data.models.inboxmessage;
-using InboxMessageType = com.pellano.elrevia.data.InboxMessageType;
+using InboxMessageType = com.pellano.slingo.data.InboxMessageType;
 
 public class InboxDialogController : BasePopup
 {
@@ -38,7 +35,7 @@ public class InboxDialogController : BasePopup
         inboxItems = new List<InboxItem>();
 
         int hearts = DataManager.Instance.GetCurrentPlayer().Hearts;
-        bool canReceiveHeart = hearts < com.pellano.elrevia.player.Player.MAX_HEARTS;
+        bool canReceiveHeart = hearts < com.pellano.slingo.player.Player.MAX_HEARTS;
 
         // build list ui
         if (messages != null)

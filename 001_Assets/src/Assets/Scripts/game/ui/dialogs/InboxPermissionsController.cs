@@ -1,4 +1,3 @@
-using com.pellano.elrevia.localization;
 
 using UnityEngine;
 

@@ -2,9 +2,6 @@ using System;
 using UnityEngine;
 
 
-using com.pellano.elrevia.data.managers;
-using com.pellano.elrevia.localization;
-using com.pellano.elrevia.tools;
 
 public class KeyGateController : MonoBehaviour
 {

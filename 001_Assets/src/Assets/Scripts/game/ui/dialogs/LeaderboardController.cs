@@ -3,14 +3,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using com.pellano.elrevia.dialogs;
 using com.pellano.slingo.events;
-using com.pellano.elrevia.app;
-using com.pellano.elrevia.data.managers;
-using com.pellano.elrevia.ui.tabs;
-using com.pellano.elrevia.tools.store;
-using com.pellano.elrevia.localization;
-using com.pellano.elrevia.player;
+using com.pellano.slingo.player;
 
 public class LeaderboardController : MonoBehaviour
 {

@@ -45,7 +45,7 @@ namespace com.pellano.slingo.data.powerups
 		public void ConsumeCharge()
 		{
 			RemainingCharges--;
-			ChargeConsumedEvent(this);
+			if (ChargeConsumedEvent != null) ChargeConsumedEvent(this);
 
 			if (RemainingCharges <= 0)
 			{

@@ -1,5 +1,4 @@
 using com.pellano.slingo.events;
-using com.pellano.slingo.iapshop.Powerup;
 using com.pellano.slingo.states;
 
 public class BlockerBreakerItem : PowerupIconGame

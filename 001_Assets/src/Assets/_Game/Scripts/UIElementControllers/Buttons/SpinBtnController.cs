@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using com.pellano.fx;
 using UnityEngine;
 using com.pellano.slingo.audio;
 using com.pellano.slingo.events;
-using com.pellano.slingo.view.roundLayouts;
 
 public class SpinBtnController : GameElementController
 {

@@ -143,7 +143,7 @@ public class PromotionTimer : IDisposable
   {
     int secondsUntilEnd = (int)((PromoData.EndTimeMS - GetCurrentTimeMS()) / 1000);
     StartCountdown(secondsUntilEnd);
-    PromotionStartedEvent(PromoData.Type, PromoData.EndTimeMS);
+    PromotionStartedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
   }
 
 
@@ -152,7 +152,7 @@ public class PromotionTimer : IDisposable
   {
     int secondsUntilEnd = (int)((PromoData.EndTimeMS - GetCurrentTimeMS()) / 1000);
     StartCountdown(secondsUntilEnd);
-    PromotionUpdatedEvent(PromoData.Type, PromoData.EndTimeMS);
+    PromotionUpdatedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
   }
 
 
@@ -165,7 +165,7 @@ public class PromotionTimer : IDisposable
   // Logic to run when entering the Finished state
   private void OnEnterStateFinished()
   {
-    PromotionFinishedEvent(PromoData.Type);
+    PromotionFinishedEvent?.Invoke(PromoData.Type);
   }
 
 
@@ -184,11 +184,11 @@ public class PromotionTimer : IDisposable
   {
     if (CurrentState == PromotionState.IN_PROGRESS)
     {
-      PromotionUpdatedEvent(PromoData.Type, PromoData.EndTimeMS);
+      PromotionUpdatedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
     }
     else if (CurrentState == PromotionState.FINISHED)
     {
-      PromotionFinishedEvent(PromoData.Type);
+      PromotionFinishedEvent?.Invoke(PromoData.Type);
     }
   }
 
@@ -206,7 +206,7 @@ public class PromotionTimer : IDisposable
     while (SecondsRemaining >= 0) 
     {
       yield return new WaitForSeconds(1); 
-      SecondsRemaining = (int)(PromoData.EndTimeMS / 1000 - TimeUtils.PredictedRealTimeSecs());
+      SecondsRemaining = (int)((CurrentState == PromotionState.UPCOMING ? PromoData.StartTimeMS : PromoData.EndTimeMS) / 1000 - TimeUtils.PredictedRealTimeSecs());
     }
     IsRunning = false;
     OnTimerElapsed();

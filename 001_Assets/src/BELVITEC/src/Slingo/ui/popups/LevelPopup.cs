@@ -7,7 +7,6 @@ using StringUtils = global::StringUtils;
 using com.pellano.slingo.data;
 using com.pellano.slingo;
 using com.pellano.slingo.analytics;
-using com.pellano.gkHeart;
 using com.pellano.slingo.data.objectives;
 using com.pellano.slingo.data.powerups;
 using com.pellano.slingo.events;

@@ -7,7 +7,7 @@ using UnityEngine;
 using TelmeVan.Core;
 using TelmeVan.Development;
 using TelmeVan.Development.MCM;
-using com.pellano.elrevia.analytics;
+using com.pellano.slingo.analytics;
 using com.pellano.slingo.events;
 
 public static class AnimationExtensions

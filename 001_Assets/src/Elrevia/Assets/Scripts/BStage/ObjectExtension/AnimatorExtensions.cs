@@ -1,7 +1,7 @@
 using TelmeVan.Development;
 using TelmeVan.Development.MCM;
 
-using com.pellano.elrevia.analytics;
+using com.pellano.slingo.analytics;
 using com.pellano.slingo.events;
 
 using System;

@@ -23,11 +23,11 @@ public class GameTutorial : TutorialBase {
             if (GetStat() == null) {
                 LevelData l = (LevelData)config.Levels[DataManager.Instance.CurrentLevelId];
                 tutorialScript = l.Tutorials;
-                g.matrix.cellSet = l.TutorialMatrix;
+                g.matrix.cellSet = l.TutorialMatrix.DeepClone();
                 if (tutorialScript == null) {
                     return false;
                 }
-                List<SpinResultData> spinData = l.TutorialSpinResults;
+                List<SpinResultData> spinData = new List<SpinResultData>(l.TutorialSpinResults);
 				if (DataManager.Instance.CurrentLevelId == "L4") {
 				} else {
 					g.NumStartingSpins = spinData.Count;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using com.pellano.elrevia.data.attribute;
-using com.pellano.elrevia.localization;
 
 public class JokerPlusTutorialController : BasePopup
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.pellano.slingo.network;
+using com.pellano.network;
 using com.pellano.slingo.events;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Slingo.Client.Webservices;
-using Slingo.Client.Webservices.Messages.ManageLifecycle;
 
 public class DeletePlayerCheat : BaseCheat {
     public DeletePlayerCheat() {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Slingo.Client.Webservices;
-using Slingo.Client.Webservices.Messages.ManageLifecycle;
 using com.pellano.slingo.events;
 
     public class PromotionsPanel : MonoBehaviour

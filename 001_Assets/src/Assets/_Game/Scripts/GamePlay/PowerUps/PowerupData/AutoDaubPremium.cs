@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using com.pellano.slingo.audio;
-using com.pellano.slingo.view.matrixview;
 using com.pellano.slingo.events;
 using com.pellano.slingo.states;
-using com.pellano.slingo.view.roundLayouts;
 
 using Core = TelmeVan.Core;
 

@@ -1,12 +1,7 @@
 using UnityEngine;
-using com.pellano.fx;
-using com.pellano.slingo.iapshop.Powerup;
 using com.pellano.slingo.audio;
 using com.pellano.slingo.events;
 using com.pellano.slingo.states;
-using com.pellano.slingo.time;
-using com.pellano.slingo.view.matrixview;
-using com.pellano.slingo.view.roundLayouts;
 
 namespace com.pellano.slingo.data.powerups
 {

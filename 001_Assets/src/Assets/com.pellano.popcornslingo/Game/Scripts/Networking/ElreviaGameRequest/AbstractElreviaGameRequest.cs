@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SimpleJSON ;
 using Facebook.MiniJSON;
-public abstract class AbstractElreviaGameRequest : IElreviaGameRequest
+public abstract class AbstractElreviaGameRequest : AbstractSlingoGameRequest, IElreviaGameRequest
 {
 
     #region static
@@ -14,15 +14,12 @@ public abstract class AbstractElreviaGameRequest : IElreviaGameRequest
     #region vars
     protected Action<AbstractElreviaGameRequest, Dictionary<string, object> > completeCallback;
     protected Action< AbstractElreviaGameRequest > failureCallback;
-    protected string path;
     protected string sequenceID;
     protected long clientTime;
     protected Dictionary<string, object> deserializedObject;
-    public object userData;
     #endregion
 
     #region Properties
-    public string response { get; set; } // server's response
 
     public string relativePath
     {
@@ -34,13 +31,10 @@ public abstract class AbstractElreviaGameRequest : IElreviaGameRequest
 
     public RequestMethodType method { get; set; }
 
-    public bool IsDisposable { get; protected set; }
-    public bool IsDisposableAfterRetry { get; protected set; }
     public int ErrorCount { get; set; }
 
     public int ServerErrorCode { get; set; }
 
-    public bool IsDone   { get; protected set; }
     #endregion
     #region methods
     public AbstractElreviaGameRequest()
@@ -92,7 +86,7 @@ public abstract class AbstractElreviaGameRequest : IElreviaGameRequest
         return currentSequenceIndex;
     }
 
-    public virtual UnityEngine.WWWForm GetParameters( string playerToken )
+    public override UnityEngine.WWWForm GetParameters( string playerToken )
     {
         UnityEngine.WWWForm wwwForm = new UnityEngine.WWWForm();
         
@@ -120,7 +114,7 @@ public abstract class AbstractElreviaGameRequest : IElreviaGameRequest
         throw new NotSupportedException();
     }
 
-    public virtual Dictionary <string, object> GetRequestOperation()
+    public override Dictionary <string, object> GetRequestOperation()
     {
         Dictionary<string, object> opCode = new Dictionary<string, object>();
         Dictionary<string, object> formData = GetFormData();

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using com.pellano.elrevia.player;
+using com.pellano.slingo.player;
 
 using CH = com.pellano.challenge;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using com.pellano.slingo.engine.game;
 using com.pellano.slingo.events;
-using com.pellano.slingo.factory;
+using SlingoGameFactory = com.pellano.slingo.engine.game.SlingoGameFactory;
 using com.pellano.slingo.data;
 
 namespace com.pellano.slingo.game {
@@ -341,7 +341,7 @@ namespace com.pellano.slingo.game {
 			 	RewardCollector coinController = coin.GetComponent<RewardCollector>();
 				
 				coinController.isBonusRound = isBonusRound;
-				coinController.value = 50f;
+				coinController.value = sd.symbolValue;
 				coinController.CoinAwardType = CoinAwardType.REELS;
 				coinController.GameStateOrigin = SlingoKingdom.instance.GameStateMachine.CurrentStateId;
 			}

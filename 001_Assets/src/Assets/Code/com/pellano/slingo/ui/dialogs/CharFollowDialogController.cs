@@ -9,7 +9,7 @@ public class CharFollowDialogController : CharReplayBaseDialog
         titleLabel.text = String.Format(Localization.Get("char_follow_dialog_title"));
         subTitleLabel.text = String.Format(Localization.Get("char_follow_dialog_subtitle"));
         actionButtonLabel.text = String.Format(Localization.Get("char_follow_dialog_button_label"));
-        AddEventListeners();
+        Configure();
         DetermineReplayButtonVisibility();
     }
 }

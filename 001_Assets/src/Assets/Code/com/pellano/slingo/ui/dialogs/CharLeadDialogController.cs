@@ -10,7 +10,7 @@ public class CharLeadDialogController : CharReplayBaseDialog
         titleLabel.text = String.Format(Localization.Get("char_lead_dialog_title"));
         subTitleLabel.text = String.Format(Localization.Get("char_lead_dialog_subtitle"));
         actionButtonLabel.text = String.Format(Localization.Get("char_lead_dialog_button_label"));
-        AddEventListeners();
+        Configure();
         DetermineReplayButtonVisibility();
     }
 }

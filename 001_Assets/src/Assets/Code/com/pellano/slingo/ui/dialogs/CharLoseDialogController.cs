@@ -17,7 +17,7 @@ public class CharLoseDialogController : CharBaseDialog
         subTitleLabel.text = String.Format(Localization.Get("char_lose_dialog_subtitle"));
         subTitle2Label.text = String.Format(Localization.Get("char_lose_dialog_subtitle2"));
         actionButtonLabel.text = String.Format(Localization.Get("char_lose_dialog_button_label"));
-        AddEventListeners();
+        Configure();
     }
     
     public void EnableDialogButtons(bool enable)

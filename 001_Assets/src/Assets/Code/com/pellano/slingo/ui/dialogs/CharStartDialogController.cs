@@ -38,7 +38,7 @@ public class CharStartDialogController : CharBaseDialog
             UpdateCountdownTimer(dataMan.ChallengeManager.GetRunningChallengeRemainingTimeSecs());
         }
 
-        AddEventListeners();
+        Configure();
     }
     
     protected override void AddEventListeners()

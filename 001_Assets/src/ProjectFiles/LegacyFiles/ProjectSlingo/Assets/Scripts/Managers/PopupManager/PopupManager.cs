@@ -153,7 +153,7 @@ public class PopupManager : MonoBehaviour{
 								{
 									GameObject activePopup = popups[popups.Count-1];
 									
-									if (currentProfiles.ContainsKey(activePopup))
+									if (currentProfiles.ContainsKey(activePopup) && currentProfiles[activePopup].Helper != null)
 									{
 										DialogProfile activeProfile = currentProfiles[activePopup];
 										
@@ -537,7 +537,7 @@ public class PopupManager : MonoBehaviour{
 	 */
 	void CheckGamePause(bool addedPopup){
 		//Return if the level was loaded from level menu.
-		if(Application.loadedLevelName.Equals("MapMode")){
+		if(Application.loadedLevelName.StartsWith("MapMode")){
 			return;
 		}
 		//Pause game if a single dialog was opened in gameplay.
@@ -558,6 +558,7 @@ public class PopupManager : MonoBehaviour{
 		if (activityDialog != null)
 		{
 			RequestPop(activityDialog);
+			activityDialog = null;
 		}
 	}
 

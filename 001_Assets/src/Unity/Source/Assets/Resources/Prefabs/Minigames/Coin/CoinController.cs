@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-using com.pellano.logging;
-using com.pellano.slingo.engine.animation;
-using com.pellano.util;
 //Wrote for playing Coin Spin
 
 public class CoinController : MonoBehaviour {

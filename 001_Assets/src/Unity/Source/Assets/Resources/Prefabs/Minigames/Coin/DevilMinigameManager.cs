@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using com.pellano.logging;
 using com.pellano.slingo.data;
 using com.pellano.slingo.events;
 using com.pellano.slingo.analytics;
@@ -161,7 +160,7 @@ public class DevilMinigameManager : StandardMiniGame
         }
         else {
             gameAnimator.Play("SpinResultDevil");
-            animStateToCheck = "SpinResultDevilExpitited";
+            animStateToCheck = "SpinResultDevilExpidited";
             AudioManager.instance.Play("GSKCoinSpinLose");
         }
 
@@ -214,8 +213,6 @@ public class DevilMinigameManager : StandardMiniGame
         ShowEndResultAnim((int)earningsPercentage, pointAddition, result);
 
         ApplyResults(pointAddition);
-
-        EventDispatcher.TriggerEvent(new MinigameCompleteEvent(miniGameType, pointsBet, this.result));
 
         gameHasEnded = true;
     }

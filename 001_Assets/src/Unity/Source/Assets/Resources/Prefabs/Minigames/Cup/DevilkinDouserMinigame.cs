@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using com.pellano.slingo.data.powerups;
-using com.pellano.slingo.engine.animation;
 using com.pellano.slingo.engine.game;
 using com.pellano.slingo.events;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using com.pellano.slingo.events;
-using com.pellano.slingo.shareable;
 
 public class CharTallyDialogController : BasePopup
 {

@@ -14,7 +14,7 @@ public class CharWinDialogController : CharBaseDialog
         subTitle2Label.text = string.Format(Localization.Get("char_win_dialog_subtitle2"));
 		actionButtonLabel.text = string.Format(Localization.Get("char_win_dialog_button_label"));
 
-        AddEventListeners();
+        Configure();
         AudioManager.instance.Play("GSKWin3Stars");
     }
 

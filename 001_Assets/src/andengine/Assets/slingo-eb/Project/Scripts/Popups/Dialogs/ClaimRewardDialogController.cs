@@ -4,9 +4,7 @@ using UnityEngine;
 using com.pellano.slingo;
 using com.pellano.slingo.events;
 using com.pellano.slingo.player;
-using com.pellano.slingo.coinStore;
 using com.pellano.slingo.analytics;
-using com.pellano.slingo.ads;
 
 public class ClaimRewardDialogController : BasePopup {
     public static string prefabPath = "Prefabs/Popups/ClaimRewardDialog";
@@ -110,7 +108,7 @@ public class ClaimRewardDialogController : BasePopup {
 
         ClaimData = claimData;
 
-        switch (claimType)
+        switch (Enum.TryParse(claimType, out CurrencyType currencyType) ? currencyType : CurrencyType.NONE)
         {
             case CurrencyType.COINS:
                 title.text = Localization.Get("coin_reward_dialog_title");
@@ -150,7 +148,7 @@ public class ClaimRewardDialogController : BasePopup {
             int tempAmount = 0;
             int.TryParse(kvp.Value.ToString(), out tempAmount);
 
-            switch(kvp.Key)
+            switch(Enum.TryParse(kvp.Key, out CurrencyType currencyType) ? currencyType : CurrencyType.NONE)
             {
                 case CurrencyType.COINS:
                     if(tempAmount > TempPlayer.Coins)
@@ -279,7 +277,7 @@ public class ClaimRewardDialogController : BasePopup {
             {
                 string type = Convert.ToString(ClaimData["placementType"]);
 
-                if (type == ClaimAdPlacementType.COIN_STORE)
+                if (type == ClaimAdPlacementType.COIN_STORE.ToString())
                 {
                     NetworkWrapper.Instance.ClaimAdReward(ClaimAdPlacementType.COIN_STORE, source);
                 }

@@ -39,7 +39,7 @@ public class CustomMessagePopup : BasePopup
         EventDelegate.Add(ActionButton.onClick, Action);
     }
 
-    void onDestroy()
+    void OnDestroy()
     {
         EventDelegate.Remove(ActionButton.onClick, OnClose);
 

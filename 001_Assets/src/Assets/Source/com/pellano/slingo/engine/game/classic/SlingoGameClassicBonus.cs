@@ -1,8 +1,8 @@
 using com.pellano.slingo.log;
 using com.pellano.slingo.data;
 using com.pellano.slingo.engine.game;
-using SecureUnityPlayerPrefs;
-using SlingoRngNamespace;
+using SecureUnityPlayerPrefs = UnityEngine.PlayerPrefs;
+using SlingoRngNamespace = RandomProvider;
 
 namespace com.pellano.slingo.engine.game.classic
 {
@@ -66,7 +66,7 @@ namespace com.pellano.slingo.engine.game.classic
 		public override DaubResult daubCell(Cell c, SymbolData symbolUsed, Powerup powerupUsed)
 		{
 			DaubResult res = new DaubResult();
-			int points = -1;
+			int points = 0;
 
 			// daub the cell
 			bool lineCompleted = matrix.daubCell(c);

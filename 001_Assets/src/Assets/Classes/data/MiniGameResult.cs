@@ -1,0 +1,6 @@
+public enum MiniGameResult
+{
+    WIN,
+    LOSE,
+    SKIP
+}

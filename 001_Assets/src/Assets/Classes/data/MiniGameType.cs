@@ -1,0 +1,6 @@
+public enum MiniGameType
+{
+    NONE,
+    COINS,
+    CUP
+}

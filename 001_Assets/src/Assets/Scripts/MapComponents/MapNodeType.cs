@@ -1,0 +1,5 @@
+public enum MapNodeType
+{
+	LEVEL,
+	GATE
+}

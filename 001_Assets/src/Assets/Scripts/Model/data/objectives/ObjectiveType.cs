@@ -1,0 +1,9 @@
+namespace com.pellano.slingo.data.objectives
+{
+    public enum ObjectiveType
+    {
+        POINTS,
+        PATTERN,
+        SLINGOS
+    }
+}

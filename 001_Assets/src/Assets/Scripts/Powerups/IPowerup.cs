@@ -1,0 +1,10 @@
+public interface IPowerup
+{
+	PowerupType Type { get; }
+
+	void Begin();
+
+	void End();
+
+	void Cancel();
+}

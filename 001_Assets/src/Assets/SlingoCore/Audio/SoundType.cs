@@ -1,0 +1,10 @@
+namespace com.pellano.slingo.audio
+{
+	public enum SoundType
+	{
+		INVALID,
+		SOUND,
+		MUSIC,
+		VOICE
+	}
+}

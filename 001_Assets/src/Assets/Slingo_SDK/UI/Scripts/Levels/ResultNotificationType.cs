@@ -1,0 +1,6 @@
+public enum ResultNotificationType
+{
+    NEW_LEVEL,
+    NEW_HIGHSCORE,
+    CHALLENGE_COMPLETED
+}

@@ -1,0 +1,4 @@
+public enum PromotionType
+{
+  HEARTS_HAPPY_HOUR
+}

@@ -1,0 +1,5 @@
+public enum PowerupUnlockType
+{
+    NoUnlock,
+    LevelUnlock
+}

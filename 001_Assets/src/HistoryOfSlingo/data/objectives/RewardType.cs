@@ -1,0 +1,5 @@
+public enum RewardType
+{
+    REW_COINS,
+    REW_SPINNERS
+}

@@ -1,0 +1,3 @@
+// Data handed to BasePopup.Configure(IPopupData) by PopupManager.RequestPushDialog(type, data).
+public interface IPopupData {
+}

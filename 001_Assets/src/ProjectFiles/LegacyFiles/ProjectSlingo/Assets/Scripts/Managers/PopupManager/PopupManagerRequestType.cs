@@ -1,0 +1,5 @@
+public enum PopupManagerRequestType {
+	PUSH,
+	POP,
+	POP_ALL
+}

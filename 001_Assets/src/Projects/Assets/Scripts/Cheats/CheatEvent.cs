@@ -1,0 +1,13 @@
+namespace com.pellano.slingo.events
+{
+    public class CheatEvent : BaseEvent
+    {
+        public CheatEvent(CheatParams cheatParams)
+        {
+            type = SlingoEventType.CHEAT;
+            CheatParams = cheatParams;
+        }
+
+        public CheatParams CheatParams { get; private set; }
+    }
+}

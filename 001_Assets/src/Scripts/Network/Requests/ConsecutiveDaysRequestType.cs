@@ -1,0 +1,6 @@
+/// <summary>How a dev-cheats request changes the player's consecutive days count.</summary>
+public enum ConsecutiveDaysRequestType
+{
+    INCREMENT,
+    RESET,
+}

@@ -1,0 +1,6 @@
+public enum QuitConfirmType
+{
+    GAME,
+    LEVEL,
+    LEVEL_NO_HEARTS_LOSS
+}
