@@ -89,7 +89,9 @@ namespace UnityEngine
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
 			}
-			return found.ToArray();
+			Array typed = Array.CreateInstance(type, found.Count);
+			Array.Copy(found.ToArray(), typed, found.Count);
+			return (Object[])typed;
 		}
 	}
 

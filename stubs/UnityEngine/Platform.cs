@@ -1,19 +1,22 @@
-// Stand-in for the Unity engine: the Android bridge (no device here: a Java call answers as on a device without
-// the feature, with default values, and a Java object it hands back is a blank one), Caching and AssetBundle.
+// Stand-in for the Unity engine: the Android bridge (no device and no Java VM here: creating a Java object throws,
+// as in Unity off a device), Caching and AssetBundle.
 using System;
 
 namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		static T answer<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default(T); }
+		// No device and no Java VM here: creating a Java object fails, as it does in Unity off a device.
+		public AndroidJavaObject(string className, params object[] args) { throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className); }
+		static T answer<T>() { return default(T); }
 		public T Call<T>(string methodName, params object[] args) { return answer<T>(); }
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return answer<T>(); }
 		public T GetStatic<T>(string fieldName) { return answer<T>(); }
 		public void Dispose() { }
 	}
+
+	public class AndroidJavaException : Exception { public AndroidJavaException(string message) : base(message) { } }
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{

@@ -18,28 +18,23 @@ using com.pellano.slingo.events;
 using com.pellano.slingo.player;
 using com.pellano.slingo.utils;
 
-namespace com.pellano.network
-{
+namespace com.pellano.network {
 	/// <summary>
 	/// The game's door to its server (and, through FacebookManager, to Facebook). Starts the session, sends the requests
 	/// one at a time in the order they were made, batches the requests that describe an operation into one "resume" call
 	/// (when the experimental queue is on, or while offline: they are kept until the connection is back), hands each answer
 	/// to its request, and keeps the player, the server config, the levels and the store up to date.
 	/// </summary>
-	public class NetworkWrapper : MonoBehaviour
-	{
+	public class NetworkWrapper : MonoBehaviour {
 		private const string RESUME_PATH = "slingo/game/service/resume.json";
 		private const float RETRY_DELAY_SECS = 2f;
 		private const float OFFLINE_CHECK_INTERVAL_SECS = 10f;
 
 		private static NetworkWrapper instance;
 
-		public static NetworkWrapper Instance
-		{
-			get
-			{
-				if (instance == null)
-				{
+		public static NetworkWrapper Instance {
+			get {
+				if (instance == null) {
 					GameObject go = new GameObject("NetworkWrapper");
 					DontDestroyOnLoad(go);
 					instance = go.AddComponent<NetworkWrapper>();
@@ -71,26 +66,21 @@ namespace com.pellano.network
 		public InternetConnectionChecker ConnectionChecker { get; private set; }
 
 		/// <summary>On for the share of players in the server's rollout (experimental.serverqueue.rollout), or by tweak.</summary>
-		public bool EnableExperimentalServerRequestQueue
-		{
-			get
-			{
+		public bool EnableExperimentalServerRequestQueue {
+			get {
 				int rollout = DataManager.Instance.serverConfig.GetValue<int>(ServerConfig.EXPERIMENTAL_SERVER_QUEUE_ROLLOUT, 0);
-				if (rolloutGroup < 0 && rollout > 0)
-				{
+				if (rolloutGroup < 0 && rollout > 0) {
 					rolloutGroup = SystemUtils.GetRolloutGroup();
 				}
 				return Tweaks.GetBool("enableExperimentalServerQueue", rollout > 0 && rolloutGroup < rollout);
 			}
 		}
 
-		private string FacebookAppId
-		{
+		private string FacebookAppId {
 			get { return Tweaks.Get("fbAppId", string.Empty); }
 		}
 
-		private void Awake()
-		{
+		private void Awake() {
 			IsFirstTimeInMap = true;
 			IsOnline = Application.internetReachability != NetworkReachability.NotReachable;
 			InitializeConnectionChecking(null, null);
@@ -98,59 +88,47 @@ namespace com.pellano.network
 			EventDispatcher.AddListener(SlingoEventType.ADD_TUTORIAL_INVENTORY_EXTERNAL, OnAddTutorialInventoryExternal);
 		}
 
-		private void OnDestroy()
-		{
+		private void OnDestroy() {
 			EventDispatcher.RemoveListener(SlingoEventType.CONSUME_INVENTORY_EXTERNAL, OnConsumeInventoryExternal);
 			EventDispatcher.RemoveListener(SlingoEventType.ADD_TUTORIAL_INVENTORY_EXTERNAL, OnAddTutorialInventoryExternal);
 		}
 
-		private void Update()
-		{
-			if (!IsOnline && Time.time >= nextConnectionCheck)
-			{
+		private void Update() {
+			if (!IsOnline && Time.time >= nextConnectionCheck) {
 				nextConnectionCheck = Time.time + OFFLINE_CHECK_INTERVAL_SECS;
 				ConnectionChecker.CheckInternetConnection();
 			}
-			if (sending || !initialized || Tweaks.GetBool("blockRequestQueue", false))
-			{
+			if (sending || !initialized || Tweaks.GetBool("blockRequestQueue", false)) {
 				return;
 			}
-			if (operations.Count > 0 && IsOnline)
-			{
+			if (operations.Count > 0 && IsOnline) {
 				StartCoroutine(Resume());
-			}
-			else if (requests.Count > 0)
-			{
+			} else if (requests.Count > 0) {
 				StartCoroutine(Post(requests[0]));
 			}
 		}
 
 		#region Start-up
 		/// <summary>Starts the session (InitiateRequest) and keeps its token; onFail runs if the server cannot be reached.</summary>
-		public IEnumerator Initialize(string server, string uid, SlingoConfig config, string swrveId, Action onSuccess, Action onFail)
-		{
+		public IEnumerator Initialize(string server, string uid, SlingoConfig config, string swrveId, Action onSuccess, Action onFail) {
 			serverUrl = Tweaks.Get("gameServer", server);
-			if (!serverUrl.EndsWith("/"))
-			{
+			if (!serverUrl.EndsWith("/")) {
 				serverUrl += "/";
 			}
 			this.uid = uid;
 			this.swrveId = swrveId;
 			yield return StartCoroutine(Post(CreateInitiateRequest()));
 			Action done = initialized ? onSuccess : onFail;
-			if (done != null)
-			{
+			if (done != null) {
 				done();
 			}
 		}
 
-		public bool IsInitialized()
-		{
+		public bool IsInitialized() {
 			return initialized;
 		}
 
-		private InitiateRequest CreateInitiateRequest()
-		{
+		private InitiateRequest CreateInitiateRequest() {
 			InitiateRequest request = new InitiateRequest(OnInitiated, null);
 			request.Platform = SystemUtils.GetPlatformString();
 			request.ClientVersion = Application.version;
@@ -161,10 +139,8 @@ namespace com.pellano.network
 			return request;
 		}
 
-		private void OnInitiated(AbstractSlingoGameRequest request, Dictionary<string, object> json)
-		{
-			if (!(bool)json["success"])
-			{
+		private void OnInitiated(AbstractSlingoGameRequest request, Dictionary<string, object> json) {
+			if (!(bool)json["success"]) {
 				return;
 			}
 			playerToken = (string)json["game_session"];
@@ -174,10 +150,8 @@ namespace com.pellano.network
 			ApplyPlayerData(json);
 		}
 
-		public string InitializeSwrve(SlingoConfig config)
-		{
-			if (SwrveComponent.Instance == null)
-			{
+		public string InitializeSwrve(SlingoConfig config) {
+			if (SwrveComponent.Instance == null) {
 				GameObject go = new GameObject("SwrveComponent");
 				DontDestroyOnLoad(go);
 				SwrveComponent swrve = go.AddComponent<SwrveComponent>();
@@ -190,43 +164,34 @@ namespace com.pellano.network
 			return SwrveComponent.Instance.SDK.UserId;
 		}
 
-		public void InitializePellaNoAnalytics(SlingoConfig config)
-		{
+		public void InitializePellaNoAnalytics(SlingoConfig config) {
 			IsPellaNoAnalyticsPluginReady = true;
 		}
 
 		/// <summary>The heartbeat: fetching url must answer text. Without a url the device's reachability decides.</summary>
-		public void InitializeConnectionChecking(string url, string text)
-		{
+		public void InitializeConnectionChecking(string url, string text) {
 			ConnectionChecker = new InternetConnectionChecker(url, text);
 			ConnectionChecker.ConnectionCheckedEvent += SetOnline;
-			if (!string.IsNullOrEmpty(url))
-			{
+			if (!string.IsNullOrEmpty(url)) {
 				ConnectionChecker.CheckInternetConnection();
 			}
 		}
 
-		public IEnumerator InitializeFacebookOnceOnline()
-		{
-			while (!IsOnline)
-			{
+		public IEnumerator InitializeFacebookOnceOnline() {
+			while (!IsOnline) {
 				yield return null;
 			}
 			FacebookManager.FBAsyncResult result = facebookManager.Initialize(FacebookAppId);
-			while (!result.IsCompleted)
-			{
+			while (!result.IsCompleted) {
 				yield return null;
 			}
-			if (FB.IsLoggedIn)
-			{
+			if (FB.IsLoggedIn) {
 				facebookManager.FetchFacebookPlayerData(OnFacebookPlayerInfo);
 			}
 		}
 
-		private void SetOnline(bool online)
-		{
-			if (IsOnline != online)
-			{
+		private void SetOnline(bool online) {
+			if (IsOnline != online) {
 				IsOnline = online;
 				EventDispatcher.TriggerEvent(new InternetConnectionChangeEvent(online));
 			}
@@ -234,27 +199,22 @@ namespace com.pellano.network
 		#endregion
 
 		#region Transport
-		private void Send(AbstractSlingoGameRequest request)
-		{
+		private void Send(AbstractSlingoGameRequest request) {
 			bool operation = request.GetRequestOperation() != null && !Tweaks.GetBool("blockResumeRequests", false);
 			(operation && (EnableExperimentalServerRequestQueue || !IsOnline) ? operations : requests).Add(request);
 		}
 
-		private static bool Reached(WWW www)
-		{
+		private static bool Reached(WWW www) {
 			return www.responseHeaders.ContainsKey("STATUS");
 		}
 
 		/// <summary>Posts one request; a request that is not disposable is tried again, an operation is kept while offline.</summary>
-		private IEnumerator Post(AbstractSlingoGameRequest request)
-		{
+		private IEnumerator Post(AbstractSlingoGameRequest request) {
 			sending = true;
 			int tries = request.IsDisposable ? 1 : request.IsDisposableAfterRetry ? 2 : 3;
 			WWW www = null;
-			for (int i = 0; i < tries && (www == null || !Reached(www)); i++)
-			{
-				if (www != null)
-				{
+			for (int i = 0; i < tries && (www == null || !Reached(www)); i++) {
+				if (www != null) {
 					yield return new WaitForSeconds(RETRY_DELAY_SECS);
 				}
 				www = new WWW(serverUrl + request.relativePath, request.GetParameters(playerToken));
@@ -262,20 +222,16 @@ namespace com.pellano.network
 			}
 			SetOnline(Reached(www));
 			requests.Remove(request);
-			if (!Reached(www) && !request.IsDisposable && request.GetRequestOperation() != null && !Tweaks.GetBool("blockResumeRequests", false))
-			{
+			if (!Reached(www) && !request.IsDisposable && request.GetRequestOperation() != null && !Tweaks.GetBool("blockResumeRequests", false)) {
 				operations.Add(request);
-			}
-			else
-			{
+			} else {
 				Receive(request, www.text, www.error);
 			}
 			sending = false;
 		}
 
 		/// <summary>Sends the kept operations in one call; the answer holds one result per operation, in order.</summary>
-		private IEnumerator Resume()
-		{
+		private IEnumerator Resume() {
 			sending = true;
 			List<AbstractSlingoGameRequest> batch = new List<AbstractSlingoGameRequest>(operations);
 			Dictionary<string, object> data = new Dictionary<string, object>();
@@ -286,21 +242,18 @@ namespace com.pellano.network
 			WWW www = new WWW(serverUrl + RESUME_PATH, form);
 			yield return www;
 			SetOnline(Reached(www));
-			if (Reached(www))
-			{
+			if (Reached(www)) {
 				operations.RemoveRange(0, batch.Count);
 				Dictionary<string, object> json = Json.Deserialize(www.text) as Dictionary<string, object>;
 				List<object> results = json != null && json.ContainsKey("results") ? (List<object>)json["results"] : new List<object>();
-				for (int i = 0; i < batch.Count; i++)
-				{
+				for (int i = 0; i < batch.Count; i++) {
 					Receive(batch[i], i < results.Count ? Json.Serialize(results[i]) : string.Empty, www.error);
 				}
 			}
 			sending = false;
 		}
 
-		private void Receive(ISlingoGameRequest request, string text, string error)
-		{
+		private void Receive(ISlingoGameRequest request, string text, string error) {
 			request.response = text;
 			Dictionary<string, object> json = Json.Deserialize(text) as Dictionary<string, object>;
 			requestHandler.ReceiveRequest(request, json, error == null ? null : new NetworkError(error));
@@ -309,17 +262,14 @@ namespace com.pellano.network
 
 		#region Player, config, store
 		/// <summary>Takes the "player" of a server answer into the current player.</summary>
-		private void ApplyPlayerData(Dictionary<string, object> json)
-		{
+		private void ApplyPlayerData(Dictionary<string, object> json) {
 			Player player = DataManager.Instance.GetCurrentPlayer();
-			if (player == null || !(bool)json["success"] || !json.ContainsKey("player"))
-			{
+			if (player == null || !(bool)json["success"] || !json.ContainsKey("player")) {
 				return;
 			}
 			Dictionary<string, object> data = (Dictionary<string, object>)json["player"];
 			player.ParseServerData(data);
-			if (data.ContainsKey("mapState"))
-			{
+			if (data.ContainsKey("mapState")) {
 				player.MapStateData = new ServerMapStateData((Dictionary<string, object>)data["mapState"]);
 			}
 			SyncTime(player.GetAccountData(AccountData.SERVER_TIME_MS));
@@ -327,19 +277,15 @@ namespace com.pellano.network
 			EventDispatcher.TriggerEvent(new PlayerDataChangedEvent());
 		}
 
-		private static void SyncTime(object serverTimeMS)
-		{
-			if (serverTimeMS != null)
-			{
+		private static void SyncTime(object serverTimeMS) {
+			if (serverTimeMS != null) {
 				TimeUtils.ServerOffsetSecs += Convert.ToInt64(serverTimeMS) / 1000 - TimeUtils.PredictedRealTimeSecs();
 			}
 		}
 
-		public FetchPlayerDataRequest FetchPlayerData()
-		{
+		public FetchPlayerDataRequest FetchPlayerData() {
 			FetchPlayerDataRequest request = new FetchPlayerDataRequest((r, json) => {
-				if (TimeUtils.PredictedRealTimeSecs() >= blockPlayerDataUntilSecs)
-				{
+				if (TimeUtils.PredictedRealTimeSecs() >= blockPlayerDataUntilSecs) {
 					ApplyPlayerData(json);
 				}
 			}, null);
@@ -348,39 +294,32 @@ namespace com.pellano.network
 		}
 
 		/// <summary>Answers of player-data are not taken before this time (secs), so they do not undo a change made here.</summary>
-		public void BlockPlayerDataUntilTime(long timeSecs)
-		{
+		public void BlockPlayerDataUntilTime(long timeSecs) {
 			blockPlayerDataUntilSecs = timeSecs;
 		}
 
-		public void FetchGameConfig()
-		{
+		public void FetchGameConfig() {
 			Send(new GameConfigRequest(new List<string>(), (r, json) => {
 				ServerConfig serverConfig = DataManager.Instance.serverConfig;
-				if (serverConfig.ParseFromServer(json))
-				{
+				if (serverConfig.ParseFromServer(json)) {
 					serverConfig.SaveToDisk();
 					EventDispatcher.TriggerEvent(new GameConfigUpdateEvent(serverConfig));
 				}
 			}, null));
 		}
 
-		public void FetchStoreList()
-		{
+		public void FetchStoreList() {
 			Send(new StoreListRequest((r, json) => {
-				if ((bool)json["success"])
-				{
+				if ((bool)json["success"]) {
 					PurchaseManager.instance.OnStoreList(json);
 				}
 			}, null));
 		}
 
-		public void FetchLevelConfigByMapId(int mapId)
-		{
+		public void FetchLevelConfigByMapId(int mapId) {
 			LevelConfigRequest request = new LevelConfigRequest((r, json) => {
 				SlingoConfig config = DataManager.Instance.GetSlingoConfig();
-				foreach (object level in (List<object>)json["levels"])
-				{
+				foreach (object level in (List<object>)json["levels"]) {
 					LevelData levelData = new ConfigParser().ParseLevel((Dictionary<string, object>)level, config);
 					config.Levels[levelData.levelId] = levelData;
 				}
@@ -390,27 +329,22 @@ namespace com.pellano.network
 			Send(request);
 		}
 
-		public void ChangeStats(List<PlayerStatChange> stats)
-		{
+		public void ChangeStats(List<PlayerStatChange> stats) {
 			Send(new ChangeStatsRequest(stats.Select(stat => (object)stat.ToDictionary()).ToList(), null, null));
 		}
 
 		/// <summary>Sets the player's currency to the totals given (an answer the server already counted).</summary>
-		public void UpdatePlayerCurrency(Dictionary<string, object> currency, string source)
-		{
+		public void UpdatePlayerCurrency(Dictionary<string, object> currency, string source) {
 			DataManager.Instance.GetCurrentPlayer().ParseCurrencyData(new Dictionary<string, object> { { "currency", currency } });
 			DataManager.Instance.SavePlayerData(false);
 			EventDispatcher.TriggerEvent(new PlayerDataChangedEvent());
 		}
 
 		/// <summary>Takes the currency from the player now and tells the server.</summary>
-		public void ReduceCurrency(Dictionary<string, int> currencies, string source)
-		{
+		public void ReduceCurrency(Dictionary<string, int> currencies, string source) {
 			Player player = DataManager.Instance.GetCurrentPlayer();
-			foreach (KeyValuePair<string, int> pair in currencies)
-			{
-				switch (EnumUtils.FindByName<CurrencyType>(pair.Key))
-				{
+			foreach (KeyValuePair<string, int> pair in currencies) {
+				switch (EnumUtils.FindByName<CurrencyType>(pair.Key)) {
 					case CurrencyType.COINS: player.AddCoins(-pair.Value); break;
 					case CurrencyType.PREMIUM_GOLD: player.AddPremiumGold(-pair.Value); break;
 					case CurrencyType.HEARTS: player.AddHearts(-pair.Value); break;
@@ -420,42 +354,35 @@ namespace com.pellano.network
 			Send(new CurrencyDebitRequest(currencies, null, null));
 		}
 
-		public void BuyItems(PurchaseItem item)
-		{
+		public void BuyItems(PurchaseItem item) {
 			Send(new NonPremiumPurchaseRequest(item, (r, json) => OnPurchase(json, PurchaseManager.NON_PREMIUM_STORES),
 				r => EventDispatcher.TriggerEvent(new PurchaseCompleteEvent(false, PurchaseManager.NON_PREMIUM_STORES))));
 		}
 
-		public void TrackPurchase(int amount, float cost, string transactionId, string purchaseToken, PurchaseItem item, bool restored)
-		{
+		public void TrackPurchase(int amount, float cost, string transactionId, string purchaseToken, PurchaseItem item, bool restored) {
 			Send(new TrackPurchaseRequest(item, amount, cost, transactionId, purchaseToken, restored, (r, json) => OnPurchase(json, PurchaseManager.PREMIUM_STORES),
 				r => EventDispatcher.TriggerEvent(new PurchaseCompleteEvent(false, PurchaseManager.PREMIUM_STORES))));
 		}
 
-		private void OnPurchase(Dictionary<string, object> json, string storeType)
-		{
+		private void OnPurchase(Dictionary<string, object> json, string storeType) {
 			bool success = (bool)json["success"] && !Tweaks.GetBool("forceTrackPurchaseFail", false);
-			if (success)
-			{
+			if (success) {
 				ApplyPlayerData(json);
 			}
 			EventDispatcher.TriggerEvent(new HideActivityIndicatorEvent());
 			EventDispatcher.TriggerEvent(new PurchaseCompleteEvent(success, storeType));
 		}
 
-		public void LogRemote(string level, string category, string message, Dictionary<string, object> data = null)
-		{
+		public void LogRemote(string level, string category, string message, Dictionary<string, object> data = null) {
 			UnityEngine.Debug.Log(string.Format("[{0}] {1}: {2} {3}", level, category, message, data == null ? string.Empty : Json.Serialize(data)));
 		}
 		#endregion
 
 		#region Levels and gates
 		public void LevelStart(LevelToken levelToken, string levelId, string mapId, int coins, int hearts, int gold,
-			List<PurchaseItem> itemsToPurchase, List<int> inventoryUsed, bool heartCostWaived)
-		{
+			List<PurchaseItem> itemsToPurchase, List<int> inventoryUsed, bool heartCostWaived) {
 			LevelStartGameRequest request = new LevelStartGameRequest((r, json) => {
-				if ((bool)json["success"])
-				{
+				if ((bool)json["success"]) {
 					levelToken.Token = (string)json["levelToken"];
 					ApplyPlayerData(json);
 				}
@@ -472,8 +399,7 @@ namespace com.pellano.network
 
 		/// <summary>Reports the end of a level (score, stars, currency and inventory used); fires LevelResultEvent once answered.</summary>
 		public void LevelEnd(LevelToken levelToken, LevelResult result, string mapId, Dictionary<string, int> currencyEarned,
-			Dictionary<string, int> currencyUsed, Dictionary<string, object> inventoryUsed, DateTime startTime)
-		{
+			Dictionary<string, int> currencyUsed, Dictionary<string, object> inventoryUsed, DateTime startTime) {
 			LevelEndGameRequest request = new LevelEndGameRequest((r, json) => {
 				ApplyPlayerData(json);
 				EventDispatcher.TriggerEvent(new LevelResultEvent(result));
@@ -493,16 +419,14 @@ namespace com.pellano.network
 			Send(request);
 		}
 
-		public void AwardCoins(LevelToken levelToken, string levelId, string mapId, CoinAwardType awardType, int amount, string gameStateOrigin)
-		{
+		public void AwardCoins(LevelToken levelToken, string levelId, string mapId, CoinAwardType awardType, int amount, string gameStateOrigin) {
 			CoinAwardRequest request = new CoinAwardRequest(awardType, amount, levelToken.Token, null, null);
 			request.levelId = levelId;
 			request.mapId = mapId;
 			Send(request);
 		}
 
-		public void LevelLeaderboard(string levelId, string mapId, Action<List<object>> callback)
-		{
+		public void LevelLeaderboard(string levelId, string mapId, Action<List<object>> callback) {
 			LevelLeaderboardRequest request = new LevelLeaderboardRequest((r, json) => callback(json["leaderboard"] as List<object>), null);
 			request.mapId = mapId;
 			request.levelIds = new List<string> { levelId };
@@ -511,11 +435,9 @@ namespace com.pellano.network
 		}
 
 		/// <summary>Unlocks a gate the way the dialog chose (spinners or ringos are paid); fires GateUnlockedEvent.</summary>
-		public void UnlockGateRequest(GateDialogData data)
-		{
+		public void UnlockGateRequest(GateDialogData data) {
 			GateUnlockRequest request = new GateUnlockRequest((r, json) => {
-				if ((bool)json["success"])
-				{
+				if ((bool)json["success"]) {
 					ApplyPlayerData(json);
 					DataManager.Instance.GetCurrentPlayer().AddGateResult(new GateResult((Dictionary<string, object>)json["gate"]));
 					EventDispatcher.TriggerEvent(new GateUnlockedEvent(data.gateId));
@@ -524,49 +446,39 @@ namespace com.pellano.network
 			request.gateId = data.gateId;
 			request.mapId = DataManager.Instance.GetMapIdForLevel(data.gateId).ToString();
 			request.unlockType = data.unlockType;
-			if (data.unlockType == GateType.PREMIUM_CURRENCY)
-			{
+			if (data.unlockType == GateType.PREMIUM_CURRENCY) {
 				request.currencyCost[CurrencyType.PREMIUM_GOLD.ToString()] = data.premiumRequirement;
-			}
-			else if (data.unlockType == GateType.RINGOS)
-			{
+			} else if (data.unlockType == GateType.RINGOS) {
 				request.currencyCost[CurrencyType.RINGOS.ToString()] = data.progressRequirement;
 			}
 			Send(request);
 		}
 
-		private void OnConsumeInventoryExternal(IEvent evt)
-		{
+		private void OnConsumeInventoryExternal(IEvent evt) {
 			Send(new ConsumeInventoryRequest(((ConsumeInventoryExternalEvent)evt).PowerupsConsumed, null, null));
 		}
 
-		private void OnAddTutorialInventoryExternal(IEvent evt)
-		{
+		private void OnAddTutorialInventoryExternal(IEvent evt) {
 			Send(new AddTutorialInventoryRequest(((AddTutorialInventoryExternalEvent)evt).PowerupsConsumed, null, null));
 		}
 		#endregion
 
 		#region Shares, ads, cheats
 		/// <summary>Keeps a share (deep link, push, Swrve button) to claim on the map, or claims it now.</summary>
-		public void ClaimShareId(string shareId, string senderId, string source, bool claimNow)
-		{
+		public void ClaimShareId(string shareId, string senderId, string source, bool claimNow) {
 			pendingShare = new string[] { shareId, senderId, source };
-			if (claimNow)
-			{
+			if (claimNow) {
 				SendClaimShareRequest();
 			}
 		}
 
-		public void SendClaimShareRequest()
-		{
-			if (pendingShare == null)
-			{
+		public void SendClaimShareRequest() {
+			if (pendingShare == null) {
 				return;
 			}
 			string source = pendingShare[2];
 			Send(new ClaimShareRequest(pendingShare[0], pendingShare[1], source, (r, json) => {
-				if (!(bool)json["success"] || !json.ContainsKey("reward"))
-				{
+				if (!(bool)json["success"] || !json.ContainsKey("reward")) {
 					return;
 				}
 				Dictionary<string, object> currency = (Dictionary<string, object>)((Dictionary<string, object>)json["player"])["currency"];
@@ -577,38 +489,31 @@ namespace com.pellano.network
 			pendingShare = null;
 		}
 
-		public void RecordAdView()
-		{
+		public void RecordAdView() {
 			Send(new AdViewRequest(null, null));
 		}
 
-		public void ClaimAdReward(ClaimAdPlacementType placementType, string source)
-		{
+		public void ClaimAdReward(ClaimAdPlacementType placementType, string source) {
 			Send(new ClaimAdRewardRequest(placementType, (r, json) => ApplyPlayerData(json), null, source));
 		}
 
-		public void SetPlayerCurrency(CurrencyType type, int value)
-		{
+		public void SetPlayerCurrency(CurrencyType type, int value) {
 			Send(new DevCheatsRequest(type, value, (r, json) => ApplyPlayerData(json), null));
 		}
 
-		public void DevCheats(Dictionary<string, object> cheats, Action<bool> callback)
-		{
+		public void DevCheats(Dictionary<string, object> cheats, Action<bool> callback) {
 			Send(new DevCheatsRequest(cheats, (r, json) => {
-				if (callback != null)
-				{
+				if (callback != null) {
 					callback((bool)json["success"]);
 				}
 			}, r => {
-				if (callback != null)
-				{
+				if (callback != null) {
 					callback(false);
 				}
 			}));
 		}
 
-		public void SetConsecutiveDays(ConsecutiveDaysRequestType type)
-		{
+		public void SetConsecutiveDays(ConsecutiveDaysRequestType type) {
 			Dictionary<string, object> cheats = new Dictionary<string, object> { { "consecutiveDays", type.ToString() } };
 			Send(new DevCheatsRequest(cheats, (r, json) => {
 				ApplyPlayerData(json);
@@ -619,26 +524,22 @@ namespace com.pellano.network
 		#endregion
 
 		#region Challenge
-		public ChallengeActiveRequest GetActiveChallenge(Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail)
-		{
+		public ChallengeActiveRequest GetActiveChallenge(Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
 			ChallengeActiveRequest request = new ChallengeActiveRequest(success, fail);
 			Send(request);
 			return request;
 		}
 
-		public void GetChallengeLeaderboard(int challengeId, Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail)
-		{
+		public void GetChallengeLeaderboard(int challengeId, Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
 			Send(new ChallengeLeaderboardRequest(challengeId, success, fail));
 		}
 
-		public void GetChallengeResult(int challengeId, Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail)
-		{
+		public void GetChallengeResult(int challengeId, Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
 			Send(new ChallengeResultRequest(challengeId, success, fail));
 		}
 
 		public ChallengeStartRequest ChallengeStart(LevelToken levelToken, int challengeId, List<PurchaseItem> itemsToPurchase,
-			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail)
-		{
+			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
 			ChallengeStartRequest request = new ChallengeStartRequest(levelToken, challengeId, (r, json) => {
 				ApplyPlayerData(json);
 				success(r, json);
@@ -649,16 +550,14 @@ namespace com.pellano.network
 		}
 
 		public ChallengeCoinsRequest ChallengeCoins(LevelToken levelToken, int challengeId, CoinAwardType awardType, int amount,
-			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail)
-		{
+			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
 			ChallengeCoinsRequest request = new ChallengeCoinsRequest(levelToken, challengeId, awardType, amount, success, fail);
 			Send(request);
 			return request;
 		}
 
 		public ChallengeEndRequest ChallengeEnd(LevelToken levelToken, Player player, int challengeId, ChallengeScoreResults results,
-			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail)
-		{
+			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
 			ChallengeEndRequest request = new ChallengeEndRequest(levelToken, player, challengeId, results, (r, json) => {
 				ApplyPlayerData(json);
 				success(r, json);
@@ -667,46 +566,38 @@ namespace com.pellano.network
 			return request;
 		}
 
-		public void ClaimChallengeReward(string challengeId)
-		{
+		public void ClaimChallengeReward(string challengeId) {
 			Send(new ChallengeClaimRewardRequest(challengeId, (r, json) => ApplyPlayerData(json), null));
 		}
 		#endregion
 
 		#region Facebook
-		public FacebookManager GetFacebookManager()
-		{
+		public FacebookManager GetFacebookManager() {
 			return facebookManager;
 		}
 
-		public void CommenceFacebookLogin()
-		{
+		public void CommenceFacebookLogin() {
 			facebookManager.LoginToFacebook(FacebookAppId, FacebookManager.FacebookBasicPermissions, OnFacebookPlayerInfo,
 				error => EventDispatcher.TriggerEvent(new FacebookLogInFailEvent()));
 		}
 
-		public void CommenceFacebookLogout()
-		{
+		public void CommenceFacebookLogout() {
 			facebookManager.Logout();
 			DetailedFriendDataRetrieved = false;
 			DataManager.Instance.GetCurrentPlayer().SetFacebookData(new FacebookPlayerInfo());
 		}
 
 		/// <summary>Facebook's player and friends: the session is started again to join the Facebook id, then the friends' progress is fetched.</summary>
-		private void OnFacebookPlayerInfo(FacebookPlayerInfo info)
-		{
+		private void OnFacebookPlayerInfo(FacebookPlayerInfo info) {
 			DataManager.Instance.GetCurrentPlayer().SetFacebookData(info);
 			Send(CreateInitiateRequest());
 			Send(new FriendDataRequest(info.Friends.Select(friend => friend.id).ToList(), (r, json) => {
-				if (!(bool)json["success"])
-				{
+				if (!(bool)json["success"]) {
 					return;
 				}
-				foreach (Dictionary<string, object> friendData in (List<object>)json["friends"])
-				{
+				foreach (Dictionary<string, object> friendData in (List<object>)json["friends"]) {
 					FbUserInfo friend = GetFriendById((string)friendData["friendId"]);
-					if (friend != null)
-					{
+					if (friend != null) {
 						friend.curLevelId = (string)friendData["currentMapLevel"];
 					}
 				}
@@ -715,45 +606,37 @@ namespace com.pellano.network
 			}, null));
 		}
 
-		public FbUserInfo GetFriendById(string id)
-		{
+		public FbUserInfo GetFriendById(string id) {
 			return DataManager.Instance.GetCurrentPlayer().facebookData.GetFriendById(id);
 		}
 
-		public FacebookManager.FBAsyncResult GetProfileImage(string facebookId, Action<string, Texture> onComplete)
-		{
+		public FacebookManager.FBAsyncResult GetProfileImage(string facebookId, Action<string, Texture> onComplete) {
 			return facebookManager.GetProfileImage(facebookId, onComplete);
 		}
 
-		public FacebookManager.FBAsyncResult GetProfileImage(FbUserInfo user, Action<string, Texture> onComplete)
-		{
+		public FacebookManager.FBAsyncResult GetProfileImage(FbUserInfo user, Action<string, Texture> onComplete) {
 			return facebookManager.GetProfileImage(user, onComplete);
 		}
 
-		public void InviteFriend(string friendId)
-		{
+		public void InviteFriend(string friendId) {
 			facebookManager.AppRequest("Come and play Slingo with me!", new string[] { friendId }, 1, null, "Slingo");
 		}
 
-		public void FetchMessages()
-		{
+		public void FetchMessages() {
 			facebookManager.FetchMessages();
 		}
 
-		public void RemoveMessage(string messageId)
-		{
+		public void RemoveMessage(string messageId) {
 			facebookManager.RemoveMessage(messageId, FetchMessages);
 		}
 
-		public void ClaimGiftAndRemoveMessage(InboxMessageData message)
-		{
+		public void ClaimGiftAndRemoveMessage(InboxMessageData message) {
 			Send(new GiftsRequest(message, (r, json) => ApplyPlayerData(json), null));
 			RemoveMessage(message.messageId);
 		}
 
 		/// <summary>Sends the gift as a Facebook app request (friends null: the player picks them), then records it on the server.</summary>
-		public void SendGiftRequest(Gift gift, List<string> friendIds)
-		{
+		public void SendGiftRequest(Gift gift, List<string> friendIds) {
 			Dictionary<string, object> data = new Dictionary<string, object> { { "giftid", gift.giftType }, { "qty", gift.qty }, { "gateid", gift.gateId } };
 			facebookManager.AppRequest(gift.message, friendIds == null ? null : friendIds.ToArray(), gift.maxRecipients, Json.Serialize(data), gift.title,
 				(requestId, recipients) => Send(new GiftsRequest(new FacebookAppRequest(gift), recipients,

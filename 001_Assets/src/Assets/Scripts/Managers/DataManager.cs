@@ -24,7 +24,7 @@ public class DataManager : BaseManager
     private const string playerSavePath = "data-002.txt";
     private const string userIdSavePath = "data-003.txt";
     private const string giftHistoryKey = "giftHistory";
-    private const long giftIntervalMs = 24L * 60 * 60 * 1000;
+    private const long dayMs = 24L * 60 * 60 * 1000;
     private const float lowFPS = 20f;
     private const float fpsSampleSecs = 2f;
 
@@ -237,15 +237,14 @@ public class DataManager : BaseManager
         SavePlayerData(true);
     }
 
-    /// <summary>Counts the days played in a row: one more on the next day, back to 1 after a day missed; a new day resets the daily reward.</summary>
+    /// <summary>Counts the (UTC) days played in a row: one more on the next day, back to 1 after a day missed; a new day resets the daily reward.</summary>
     public void UpdateConsecutiveDays() {
         Player player = currentPlayer;
         long nowMs = TimeUtils.PredictedRealTimeSecs() * 1000L;
         string lastAdjustment = player.GetStat(PlayerStatCodes.LAST_CONSECUTIVE_DAY_ADJUSTMENT_TIME);
         int days = Math.Max(1, Convert.ToInt32(player.GetStat(PlayerStatCodes.CONSECUTIVE_DAYS)));
 
-        int daysSince = lastAdjustment == null ? -1 :
-            (int)(TimeUtils.PredictedRealDateTime().Date - TimeUtils.ConvertTimeStampToDateTimeLocal(Convert.ToInt64(lastAdjustment) / 1000L).Date).TotalDays;
+        long daysSince = lastAdjustment == null ? -1 : nowMs / dayMs - Convert.ToInt64(lastAdjustment) / dayMs;
         if (daysSince != 0) {
             days = daysSince == 1 ? days + 1 : 1;
             player.SetStat(PlayerStatCodes.CONSECUTIVE_DAYS, days.ToString());
@@ -343,7 +342,7 @@ public class DataManager : BaseManager
     public bool CanGiftFriendByGiftType(int giftType, string friendId) {
         object sentMs;
         return !giftHistory.TryGetValue(giftType + ":" + friendId, out sentMs)
-            || TimeUtils.PredictedRealTimeSecs() * 1000L - Convert.ToInt64(sentMs) >= giftIntervalMs;
+            || TimeUtils.PredictedRealTimeSecs() * 1000L - Convert.ToInt64(sentMs) >= dayMs;
     }
 
     public List<FbUserInfo> GetEligibleFriendsForGiftType(List<FbUserInfo> friends, int giftType) {
