@@ -18,14 +18,13 @@ using com.pellano.slingo.events;
 using com.pellano.slingo.player;
 using com.pellano.slingo.utils;
 
-namespace com.pellano.network {
+namespace com.pellano.network
+{
 	/// <summary>
-	/// The game's door to its server (and, through FacebookManager, to Facebook). Starts the session, sends the requests
-	/// one at a time in the order they were made, batches the requests that describe an operation into one "resume" call
-	/// (when the experimental queue is on, or while offline: they are kept until the connection is back), hands each answer
-	/// to its request, and keeps the player, the server config, the levels and the store up to date.
+	/// The game's door to its server (and, through FacebookManager, to Facebook): requests go one at a time, in order; operations are batched into one "resume" call (queue on, or kept while offline).
 	/// </summary>
-	public class NetworkWrapper : MonoBehaviour {
+	public class NetworkWrapper : MonoBehaviour
+	{
 		private const string RESUME_PATH = "slingo/game/service/resume.json";
 		private const float RETRY_DELAY_SECS = 2f;
 		private const float OFFLINE_CHECK_INTERVAL_SECS = 10f;
