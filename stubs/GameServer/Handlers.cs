@@ -107,6 +107,13 @@ namespace GameServer
 				case "store/purchase-non-premium":
 					err = Buy(p, S(Get(d, "storeId")), L(Get(d, "itemId")));
 					return err == null ? Ok(p, "storeId", Get(d, "storeId"), "itemId", Get(d, "itemId")) : Refused(err);
+				case "store/track-purchase":
+					// A real-money purchase the billing stand-in answered paid (only a test can make it so): credit the item.
+					var bought = A(data["stores"]).Select(D).Where(st => S(Get(st, "id")) == S(Get(d, "storeId")))
+						.SelectMany(st => A(Get(st, "items")).Select(D)).FirstOrDefault(i => L(Get(i, "id")) == L(Get(d, "itemId")));
+					if (bought == null) return Refused("no item " + Get(d, "itemId") + " in store " + Get(d, "storeId"));
+					foreach (var kv in D(Get(bought, "currency"))) Add(p, kv.Key, L(kv.Value));
+					return Ok(p, "storeId", Get(d, "storeId"), "itemId", Get(d, "itemId"));
 				case "store/currency-debit": return Debit(p, D(Get(d, "currencyUsed"))) ? Ok(p) : Refused("not enough currency");
 				case "currency/award/coins":
 					Add(p, "COINS", L(Get(d, "award")));
