@@ -6,13 +6,14 @@ namespace Slingo.Example
 {
 	public static class Program
 	{
-		const string Help = "commands: tap <object name or path> | key <Escape|Menu|...> | run <frames> | wait <seconds> | screen | quit";
+		const string Help = "commands: tap <object name or path> | key <Escape|Menu|...> | run <frames> | wait <seconds> | screen | send <object> <message> [text] | quit";
 
 		public static int Main(string[] args)
 		{
-			using (var server = SlingoHost.Start())
+			// --no-server: a game server already runs on 127.0.0.1 at SLINGO_SERVER_PORT (the tests run it in-process).
+			using (var server = SlingoHost.Start(Array.IndexOf(args, "--no-server") < 0))
 			{
-				Console.WriteLine("game server on " + server.Url + "; " + Help);
+				Console.WriteLine((server != null ? "game server on " + server.Url + "; " : "") + Help);
 				EngineHost.RunSeconds(1);
 				string line;
 				while (!Application.isQuitting && (line = Console.ReadLine()) != null)
@@ -34,6 +35,13 @@ namespace Slingo.Example
 						case "run": EngineHost.RunFrames(int.Parse(arg)); break;
 						case "wait": EngineHost.RunSeconds(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 						case "screen": Console.Write("--- " + Application.loadedLevelName + " ---\n" + EngineHost.ScreenText()); break;
+						case "send":
+							// A message from the device to an object, as a native plugin's UnitySendMessage (e.g. a deep link).
+							string[] msg = arg.Split(new[] { ' ' }, 3);
+							GameObject target = EngineHost.Find(msg[0]);
+							if (target != null && msg.Length > 1) { target.SendMessage(msg[1], msg.Length > 2 ? msg[2] : null, SendMessageOptions.DontRequireReceiver); EngineHost.RunSeconds(0.5f); }
+							else Console.WriteLine("no active object " + msg[0]);
+							break;
 						case "quit": Application.Quit(); break;
 						default: Console.WriteLine(Help); break;
 					}

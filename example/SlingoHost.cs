@@ -8,27 +8,22 @@ namespace Slingo.Example
 {
 	public static class SlingoHost
 	{
-		/// <summary>The scenes of the build and the root prefabs (Resources paths) each holds.</summary>
+		/// <summary>The scenes of the build (named as the game loads them: SceneMode.X.ToString()) and the root prefabs
+		/// (Resources paths) each holds.</summary>
 		public static readonly (string scene, string[] prefabs)[] Scenes =
 		{
-			("NotSet", new[] { "Scenes/Boot" }),
-			("TitleScreenMode", new[] { "Scenes/TitleScreen" }),
-			("LoadingMode", new[] { "Scenes/Loading" }),
-			("MapMode", new[] { "Scenes/Map" }),
-			("MapMode2", new[] { "Scenes/Map" }),
-			("MapMode3", new[] { "Scenes/Map" }),
-			("MapMode4", new[] { "Scenes/Map" }),
-			("MapMode5", new[] { "Scenes/Map" }),
-			("MapMode6", new[] { "Scenes/Map" }),
-			("MapMode7", new[] { "Scenes/Map" }),
-			("ClassicMode", new[] { "Scenes/ClassicMode" }),
+			(SceneMode.NotSet.ToString(), new[] { "Scenes/Boot", "Prefabs/Managers/NISManager" }),
+			(SceneMode.TitleScreenMode.ToString(), new[] { "Scenes/TitleScreen", "Prefabs/Managers/PopupManager" }),
+			(SceneMode.LoadingMode.ToString(), new[] { "Scenes/Loading", "Prefabs/Managers/PopupManager" }),
+			(SceneMode.MapMode.ToString(), new[] { "Scenes/Map1", "Prefabs/UI/TopBar", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager" }),
+			(SceneMode.ClassicMode.ToString(), new[] { "Scenes/ClassicMode", "Prefabs/UI/TopBar", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager" }),
 		};
 
-		/// <summary>Starts the game server (unless one is given) and the game at its boot scene.</summary>
-		public static GameServerHost Start(GameServerHost server = null)
+		/// <summary>Starts the game server (unless one already runs at SLINGO_SERVER_PORT) and the game at its boot scene.</summary>
+		public static GameServerHost Start(bool startServer = true)
 		{
-			server = server ?? GameServerHost.Start();
-			Environment.SetEnvironmentVariable("SLINGO_SERVER_PORT", server.Port.ToString());
+			GameServerHost server = startServer ? GameServerHost.Start() : null;
+			if (server != null) Environment.SetEnvironmentVariable("SLINGO_SERVER_PORT", server.Port.ToString());
 			foreach (var (scene, prefabs) in Scenes)
 				EngineHost.RegisterScene(scene, prefabs);
 			EngineHost.LoadScene("NotSet");
