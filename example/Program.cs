@@ -18,6 +18,13 @@ namespace Slingo.Example
 				string line;
 				while (!Application.isQuitting && (line = Console.ReadLine()) != null)
 				{
+					// A typed cheat command ("/addcoins 100") goes to the cheats as one typed in the debug panel does.
+					if (line.TrimStart().StartsWith("/"))
+					{
+						try { CheatConsole.Submit(line); } catch (Exception e) { Debug.LogException(e); }   // as the engine does for a tap's handler
+						EngineHost.RunSeconds(0.5f);
+						continue;
+					}
 					string[] parts = line.Trim().Split(new[] { ' ' }, 2);
 					string arg = parts.Length > 1 ? parts[1].Trim() : "";
 					switch (parts[0].ToLowerInvariant())

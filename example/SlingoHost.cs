@@ -9,14 +9,16 @@ namespace Slingo.Example
 	public static class SlingoHost
 	{
 		/// <summary>The scenes of the build (named as the game loads them: SceneMode.X.ToString()) and the root prefabs
-		/// (Resources paths) each holds.</summary>
+		/// (Resources paths) each holds. Every scene holds the SceneManager (Scenes/Boot), the object a device's messages (deep links) go to.</summary>
 		public static readonly (string scene, string[] prefabs)[] Scenes =
 		{
 			(SceneMode.NotSet.ToString(), new[] { "Scenes/Boot", "Prefabs/Managers/NISManager" }),
-			(SceneMode.TitleScreenMode.ToString(), new[] { "Scenes/TitleScreen", "Prefabs/Managers/PopupManager" }),
-			(SceneMode.LoadingMode.ToString(), new[] { "Scenes/Loading", "Prefabs/Managers/PopupManager" }),
-			(SceneMode.MapMode.ToString(), new[] { "Scenes/Map1", "Prefabs/UI/TopBar", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager" }),
-			(SceneMode.ClassicMode.ToString(), new[] { "Scenes/ClassicMode", "Prefabs/UI/TopBar", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager" }),
+			(SceneMode.TitleScreenMode.ToString(), new[] { "Scenes/Boot", "Scenes/TitleScreen", "Prefabs/Managers/PopupManager", "Prefabs/Debug/DebugController" }),
+			(SceneMode.LoadingMode.ToString(), new[] { "Scenes/Boot", "Scenes/Loading", "Prefabs/Managers/PopupManager" }),
+			// The top bar starts before the map: its Start hides the reward-video button that the map's Start then shows.
+			(SceneMode.MapMode.ToString(), new[] { "Scenes/Boot", "Prefabs/UI/TopBar", "Scenes/Map1", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager", "Prefabs/Debug/DebugController" }),
+			(SceneMode.MapMode2.ToString(), new[] { "Scenes/Boot", "Prefabs/UI/TopBar", "Scenes/Map2", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager", "Prefabs/Debug/DebugController" }),
+			(SceneMode.ClassicMode.ToString(), new[] { "Scenes/Boot", "Scenes/ClassicMode", "Prefabs/UI/TopBar", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager", "Prefabs/Debug/DebugController" }),
 		};
 
 		/// <summary>Starts the game server (unless one already runs at SLINGO_SERVER_PORT) and the game at its boot scene.</summary>

@@ -140,7 +140,16 @@ public class UIInput : MonoBehaviour
 	public static UIInput current;
 	public UILabel label;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	string mValue = "";
+
+	/// <summary>Submits the typed text (Return on the input): runs onSubmit with current set.</summary>
+	public void Submit()
+	{
+		current = this;
+		EventDelegate.Execute(onSubmit);
+		current = null;
+	}
 
 	/// <summary>The text typed in; it shows on the label, and a change runs onChange with current set.</summary>
 	public string value
@@ -289,6 +298,17 @@ public class UIDragCamera : MonoBehaviour
 	public UIDraggableCamera draggableCamera { get; set; }
 	void OnPress(bool isPressed) { if (enabled && draggableCamera != null) draggableCamera.Press(isPressed); }
 	void OnDrag(Vector2 delta) { if (enabled && draggableCamera != null) draggableCamera.Drag(delta); }
+}
+
+/// <summary>A tap from the host hits the screen at the touched object's position: UICamera records that hit.</summary>
+static class UICameraTaps
+{
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void Listen()
+	{
+		EngineHost.Tapping += (touched, receiver) =>
+			UICamera.lastHit = new RaycastHit { point = touched.transform.position, collider = receiver.GetComponent<Collider>() };
+	}
 }
 
 /// <summary>NGUI's event camera. The host taps objects directly (OnPress/OnClick); ProcessTouch sends the same

@@ -36,7 +36,8 @@ namespace UnityEngine
 				.FirstOrDefault(g => g.name == nameOrPath || g.transform.GetPath().EndsWith("/" + nameOrPath) || g.transform.GetPath() == nameOrPath);
 		}
 
-		/// <summary>Taps an object as NGUI's UICamera does: OnPress(true), OnPress(false), then OnClick sent to it.</summary>
+		/// <summary>Taps an object as a finger on the screen at its position does: the touch goes to the first object from it
+		/// upward that takes touches (as to the collider under the finger), OnPress(true), OnPress(false), then OnClick.</summary>
 		public static bool Tap(string nameOrPath)
 		{
 			GameObject go = Find(nameOrPath);
@@ -44,14 +45,22 @@ namespace UnityEngine
 			Tap(go);
 			return true;
 		}
-		public static event Action<GameObject> Tapping;
+		/// <summary>Raised before a tap with the touched object and the one that receives it (NGUI's UICamera records the hit).</summary>
+		public static event Action<GameObject, GameObject> Tapping;
 		public static void Tap(GameObject go)
 		{
-			Tapping?.Invoke(go);
-			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			if (go) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			if (go) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			GameObject receiver = go;
+			while (receiver.transform.parent != null && !takesTouches(receiver)) receiver = receiver.transform.parent.gameObject;
+			if (!takesTouches(receiver)) receiver = go;
+			Tapping?.Invoke(go, receiver);
+			receiver.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			if (receiver) receiver.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			if (receiver) receiver.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			PlayerLoop.Step();
+		}
+		static bool takesTouches(GameObject go)
+		{
+			return go.components.OfType<MonoBehaviour>().Any(m => Messages.Find(m.GetType(), "OnClick") != null || Messages.Find(m.GetType(), "OnPress") != null);
 		}
 
 		/// <summary>The screen as text: the active objects that show a text or take a tap, with their texts.</summary>
