@@ -6,7 +6,7 @@ namespace Slingo.Example
 {
 	public static class Program
 	{
-		const string Help = "commands: tap <object name or path> | key <Escape|Menu|...> | run <frames> | wait <seconds> | screen | send <object> <message> [text] | quit";
+		const string Help = "commands: tap <object name or path> | key <Escape|Menu|...> | run <frames> | wait <seconds> | screen | sounds | send <object> <message> [text] | quit";
 
 		public static int Main(string[] args)
 		{
@@ -42,6 +42,7 @@ namespace Slingo.Example
 						case "run": EngineHost.RunFrames(int.Parse(arg)); break;
 						case "wait": EngineHost.RunSeconds(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 						case "screen": Console.Write("--- " + Application.loadedLevelName + " ---\n" + EngineHost.ScreenText()); break;
+						case "sounds": Console.Write("--- sounds ---\n" + EngineHost.SoundsText()); break;
 						case "send":
 							// A message from the device to an object, as a native plugin's UnitySendMessage (e.g. a deep link).
 							string[] msg = arg.Split(new[] { ' ' }, 3);

@@ -179,6 +179,7 @@ namespace GameServer
 				case "challenge/claim":
 					var cd = D(data["challenge"]);
 					if (c == null || Now <= c.End) return Refused("challenge not finished");
+					p.Stats.Remove("cc.lcp"); // its result was shown: the map stops showing it (stat of the last challenge played)
 					if (c.Scores.Count == 0 || c.Scores.OrderByDescending(kv => kv.Value).First().Key != p.Id) return Refused("not the winner");
 					if (!c.Claimed.Add(p.Id)) return Refused("already claimed");
 					Add(p, S(cd["rewardType"]), L(cd["rewardAmount"]));
@@ -412,7 +413,7 @@ namespace GameServer
 		}
 
 		// A non-premium store item: takes cost in costCurrencyType, gives currency{} or type+baseAmount (+bonusAmount)
-		// and inventory{POWER_UP:[{itemType, amount}], EXTRA_SPIN:[{itemType, amount}]}.
+		// and inventory{POWER_UP:[{itemType, amount}], EXTRA_SPIN:[{itemType, amount}]}. Hearts are a refill: up to max hearts.
 		string Buy(PlayerState p, string storeId, long itemId)
 		{
 			var item = A(data["nonPremiumStores"]).Select(D).Where(s => storeId == null || S(Get(s, "id")) == storeId)
@@ -423,7 +424,9 @@ namespace GameServer
 			if (item.ContainsKey("baseAmount"))
 			{
 				string type = (S(Get(item, "type")) ?? "").ToLowerInvariant();
-				Add(p, type == "premiumgold" ? "PREMIUM_GOLD" : type.ToUpperInvariant(), L(item["baseAmount"]) + bonus);
+				long amount = L(item["baseAmount"]) + bonus;
+				if (type == "hearts") amount = Math.Min(amount, Math.Max(0, p.MaxHearts - p.Currency["HEARTS"]));
+				Add(p, type == "premiumgold" ? "PREMIUM_GOLD" : type.ToUpperInvariant(), amount);
 			}
 			foreach (var kv in D(Get(item, "currency"))) Add(p, kv.Key, L(kv.Value) + bonus);
 			var inv = D(Get(item, "inventory"));
@@ -460,7 +463,7 @@ namespace GameServer
 			var cd = D(data["challenge"]);
 			return new Dictionary<string, object> { { "challengeType", "CHARS" }, { "id", c.Id }, { "startTime", c.Start }, { "endTime", c.End },
 				{ "endOfTallyResults", c.Tally }, { "rewardType", cd["rewardType"] }, { "rewardAmount", cd["rewardAmount"] },
-				{ "level", JsonSerializer.Serialize(LevelConfig(S(cd["levelId"])), JsonOptions) } };
+				{ "level", JsonSerializer.Serialize(cd["level"], JsonOptions) } };
 		}
 
 		List<object> Board(Challenge c, long limit)

@@ -1,5 +1,5 @@
 // Stand-in for the Adjust SDK (attribution and event tracking): it sends nothing and records what it is sent in
-// Adjust.Sent, one line each ("start appToken Environment", "trackEvent eventToken"), for tests.
+// Adjust.Sent, one line each ("start appToken Environment", "trackEvent eventToken"), for tests, and logs each ("[Adjust] ...").
 using System.Collections.Generic;
 
 namespace com.adjust.sdk
@@ -27,7 +27,13 @@ namespace com.adjust.sdk
 	{
 		public static readonly List<string> Sent = new List<string>();
 
-		public static void start(AdjustConfig adjustConfig) { Sent.Add("start " + adjustConfig.appToken + " " + adjustConfig.environment); }
-		public static void trackEvent(AdjustEvent adjustEvent) { Sent.Add("trackEvent " + adjustEvent.eventToken); }
+		public static void start(AdjustConfig adjustConfig) { Record("start " + adjustConfig.appToken + " " + adjustConfig.environment); }
+		public static void trackEvent(AdjustEvent adjustEvent) { Record("trackEvent " + adjustEvent.eventToken); }
+
+		static void Record(string line)
+		{
+			Sent.Add(line);
+			UnityEngine.Debug.Log("[Adjust] " + line);
+		}
 	}
 }

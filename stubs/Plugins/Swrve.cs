@@ -1,5 +1,5 @@
 // Stand-in for the Swrve SDK (analytics, in-app messages, A/B resources): it records what it is sent in
-// SwrveComponent.Sent, shows no messages, and every resource attribute answers the caller's default.
+// SwrveComponent.Sent (and logs each, "[Swrve] ..."), shows no messages, and every resource attribute answers the caller's default.
 using System.Collections.Generic;
 using Facebook.MiniJSON;
 using Swrve.ResourceManager;
@@ -63,12 +63,12 @@ namespace Swrve.Unity
 		public void Init(MonoBehaviour container, int appId, string apiKey, SwrveConfig config)
 		{
 			UserId = string.IsNullOrEmpty(config.UserId) ? System.Guid.NewGuid().ToString() : config.UserId;
-			SwrveComponent.Sent.Add("Init " + appId + " " + UserId);
+			SwrveComponent.Record("Init " + appId + " " + UserId);
 		}
 
 		public void NamedEvent(string name, Dictionary<string, string> payload = null)
 		{
-			SwrveComponent.Sent.Add("NamedEvent " + name + (payload != null ? " " + Json.Serialize(payload) : ""));
+			SwrveComponent.Record("NamedEvent " + name + (payload != null ? " " + Json.Serialize(payload) : ""));
 		}
 
 		public bool IsMessageDispaying() { return false; }
@@ -84,6 +84,13 @@ public class SwrveComponent : MonoBehaviour
 {
 	/// <summary>What the game sent to Swrve, one line each ("Init appId userId", "NamedEvent name {payload}"), for tests.</summary>
 	public static readonly List<string> Sent = new List<string>();
+
+	/// <summary>Records a line in Sent and logs it ("[Swrve] ..."), so a run's output shows what was sent.</summary>
+	internal static void Record(string line)
+	{
+		Sent.Add(line);
+		Debug.Log("[Swrve] " + line);
+	}
 
 	public static SwrveComponent Instance { get; private set; }
 	public SwrveSDK SDK = new SwrveSDK();

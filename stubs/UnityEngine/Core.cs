@@ -236,8 +236,10 @@ namespace UnityEngine
 		public static bool GetKeyDown(string key) { return Enum.TryParse(key, true, out KeyCode k) && GetKeyDown(k); }
 		public static bool anyKeyDown { get { refresh(); return down.Count > 0; } }
 		public static bool anyKey { get { return anyKeyDown; } }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
+		/// <summary>The host taps the screen: the first mouse button (a finger) is down during the next frame.</summary>
+		internal static void Tap() { next.Add(KeyCode.Mouse0); }
+		public static bool GetMouseButton(int button) { return button == 0 && GetKey(KeyCode.Mouse0); }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && GetKey(KeyCode.Mouse0); }
 		public static bool GetMouseButtonUp(int button) { return false; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool multiTouchEnabled { get; set; }

@@ -29,9 +29,12 @@ namespace UnityEngine
 		}
 		public static void PressKey(KeyCode key) { Input.Press(key); PlayerLoop.Step(); }
 
-		/// <summary>Finds an active object by name or by the end of its path ("Popup/PlayButton"), the newest first.</summary>
+		/// <summary>Finds an active object by name or by the end of its path ("Popup/PlayButton"), the newest first; a quoted
+		/// text ("\"SYM_DEVIL\"") finds the object that shows it (as a person picks one of many alike by its label).</summary>
 		public static GameObject Find(string nameOrPath)
 		{
+			if (nameOrPath.Length > 1 && nameOrPath[0] == '"' && nameOrPath[nameOrPath.Length - 1] == '"')
+				return GameObject.live.Where(g => g.activeInHierarchy).Reverse().FirstOrDefault(g => g.components.Any(c => text(c) == nameOrPath.Trim('"')));
 			return GameObject.live.Where(g => g.activeInHierarchy).Reverse()
 				.FirstOrDefault(g => g.name == nameOrPath || g.transform.GetPath().EndsWith("/" + nameOrPath) || g.transform.GetPath() == nameOrPath);
 		}
@@ -53,6 +56,7 @@ namespace UnityEngine
 			while (receiver.transform.parent != null && !takesTouches(receiver)) receiver = receiver.transform.parent.gameObject;
 			if (!takesTouches(receiver)) receiver = go;
 			Tapping?.Invoke(go, receiver);
+			Input.Tap();
 			receiver.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			if (receiver) receiver.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			if (receiver) receiver.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -69,6 +73,15 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (GameObject root in GameObject.live.Where(g => g.transform.parent == null && g.activeInHierarchy).ToArray())
 				print(root, 0, sb);
+			return sb.ToString();
+		}
+
+		/// <summary>What a person hears: the clips of the audio sources playing unmuted, one a line.</summary>
+		public static string SoundsText()
+		{
+			var sb = new StringBuilder();
+			foreach (AudioSource source in GameObject.live.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<AudioSource>()).ToArray())
+				if (source.enabled && source.isPlaying && !source.mute) sb.AppendLine(source.clip.name);
 			return sb.ToString();
 		}
 

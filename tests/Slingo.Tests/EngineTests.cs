@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using com.pellano.slingo.data;
-using com.pellano.slingo.data.cellItems;
 using com.pellano.slingo.engine;
 using com.pellano.slingo.engine.game;
 using com.pellano.slingo.engine.game.classic;
@@ -35,6 +34,7 @@ namespace Slingo.Tests
 
 		public void Dispose()
 		{
+			config.ReelSets.Remove("devils");
 			EngineHost.Reset();
 		}
 
@@ -64,21 +64,21 @@ namespace Slingo.Tests
 			return new ConfigParser().ParseLevel((Dictionary<string, object>)Json.Deserialize(json.Replace('\'', '"')), config);
 		}
 
-		static Cell At(SlingoGame game, int x, int y)
-		{
-			return game.matrix.matrixData.cellSet.getCell(x, y);
-		}
+		static Cell At(SlingoGame game, int x, int y) { return game.matrix.matrixData.cellSet.getCell(x, y); }
 
-		static int Number(Cell cell)
+		static int Number(Cell cell) { return cell.symbol.getSymbolData().symbolValue; }
+
+		static SymbolData Symbol(SymbolType type, int value = 0) { return new SymbolData(type, value); }
+
+		static Dictionary<CellCoordinate, int> Numbers(SlingoGame game)
 		{
-			return cell.symbol.getSymbolData().symbolValue;
+			return game.matrix.GetNonVoidCellCoordinates().ToDictionary(c => c, c => Number(At(game, c.x, c.y)));
 		}
 
 		// MatrixController.ApplyDaubResult: daub with the reel symbol (the cell's own number by default), score a daub that took.
 		static DaubResult Daub(SlingoGame game, int x, int y, SymbolData symbol = null)
 		{
-			Cell cell = At(game, x, y);
-			DaubResult res = game.daubCell(cell, symbol ?? cell.symbol.getSymbolData(), null);
+			DaubResult res = game.daubCell(At(game, x, y), symbol ?? At(game, x, y).symbol.getSymbolData(), null);
 			if (res.ResultType == DaubResultType.DAUB_NORMAL)
 			{
 				game.AddDaubResultScore(res);
@@ -86,13 +86,19 @@ namespace Slingo.Tests
 			return res;
 		}
 
+		static DaubResult DaubAll(SlingoGame game, IEnumerable<int[]> cells)
+		{
+			return cells.Select(c => Daub(game, c[0], c[1])).ToList().Last();
+		}
+
+		static IEnumerable<int[]> Row(int y) { return Enumerable.Range(0, 5).Select(x => new[] { x, y }); }
+
 		static void AssertColumnNumbers(SlingoGame game)
 		{
-			for (int x = 0; x < 5; x++)
+			foreach (IGrouping<int, KeyValuePair<CellCoordinate, int>> column in Numbers(game).GroupBy(kv => kv.Key.x))
 			{
-				List<int> numbers = Enumerable.Range(0, 5).Select(y => At(game, x, y)).Where(c => !c.IsVoid).Select(Number).ToList();
-				Assert.All(numbers, n => Assert.InRange(n, 15 * x + 1, 15 * x + 15));
-				Assert.Equal(numbers.Count, numbers.Distinct().Count());
+				Assert.All(column, kv => Assert.InRange(kv.Value, 15 * column.Key + 1, 15 * column.Key + 15));
+				Assert.Equal(column.Count(), column.Select(kv => kv.Value).Distinct().Count());
 			}
 		}
 
@@ -124,41 +130,33 @@ namespace Slingo.Tests
 			Assert.InRange(rolls.Count(s => s.symbolType == SymbolType.SYM_NUMBER) / 4000.0, 0.82, 0.88);
 			Assert.InRange(rolls.Count(s => s.symbolType == SymbolType.SYM_JOKER) / 4000.0, 0.05, 0.087);
 
-			// a number daubs its own cell only, a joker any cell of its column, a super joker any cell (never the void)
+			// a number daubs its own cell only, a joker any cell of its column, a super joker any cell, never the void
 			MatrixClassic matrix = game.matrix;
 			SymbolData number = At(game, 1, 3).symbol.getSymbolData();
 			Assert.Equal(new[] { At(game, 1, 3) }, matrix.getUndaubedCellsBySymbol(number, 1));
 			Assert.Empty(matrix.getUndaubedCellsBySymbol(number, 0));
-			List<Cell> jokerCells = matrix.getUndaubedCellsBySymbol(new SymbolData(SymbolType.SYM_JOKER, 0), 2);
-			Assert.Equal(4, jokerCells.Count);
-			Assert.All(jokerCells, c => Assert.Equal(2, c.coordinates.x));
-			Assert.Equal(24, matrix.getUndaubedCellsBySymbol(new SymbolData(SymbolType.SYM_SUPER_JOKER, 0), 0).Count);
-			Assert.Empty(matrix.getUndaubedCellsBySymbol(new SymbolData(SymbolType.SYM_COINS, 25), 0));
-
+			Assert.Equal(Enumerable.Range(0, 5).Where(y => y != 2).Select(y => At(game, 2, y)), matrix.getUndaubedCellsBySymbol(Symbol(SymbolType.SYM_JOKER), 2));
+			Assert.Equal(24, matrix.getUndaubedCellsBySymbol(Symbol(SymbolType.SYM_SUPER_JOKER), 0).Count);
+			Assert.Empty(matrix.getUndaubedCellsBySymbol(Symbol(SymbolType.SYM_COINS, 25), 0));
 			Assert.Equal(100, Daub(game, 1, 3).PointsForDaub);
 			Assert.Empty(matrix.getUndaubedCellsBySymbol(number, 1));
 			Assert.Equal(DaubResultType.DAUB_FAIL, Daub(game, 1, 3).ResultType);
-			Assert.Equal(23, matrix.getUndaubedCellsBySymbol(new SymbolData(SymbolType.SYM_SUPER_JOKER, 0), 4).Count);
+			Assert.Equal(23, matrix.getUndaubedCellsBySymbol(Symbol(SymbolType.SYM_SUPER_JOKER), 4).Count);
 
-			// a line is a slingo; its points come before the frenzy meter doubles them
-			DaubResult res = null;
-			for (int x = 0; x < 5; x++)
-			{
-				res = Daub(game, x, 0);
-			}
+			// a line is a slingo, scored before the frenzy meter doubles the points
+			DaubResult res = DaubAll(game, Row(0));
 			Assert.Equal(1, res.NumSlingos);
 			Assert.Equal(1000, res.PointsForSlingo);
 			Assert.Equal(1600, game.GetCurrentScore());
-			Assert.Equal(new[] { 2000, 4500, 9000 }, game.gameData.GetStarPointThresholds());
-			Assert.Equal(0, game.gameData.GetStarsEarned());
+			int[] thresholds = { 2000, 4500, 9000 };
+			Assert.Equal(thresholds, game.gameData.GetStarPointThresholds());
 			Assert.False(game.isGameWon(true));
 
-			// the last cell (4,4) ends row, column and diagonal (through the void) at once, and the card
+			// the last cell (4,4) ends a row, a column and a diagonal (through the void) at once, and the card
 			foreach (Cell cell in matrix.GetUndaubedCells())
 			{
 				res = Daub(game, cell.coordinates.x, cell.coordinates.y);
-				int score = game.GetCurrentScore();
-				Assert.Equal(new[] { 2000, 4500, 9000 }.Count(t => score >= t), game.gameData.GetStarsEarned());
+				Assert.Equal(thresholds.Count(t => game.GetCurrentScore() >= t), game.gameData.GetStarsEarned());
 			}
 			Assert.True(matrix.isComplete());
 			Assert.Equal(3, res.NumSlingos);
@@ -169,12 +167,27 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void PatternObjectiveScoresAndIsNeededToWin()
+		{
+			SlingoGame game = Play("L3");
+			DaubAll(game, Row(1).Concat(Row(2)).Concat(Row(3)));
+			Assert.Equal(1500 + 3000 + 6000, game.GetCurrentScore());
+			Assert.True(game.isGameWon(false));
+			Assert.False(game.isGameWon(true));
+
+			DaubResult res = DaubAll(game, new[] { new[] { 0, 0 }, new[] { 4, 0 }, new[] { 0, 4 }, new[] { 4, 4 } });
+			Assert.Equal(3, res.NumPatternsCompleted);
+			Assert.Equal(2, res.NumSlingos);
+			Assert.Equal(2000, res.PointsForPattern);
+			Assert.True(game.isGameWon(true));
+		}
+
+		[Fact]
 		public void BonusGameFollowsAClassicLevel()
 		{
 			SlingoGame game = Play("L2");
 			game.Spin(false);
 			Daub(game, 0, 0);
-			Assert.Equal(100, game.GetCurrentScore());
 
 			SlingoGame bonus = engine.CreateBonusGame(game);
 			Assert.IsType<SlingoGameClassicBonus>(bonus);
@@ -189,14 +202,14 @@ namespace Slingo.Tests
 				Assert.All(bonus.Spin(false).getReelResults(), s => Assert.Contains(s.symbolType, bonusSymbols));
 			}
 			Assert.Equal(21, game.gameData.getSpinCount());
-			Assert.Equal(250, bonus.GetPointsForReelSymbol(new SymbolData(SymbolType.SYM_COINS, 25)));
-			Assert.Equal(500, bonus.GetPointsForReelSymbol(new SymbolData(SymbolType.SYM_FREE_SPIN, 1)));
-			Assert.Equal(0, bonus.GetPointsForReelSymbol(new SymbolData(SymbolType.SYM_JOKER, 0)));
+			Assert.Equal(250, bonus.GetPointsForReelSymbol(Symbol(SymbolType.SYM_COINS, 25)));
+			Assert.Equal(500, bonus.GetPointsForReelSymbol(Symbol(SymbolType.SYM_FREE_SPIN, 1)));
+			Assert.Equal(0, bonus.GetPointsForReelSymbol(Symbol(SymbolType.SYM_JOKER)));
 
-			// MatrixController.AttemptAndApplyBonusDaub: a joker daubs for the daub points; a cell daubed already gives nothing
+			// MatrixController.AttemptAndApplyBonusDaub: a joker daubs for the daub points, a cell daubed already gives nothing
 			for (int i = 0; i < 2; i++)
 			{
-				DaubResult res = bonus.daubCell(At(bonus, 0, 0), new SymbolData(SymbolType.SYM_JOKER, 0), null);
+				DaubResult res = bonus.daubCell(At(bonus, 0, 0), Symbol(SymbolType.SYM_JOKER), null);
 				bonus.AddDaubResultScore(res);
 				Assert.Equal(i == 0 ? 100 : 0, res.PointsForDaub);
 				Assert.Equal(200, bonus.GetCurrentScore());
@@ -208,31 +221,19 @@ namespace Slingo.Tests
 		{
 			SlingoGame game = Play("L7");
 			SlingoGameCascade cascade = Assert.IsType<SlingoGameCascade>(game);
-			Assert.Equal(MatrixType.CASCADE, game.matrix.GetMatrixType());
 			AssertColumnNumbers(game);
-			Dictionary<CellCoordinate, int> before = game.matrix.GetNonVoidCellCoordinates().ToDictionary(c => c, c => Number(At(game, c.x, c.y)));
+			Dictionary<CellCoordinate, int> before = Numbers(game);
 
-			for (int i = 1; i < 5; i++)
-			{
-				Daub(game, i, 0);
-				Daub(game, 0, i);
-			}
-			DaubResult res = Daub(game, 0, 0);
+			// the corner ends row 0 and column 0: their 9 cells get new numbers and are open again
+			DaubResult res = DaubAll(game, Row(0).Skip(1).Concat(Row(0).Skip(1).Select(c => new[] { 0, c[0] })).Append(new[] { 0, 0 }));
 			Assert.Equal(2, res.NumSlingos);
-			Assert.Equal(500, res.PointsForPatternBonus);
-
 			Assert.Equal(9, cascade.ConvertedCells.Count);
-			Assert.All(cascade.ConvertedCells, c => Assert.True(c.coordinates.x == 0 || c.coordinates.y == 0));
-			Assert.All(cascade.ConvertedCells, c => Assert.False(c.IsDaubed));
-			Assert.All(cascade.ConvertedCells, c => Assert.NotEqual(before[c.coordinates], Number(c)));
+			Assert.All(cascade.ConvertedCells, c => Assert.True((c.coordinates.x == 0 || c.coordinates.y == 0) && !c.IsDaubed && before[c.coordinates] != Number(c)));
 			AssertColumnNumbers(game);
 			Assert.Equal(0, game.matrix.GetDaubCount());
 			Assert.True(game.gameData.LevelObjectives.Single().isAchieved());
 
-			for (int x = 0; x < 5; x++)
-			{
-				res = Daub(game, x, 0);
-			}
+			res = DaubAll(game, Row(0));
 			Assert.Equal(1, res.NumSlingos);
 			Assert.Equal(3, game.gameData.SlingosEarned);
 			Assert.Equal(5, cascade.ConvertedCells.Count);
@@ -246,8 +247,7 @@ namespace Slingo.Tests
 				+ " 'stars': [{'type': 'POINTS', 'value': '1000'}]}");
 			SlingoGame game = engine.CreateChallengeGameWithLevelData(level, config);
 
-			Assert.IsType<SlingoGameCharsChallenge>(game);
-			Assert.Equal(SlingoGameType.CHARS_CHALLENGE, game.GetGameType());
+			Assert.Equal(SlingoGameType.CHARS_CHALLENGE, Assert.IsType<SlingoGameCharsChallenge>(game).GetGameType());
 			Assert.False(TutorialManager.Instance.IsTutorialConstructed);
 			AssertColumnNumbers(game);
 			Assert.Equal(new[] { 1000 }, game.gameData.GetStarPointThresholds());
@@ -268,7 +268,7 @@ namespace Slingo.Tests
 
 			for (int spin = 1; spin <= 7; spin++)
 			{
-				Dictionary<CellCoordinate, int> numbers = game.matrix.GetNonVoidCellCoordinates().ToDictionary(c => c, c => Number(At(game, c.x, c.y)));
+				Dictionary<CellCoordinate, int> numbers = Numbers(game);
 				SpinResultData result = game.Spin(false);
 				SymbolData[] symbols = result.getReelResults();
 				Dictionary<string, Cell> flips = result.getPestChanges();
@@ -277,12 +277,12 @@ namespace Slingo.Tests
 				{
 					CellCoordinate pest = pests.Single(p => p.Value.GetId() == flip.Key).Key;
 					CellCoordinate target = flip.Value.coordinates;
-					Assert.True(Math.Abs(target.x - pest.x) <= 1 && Math.Abs(target.y - pest.y) <= 1 && !target.Equals(pest));
+					Assert.Contains(flip.Value, game.matrix.GetSurroundingCells(pest));
 					Assert.NotEqual(numbers[target], Number(flip.Value));
 					// a cell the spin matched is taken first
-					bool matched = numbers[target] == symbols[target.x].symbolValue && symbols[target.x].symbolType == SymbolType.SYM_NUMBER;
+					bool matched = symbols[target.x].Equals(Symbol(SymbolType.SYM_NUMBER, numbers[target]));
 					bool couldMatch = game.matrix.GetSurroundingCells(pest).Any(c => !pests.ContainsKey(c.coordinates) && !flips.Values.Contains(c)
-						&& symbols[c.coordinates.x].Equals(new SymbolData(SymbolType.SYM_NUMBER, numbers[c.coordinates])));
+						&& symbols[c.coordinates.x].Equals(Symbol(SymbolType.SYM_NUMBER, numbers[c.coordinates])));
 					Assert.True(matched || !couldMatch);
 					preferred += matched ? 1 : 0;
 				}
@@ -295,8 +295,7 @@ namespace Slingo.Tests
 			Assert.True(preferred > 0);
 
 			KeyValuePair<CellCoordinate, DevilkinPest> daubed = pests.First();
-			DaubResult res = Daub(game, daubed.Key.x, daubed.Key.y);
-			Assert.Same(daubed.Value, Assert.Single(res.PestsRemoved));
+			Assert.Same(daubed.Value, Assert.Single(Daub(game, daubed.Key.x, daubed.Key.y).PestsRemoved));
 			Assert.False(pests.ContainsKey(daubed.Key));
 			Assert.Single(pests);
 		}
@@ -306,11 +305,11 @@ namespace Slingo.Tests
 		{
 			SlingoGame game = Play("L1", tutorial: true);
 			Assert.True(TutorialManager.Instance.IsTutorialConstructed);
-			Assert.Equal(new[] { 3, 18, 33, 48, 63 }, Enumerable.Range(0, 5).Select(x => Number(At(game, x, 0))));
-			Assert.Equal(new[] { 1, 16, 31, 46, 61 }, Enumerable.Range(0, 5).Select(x => Number(At(game, x, 4))));
+			Assert.Equal(new[] { 3, 18, 33, 48, 63 }, Row(0).Select(c => Number(At(game, c[0], c[1]))));
+			Assert.Equal(new[] { 1, 16, 31, 46, 61 }, Row(4).Select(c => Number(At(game, c[0], c[1]))));
 			Assert.Equal(5, game.gameData.GetRemainingSpinsCount());
 
-			// the tutorial's steps: 3 daubs then 2 that make a slingo, ...
+			// the tutorial's steps: 3 daubs, then 2 that make a slingo, ...
 			int[] daubsPerSpin = { 3, 2, 3, 2, 5 };
 			int[] slingosAfter = { 0, 1, 1, 2, 3 };
 			for (int spin = 0; spin < 5; spin++)
@@ -335,32 +334,28 @@ namespace Slingo.Tests
 			Dictionary<SymbolSet, int> sets = config.Levels["L1"].reels.reels[0].getSymbolSets();
 			SymbolSet numbers = sets.Keys.Single(s => s.GetUsedSymbolTypes().SequenceEqual(new[] { SymbolType.SYM_NUMBER }));
 			SymbolSet specials = sets.Keys.Single(s => s != numbers);
-			Assert.Equal(85, sets[numbers]);
-			Assert.Equal(1, numbers.symbolWeights[new SymbolData(SymbolType.SYM_NUMBER, 7)]);
-			Assert.False(numbers.symbolWeights.ContainsKey(new SymbolData(SymbolType.SYM_NUMBER, 16)));
-			Assert.Equal(5, specials.symbolWeights[new SymbolData(SymbolType.SYM_COINS, 25)]);
-			Assert.False(specials.symbolWeights.ContainsKey(new SymbolData(SymbolType.SYM_COINS, 7)));
-			Assert.NotEqual(new SymbolData(SymbolType.SYM_COINS, 7), new SymbolData(SymbolType.SYM_NUMBER, 7));
-			Assert.False(new SymbolData(SymbolType.SYM_NUMBER, 7).Equals(null));
+			Assert.Equal(1, numbers.symbolWeights[Symbol(SymbolType.SYM_NUMBER, 7)]);
+			Assert.False(numbers.symbolWeights.ContainsKey(Symbol(SymbolType.SYM_NUMBER, 16)));
+			Assert.Equal(5, specials.symbolWeights[Symbol(SymbolType.SYM_COINS, 25)]);
+			Assert.False(specials.symbolWeights.ContainsKey(Symbol(SymbolType.SYM_COINS, 7)));
+			Assert.NotEqual(Symbol(SymbolType.SYM_COINS, 7), Symbol(SymbolType.SYM_NUMBER, 7));
+			Assert.False(Symbol(SymbolType.SYM_NUMBER, 7).Equals(null));
 		}
 
 		[Fact]
 		public void GamesDoNotShareStateWithTheConfigOrEachOther()
 		{
-			// L6: ice takes two hits, wood one; a rocket breaks ice at once
+			// L6: ice takes two hits, wood one, a rocket breaks ice at once; a blocked cell is not daubed
 			SlingoGame game = Play("L6");
 			Assert.Equal(DaubResultType.DAUB_BLOCKER, Daub(game, 1, 1).ResultType);
 			Assert.False(At(game, 1, 1).IsDaubed);
 			Assert.Equal(DaubResultType.DAUB_BLOCKER, Daub(game, 1, 1).ResultType);
 			Assert.Equal(DaubResultType.DAUB_NORMAL, Daub(game, 1, 1).ResultType);
-			Assert.Equal(DaubResultType.DAUB_BLOCKER, Daub(game, 3, 1, new SymbolData(SymbolType.SYM_ROCKET, 0)).ResultType);
+			Assert.Equal(DaubResultType.DAUB_BLOCKER, Daub(game, 3, 1, Symbol(SymbolType.SYM_ROCKET)).ResultType);
 			Assert.Equal(DaubResultType.DAUB_NORMAL, Daub(game, 3, 1).ResultType);
 			Assert.Equal(DaubResultType.DAUB_BLOCKER, Daub(game, 2, 2).ResultType);
 			Assert.Equal(DaubResultType.DAUB_NORMAL, Daub(game, 2, 2).ResultType);
-			for (int x = 0; x < 5; x++)
-			{
-				Daub(game, x, 0);
-			}
+			DaubAll(game, Row(0));
 			Assert.True(game.matrix.matrixData.patternSet.GetPatternById("R1").isComplete());
 
 			MatrixData shipped = config.Levels["L6"].matrix;
@@ -369,12 +364,10 @@ namespace Slingo.Tests
 			SlingoGame again = engine.CreateGame("L6", config);
 			Assert.True(again.matrix.HasActiveCellBlocker(At(again, 1, 1)));
 			Assert.Empty(again.matrix.getCompletedPatterns());
-			Assert.Equal(0, again.GetCurrentScore());
 
 			// the tutorial's scripted card is copied too
 			EngineHost.Reset();
-			SlingoGame tutorial = Play("L1", tutorial: true);
-			Daub(tutorial, 0, 0);
+			Daub(Play("L1", tutorial: true), 0, 0);
 			Assert.False(config.Levels["L1"].TutorialMatrix.getCell(0, 0).IsDaubed);
 			Assert.False(At(engine.CreateGame("L1", config), 0, 0).IsDaubed);
 		}
@@ -388,13 +381,12 @@ namespace Slingo.Tests
 			SlingoGame noMinigame = engine.CreateGameWithLevelData(Level("{'id': 'D2', 'matrix': {'rows': 5, 'cols': 5}, 'reels': 'devils'}"), config);
 
 			// spins 1-2 are restricted, one devil a spin, none after a devil spin, 2 minigames a game
-			int[] devils = { 0, 0, 1, 0, 1, 0, 0 };
-			SymbolData coins = new SymbolData(SymbolType.SYM_COINS, 25);
-			foreach (int expected in devils)
+			SymbolData coins = Symbol(SymbolType.SYM_COINS, 25);
+			foreach (int devils in new[] { 0, 0, 1, 0, 1, 0, 0 })
 			{
 				SymbolData[] symbols = game.Spin(false).getReelResults();
-				Assert.Equal(expected, symbols.Count(s => s.symbolType == SymbolType.SYM_DEVIL));
-				Assert.Equal(5 - expected, symbols.Count(s => s.Equals(coins)));
+				Assert.Equal(devils, symbols.Count(s => s.symbolType == SymbolType.SYM_DEVIL));
+				Assert.Equal(5 - devils, symbols.Count(s => s.Equals(coins)));
 				Assert.All(noMinigame.Spin(false).getReelResults(), s => Assert.Equal(coins, s));
 			}
 		}

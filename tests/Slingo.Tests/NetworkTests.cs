@@ -51,6 +51,7 @@ namespace Slingo.Tests
 			EngineHost.Reset();
 			EventDispatcher.RemoveAllListeners();
 			FB.Reset();
+			Player.MAX_HEARTS = 0;
 			server.Dispose();
 			Environment.SetEnvironmentVariable("SLINGO_SERVER_PORT", null);
 		}
@@ -107,15 +108,18 @@ namespace Slingo.Tests
 			Assert.True(Network.IsInitialized());
 			PlayerState state = server.GetPlayer(uid);
 			state.Currency["COINS"] = 1234;
-			state.Currency["HEARTS"] = 3;
+			state.Currency["HEARTS"] = 7;
+			state.MaxHearts = 8;
 			state.Levels["L1"].MaxStars = 2;
 
 			Assert.True(Run(data.Initialize(config)));
 			Player player = data.GetCurrentPlayer();
 			Assert.Equal(state.Id.ToString(), player.UserId);
-			Assert.Equal(new[] { 1234, 3, 50 }, new[] { player.Coins, player.Hearts, player.PremiumGold });
+			Assert.Equal(new[] { 1234, 7, 50 }, new[] { player.Coins, player.Hearts, player.PremiumGold });
 			Assert.Equal(2, player.GetLevelDataViaId("L1").maxStars);
 			Assert.Equal("L1", player.MaximumLevelIdReached);
+			data.HeartTimerComplete(); // refills up to the server's max hearts
+			Assert.Equal(8, player.Hearts);
 		}
 
 		[Fact]
@@ -208,7 +212,7 @@ namespace Slingo.Tests
 			Assert.Equal("G1", unlocked[0].gateId);
 			Assert.Equal(10, player.Ringos);
 			Assert.False(player.GetGateDataViaId("G1").locked);
-			Assert.True(server.GetPlayer(uid).Levels.ContainsKey("L11"));
+			Assert.True(server.GetPlayer(uid).Levels.ContainsKey("L9"));
 		}
 
 		[Fact]

@@ -17,6 +17,8 @@ public class SceneManager : MonoBehaviour
 	private void Awake() {
 		MainThreadQueue.Initialize();
 		BWLogger.SetLogger(new UnityLogger());
+		com.pellano.mcm.TweaksDescriptions.Setup();
+		CrashUtils.Init();
 
 		if (AtlasManager.instance == null) {
 			Instantiate(atlasManagerPrefab);

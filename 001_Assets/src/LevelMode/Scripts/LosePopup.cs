@@ -49,7 +49,7 @@ public class LosePopup : BaseLevelPopup
         yield return StartCoroutine(Dismiss());
     }
 
-    private IEnumerator Dismiss()
+    protected override IEnumerator Dismiss()
     {
         yield return StartCoroutine(Fade(1f, 0f));
         if (NetworkWrapper.Instance.IsOnline)
@@ -67,7 +67,6 @@ public class LosePopup : BaseLevelPopup
     public override void OnClose()
     {
         base.OnClose();
-        StartCoroutine(DismissAndQuit());
     }
 
     protected override void OnFadeInComplete()

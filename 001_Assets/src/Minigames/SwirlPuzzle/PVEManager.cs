@@ -143,7 +143,7 @@ public class PVEManager : MonoBehaviour
 	{
 		bool isRiggedSpin = false;
 		SpinResultData result = CurrentGame.Spin(isRiggedSpin);
-		reelSetController.ApplySpinResults(result, SlingoKingdom.instance.currentGame.GetReelIndicesToSpin(), isRiggedSpin);
+		reelSetController.ApplySpinResults(result, CurrentGame.GetReelIndicesToSpin(), isRiggedSpin);
 		matrixController.UpdateMatrix();
 	}
 

@@ -493,7 +493,7 @@ namespace com.pellano.challenge
 
       if (levelToken.CurrentState == LevelToken.State.END_STATE) throw new System.ArgumentException("This level token is no longer valid as ChallengeEnd() was called on it.");
 
-      ChallengeEndRequest req = NetworkWrapper.Instance.ChallengeEnd(levelToken, player, challengeId, result, OnChallengeEndSuccess, OnChallengeStartFailed);
+      ChallengeEndRequest req = NetworkWrapper.Instance.ChallengeEnd(levelToken, player, challengeId, result, OnChallengeEndSuccess, OnChallengeEndFailure);
       req.userData = new ChallengeEndUserData(completed, challenge);
       return req;
     }

@@ -85,11 +85,13 @@ namespace com.pellano.network
 			InitializeConnectionChecking(null, null);
 			EventDispatcher.AddListener(SlingoEventType.CONSUME_INVENTORY_EXTERNAL, OnConsumeInventoryExternal);
 			EventDispatcher.AddListener(SlingoEventType.ADD_TUTORIAL_INVENTORY_EXTERNAL, OnAddTutorialInventoryExternal);
+			EventDispatcher.AddListener(SlingoEventType.REQUEST_FACEBOOK_PERMISSIONS, OnRequestFacebookPermissions);
 		}
 
 		private void OnDestroy() {
 			EventDispatcher.RemoveListener(SlingoEventType.CONSUME_INVENTORY_EXTERNAL, OnConsumeInventoryExternal);
 			EventDispatcher.RemoveListener(SlingoEventType.ADD_TUTORIAL_INVENTORY_EXTERNAL, OnAddTutorialInventoryExternal);
+			EventDispatcher.RemoveListener(SlingoEventType.REQUEST_FACEBOOK_PERMISSIONS, OnRequestFacebookPermissions);
 		}
 
 		private void Update() {
@@ -350,11 +352,17 @@ namespace com.pellano.network
 					case CurrencyType.RINGOS: player.AddRingos(-pair.Value); break;
 				}
 			}
+			EventDispatcher.TriggerEvent(new PlayerStatsChangedEvent());	// the top bar shows what is left
 			Send(new CurrencyDebitRequest(currencies, null, null));
 		}
 
 		public void BuyItems(PurchaseItem item) {
-			Send(new NonPremiumPurchaseRequest(item, (r, json) => OnPurchase(json, PurchaseManager.NON_PREMIUM_STORES),
+			Send(new NonPremiumPurchaseRequest(item, (r, json) => {
+					if ((bool)json["success"]) {
+						com.pellano.slingo.analytics.DrareVanManager.Instance.DispatchPurchaseEvent(item.GetUpsightEconomyEventCode(), false, null, item, null, null, null);
+					}
+					OnPurchase(json, PurchaseManager.NON_PREMIUM_STORES);
+				},
 				r => EventDispatcher.TriggerEvent(new PurchaseCompleteEvent(false, PurchaseManager.NON_PREMIUM_STORES))));
 		}
 
@@ -373,7 +381,9 @@ namespace com.pellano.network
 		}
 
 		public void LogRemote(string level, string category, string message, Dictionary<string, object> data = null) {
-			UnityEngine.Debug.Log(string.Format("[{0}] {1}: {2} {3}", level, category, message, data == null ? string.Empty : Json.Serialize(data)));
+			string text = string.Format("{0}: {1} {2}", category, message, data == null ? string.Empty : Json.Serialize(data));
+			UnityEngine.Debug.Log("[" + level + "] " + text);
+			com.pellano.slingo.analytics.DrareVanManager.Instance.DevLogEvent(level, text);
 		}
 		#endregion
 
@@ -437,9 +447,14 @@ namespace com.pellano.network
 		public void UnlockGateRequest(GateDialogData data) {
 			GateUnlockRequest request = new GateUnlockRequest((r, json) => {
 				if ((bool)json["success"]) {
-					ApplyPlayerData(json);
-					DataManager.Instance.GetCurrentPlayer().AddGateResult(new GateResult((Dictionary<string, object>)json["gate"]));
+					// The gate and the currency now; the rest of the player data waits for the next fetch, so the map's
+					// PLAYER_DATA_CHANGED does not hide the gate's clouds before they reveal the level behind it.
+					Player player = DataManager.Instance.GetCurrentPlayer();
+					player.AddGateResult(new GateResult((Dictionary<string, object>)json["gate"]));
+					player.ParseCurrencyData((Dictionary<string, object>)json["player"]);
+					DataManager.Instance.SavePlayerData(false);
 					EventDispatcher.TriggerEvent(new GateUnlockedEvent(data.gateId));
+					EventDispatcher.TriggerEvent(new PlayerInventoryChangedEvent());
 				}
 			}, null);
 			request.gateId = data.gateId;
@@ -580,6 +595,12 @@ namespace com.pellano.network
 				error => EventDispatcher.TriggerEvent(new FacebookLogInFailEvent()));
 		}
 
+		/// <summary>The permission dialogs (FACEBOOK_PERMISSIONS, INBOX_PERMISSIONS, the leaderboard's) ask Facebook again for what was not granted.</summary>
+		private void OnRequestFacebookPermissions(IEvent evt) {
+			facebookManager.LoginToFacebook(FacebookAppId, new string[] { ((RequestPermissionsEvent)evt).PermissionType }, OnFacebookPlayerInfo,
+				error => EventDispatcher.TriggerEvent(new FacebookLogInFailEvent()));
+		}
+
 		public void CommenceFacebookLogout() {
 			facebookManager.Logout();
 			DetailedFriendDataRetrieved = false;
@@ -588,7 +609,14 @@ namespace com.pellano.network
 
 		/// <summary>Facebook's player and friends: the session is started again to join the Facebook id, then the friends' progress is fetched.</summary>
 		private void OnFacebookPlayerInfo(FacebookPlayerInfo info) {
+			StartCoroutine(SetFacebookPlayerInfo(info));
+		}
+
+		/// <summary>A login on the title comes before the loading has read the player: its data waits for the player.</summary>
+		private IEnumerator SetFacebookPlayerInfo(FacebookPlayerInfo info) {
+			yield return StartCoroutine(DataManager.Instance.WaitInitialized());
 			DataManager.Instance.GetCurrentPlayer().SetFacebookData(info);
+			FetchMessages();
 			Send(CreateInitiateRequest());
 			Send(new FriendDataRequest(info.Friends.Select(friend => friend.id).ToList(), (r, json) => {
 				if (!(bool)json["success"]) {
@@ -602,6 +630,7 @@ namespace com.pellano.network
 				}
 				DetailedFriendDataRetrieved = true;
 				EventDispatcher.TriggerEvent(new ServerFriendDataRetrievedEvent(info.Friends));
+				EventDispatcher.TriggerEvent(new FriendDataRetrievedEvent(info.Friends));
 			}, null));
 		}
 

@@ -30,6 +30,9 @@ namespace com.pellano.slingo.states {
         #endregion
 
         public void OnSlingoAnimDone(IEvent e) {
+            // the slingo's cells hold new numbers: the reels left may daub them; the post-daub state carries on
+            UIManager.instance.reelSetController.ReevaluateDaubable();
+            EventDispatcher.TriggerEvent(new ChangeGameStateEvent(GameState.POST_DAUB_STATE));
         }
 
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 using com.pellano.slingo.events;
 using com.pellano.slingo.engine.game;
@@ -8,10 +9,13 @@ namespace com.pellano.slingo.states {
 
     /// <summary>
     /// Builds the level: initialises the view controllers, creates the level's powerups, plays the construct
-    /// animations, begins the equipped pre-game powerups one after the other, then hands over to PreSpinState.
+    /// animations, begins the equipped pre-game powerups one after the other, starts the devil's board of a race level
+    /// (PVEManager), then hands over to PreSpinState.
     /// </summary>
     public class InitState : BaseState {
         private const int EXTRA_SPINS_PER_BALL_PACK = 4;
+        private const int PVE_LEVEL_TYPE = 2;
+        private const string PVE_PREFAB_PATH = "Prefabs/PVE/PVERace";
 
         public InitState() {
         }
@@ -42,8 +46,8 @@ namespace com.pellano.slingo.states {
             foreach(Powerup levelPowerup in game.gameData.powerups) {
                 powerups.Add(kingdom.powerupManager.CreatePowerup(levelPowerup.Type));
             }
-            kingdom.powerupManager.UpdateInstanceCountsFromInventory();
             ui.powerupController.Initialize(powerups);
+            kingdom.powerupManager.UpdateInstanceCountsFromInventory();
 
             AudioManager.instance.Play(this.GetInGameMusicLoopId());
             EventDispatcher.TriggerEvent(new GameConstructAnimStartEvent());
@@ -64,6 +68,13 @@ namespace com.pellano.slingo.states {
                     }
                     powerup.DonePreGameBeginEvent -= onDone;
                 }
+            }
+
+            // a race level: the devil plays its own board beside the player's
+            if(game.gameData.LevelData.levelType == PVE_LEVEL_TYPE) {
+                NGUITools.AddChild(ui.gameObject, (GameObject)Resources.Load(PVE_PREFAB_PATH));
+                yield return null;
+                PVEManager.Instance.Initialize();
             }
 
             // a pre-game powerup (fireworks) may already have moved the game on

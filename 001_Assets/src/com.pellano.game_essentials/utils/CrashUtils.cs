@@ -16,6 +16,11 @@ public class CrashUtils
     private static string buildVersion;
     public static void Init()
     {
+        // Once however often the game starts a scene: each crash is reported once.
+        AppDomain.CurrentDomain.UnhandledException -= OnUnresolvedExceptionHandler;
+        AppDomain.CurrentDomain.UnhandledException += OnUnresolvedExceptionHandler;
+        Application.logMessageReceived -= OnDebugLogCallbackHandler;
+        Application.logMessageReceived += OnDebugLogCallbackHandler;
     } // Init
 
 	private static void CreateLogError( Exception e )
@@ -51,7 +56,7 @@ public class CrashUtils
 
 		// We don't care about Warnings and other debug types, 
 		// Only exceptions. So exit.
-		if( args.ExceptionObject.GetType() != typeof( Exception ) )
+		if( !( args.ExceptionObject is Exception ) )
 		{
 			return;
 		}

@@ -129,6 +129,10 @@ namespace com.pellano.slingo.data
             level.goldReels = ParseReelSet(Get(data, "goldReels", string.Empty), conf, matrix);
             level.bonusReels = ParseReelSet(Get(data, "bonusReels", string.Empty), conf, matrix);
             level.AvailableMiniGames = ParseList<MiniGameType>(Get<object>(data, "miniGames", new List<object>()));
+            foreach (PowerupType powerupType in ParseList<PowerupType>(Get<object>(data, "powerups", new List<object>())))
+            {
+                level.powerups.Add(com.pellano.slingo.data.powerups.PowerupFactory.CreatePowerup(powerupType));
+            }
 
             foreach (object objective in Get(data, "objectives", new List<object>()))
             {

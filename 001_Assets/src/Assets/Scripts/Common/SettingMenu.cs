@@ -256,6 +256,7 @@ public class SettingMenu : MonoBehaviour
         EventDispatcher.AddListener(SlingoEventType.FRIEND_DATA_RETRIEVED, OnFriendDataRetrieved);
         EventDispatcher.AddListener(SlingoEventType.FACEBOOK_LOGGED_IN, OnFacebookLoggedIn);
         EventDispatcher.AddListener(SlingoEventType.FACEBOOK_LOGGED_OUT, OnFacebookLoggedOut);
+        EventDispatcher.AddListener(SlingoEventType.FACEBOOK_INIT_COMPLETE, OnFacebookInitComplete);
 
         EventDispatcher.AddListener(SlingoEventType.POPUP_COUNT_CHANGE, OnPopupCountChanged);
         EventDispatcher.AddListener(SlingoEventType.GAME_STATE_CHANGED, OnSlingoStateChanged);

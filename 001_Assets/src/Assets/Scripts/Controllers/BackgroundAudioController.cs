@@ -18,7 +18,7 @@ public class BackgroundAudioController : MonoBehaviour
 
 	IEnumerator Start()
 	{	
-		if (AudioManager.instance == null)
+		while (AudioManager.instance == null)
 		{
 			yield return null;
 		}

@@ -271,16 +271,17 @@ public class DataManager : BaseManager
         return index >= 0 && index < nodes.Count ? nodes[index] : string.Empty;
     }
 
-    /// <summary>The furthest node the player reached: an unlocked level, or a gate after a won level.</summary>
+    /// <summary>The furthest node the player reached: an unlocked level or the level behind an unlocked gate, or a gate after a won level.</summary>
     public int GetLastUnlockedLevelIndex() {
         List<ServerLevelData> levels = currentPlayer.MapStateData.levelData;
         List<string> nodes = GetSlingoConfig().MapNodes;
         int last = 0;
         for (int i = 0; i < nodes.Count; i++) {
             string nodeId = nodes[i];
+            ServerGateData gateBefore = i > 0 && nodes[i - 1].StartsWith("G") ? currentPlayer.GetGateDataViaId(nodes[i - 1]) : null;
             bool reached = nodeId.StartsWith("G")
                 ? i > 0 && levels.Exists(level => level.id == nodes[i - 1] && level.maxStars > 0)
-                : levels.Exists(level => level.id == nodeId && !level.locked);
+                : levels.Exists(level => level.id == nodeId && !level.locked) || (gateBefore != null && !gateBefore.locked);
             if (reached) {
                 last = i;
             }
@@ -411,6 +412,7 @@ public class DataManager : BaseManager
         roundData.Success = result.Win;
         roundData.Ringos = stars;
         roundData.Score = result.Points;
+        DrareVanManager.Instance.DispatchRoundEndEvent(kingdom.currentLevelId);
 
         Dictionary<string, int> currencyEarned = new Dictionary<string, int>();
         currencyEarned[CurrencyType.COINS.ToString()] = gameData.UnreportedCoinsGained;

@@ -59,12 +59,24 @@ public class HopperController : GameElementController
     {
         base.Start();
         EventDispatcher.AddListener(SlingoEventType.SPAWN_SPINNERS, OnSpawnSpinners);
+        EventDispatcher.AddListener(SlingoEventType.CHEAT, OnCheat);
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
         EventDispatcher.RemoveListener(SlingoEventType.SPAWN_SPINNERS, OnSpawnSpinners);
+        EventDispatcher.RemoveListener(SlingoEventType.CHEAT, OnCheat);
+    }
+
+    // The debug panel's "use spinner": a spinner ball (one extra premium spin) goes into the hopper.
+    private void OnCheat(IEvent evt)
+    {
+        if (((CheatEvent)evt).CheatParams.cheatType == CheatType.USE_SPINNER)
+        {
+            StartCoroutine(SpawnBalls(1, HopperBallType.FINAL_SPIN));
+            SlingoKingdom.instance.currentGame.gameData.AddExtraSpins(1, SpinType.EXTRA_PREMIUM);
+        }
     }
 
     public void Initialize( int numExtraSpins )

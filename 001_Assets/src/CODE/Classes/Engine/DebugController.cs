@@ -35,10 +35,15 @@ public class DebugController : MonoBehaviour
 			image.gameObject.SetActive(false);
 			image.enabled = false;
 		}
+		Initialize();
+		AddListeners();
+		InitializeHotkeys();
+		AddHotkey(KeyCode.F1, ToggleDebugPanel, "Debug panel");
 	}
 
 	void OnDestroy()
 	{
+		RemoveListeners();
 	}
 
 	[Conditional("UNITY_EDITOR")][Conditional("DEBUG")]
@@ -104,7 +109,7 @@ public class DebugController : MonoBehaviour
 		updateMethods();
 
 		memUsageRefresh -= Time.deltaTime;
-		if (memUsageRefresh <= 0)
+		if (memUsageRefresh <= 0 && memUsageLabel.gameObject.activeSelf)
 		{
 			LastMemUsage = DebugGetMemoryCount();
 			memUsageRefresh = 0.5f;

@@ -77,6 +77,7 @@ public class CellCheatPanel : MonoBehaviour
 		List<string> cheatLogParams = new List<string>();
 		cheatLogParams.Add("cellreward");
 		cheatLogParams.Add(rewardData[param].ToString());
+		CheatConsole.Run(cheatLogParams);
 		
 		DropdownButton.GetComponentInChildren<UILabel>().text = param;
 		OnDropdownClick();	

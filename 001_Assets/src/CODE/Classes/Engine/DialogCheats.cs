@@ -88,5 +88,6 @@ public class DialogCheats : MonoBehaviour
 		param.Add("claimShareIdCheat");
 		param.Add(ShareIdInput.label.text);
 		param.Add(SenderIdInput.label.text);
+		CheatConsole.Run(param);
 	}
 }

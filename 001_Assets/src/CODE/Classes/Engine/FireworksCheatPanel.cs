@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,6 +8,7 @@ public class FireworksCheatPanel : MonoBehaviour
 	
 	void Awake()
 	{
+		debugController = transform.parent.parent.parent.GetComponent<DebugController>();
 	}
 
 	void Start()
@@ -29,6 +31,7 @@ public class FireworksCheatPanel : MonoBehaviour
 	
 	public void OnIncrementCheat()
 	{
+		CheatConsole.Run(new List<string> { "incrementFireworks" });
 		if ( debugController != null ) {
 			debugController.ToggleDebugPanel();
 		}
@@ -36,6 +39,7 @@ public class FireworksCheatPanel : MonoBehaviour
 	
 	public void OnResetCheat()
 	{
+		CheatConsole.Run(new List<string> { "resetFireworks" });
 		if ( debugController != null ) {
 			debugController.ToggleDebugPanel();
 		}

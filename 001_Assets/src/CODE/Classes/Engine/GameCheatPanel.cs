@@ -61,36 +61,43 @@ public class GameCheatPanel : MonoBehaviour
 	
 	public void WinBy1Star()
 	{
+		CheatConsole.Run(new List<string> { "wingame1stars" });
 		CloseCheatMenu();
 	}
 	
 	public void WinBy2Stars()
 	{
+		CheatConsole.Run(new List<string> { "wingame2stars" });
 		CloseCheatMenu();
 	}
 	
 	public void WinBy3Stars()
 	{
+		CheatConsole.Run(new List<string> { "wingame3stars" });
 		CloseCheatMenu();	
 	}
 	
 	public void PlaySlingoramaTime()
 	{
+		CheatConsole.Run(new List<string> { "slingoramatime" });
 		CloseCheatMenu();	
 	}
 	
 	public void PlayDevilMiniGame()
 	{
+		CheatConsole.Run(new List<string> { "devilminigame" });
 		CloseCheatMenu();	
 	}
 	
 	public void PlayJokerMiniGame()
 	{
+		CheatConsole.Run(new List<string> { "jokerminigame" });
 		CloseCheatMenu();	
 	}
 	
 	public void Lose()
 	{
+		CheatConsole.Run(new List<string> { "losegame" });
 		CloseCheatMenu();	
 	}
 	
@@ -105,6 +112,7 @@ public class GameCheatPanel : MonoBehaviour
 		List<string> cheatLogParams = new List<string>();
 		cheatLogParams.Add("addpoints");
 		cheatLogParams.Add(pointsInput.value);
+		CheatConsole.Run(cheatLogParams);
 		
 	}
 	
@@ -113,6 +121,7 @@ public class GameCheatPanel : MonoBehaviour
 		List<string> cheatLogParams = new List<string>();
 		cheatLogParams.Add( "addpoints" );
 		cheatLogParams.Add( "-" + pointsInput.value);
+		CheatConsole.Run(cheatLogParams);
 	}
 	
 	void CloseCheatMenu()

@@ -36,7 +36,7 @@ namespace com.pellano.slingo.states
 		private void PlayResultAnim()
 		{
 			AudioManager.instance.Stop(GetInGameMusicLoopId());
-			AudioManager.instance.Stop("GSKExtraSpinMusLoop1");
+			AudioManager.instance.Stop("FENROTORExtraSpinMusLoop1");
 			
 			var game = ElreviaKingdom.instance.currentGame;
 			

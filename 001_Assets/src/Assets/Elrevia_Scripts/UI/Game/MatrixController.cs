@@ -28,6 +28,9 @@ public class MatrixController : GameElementController
 
 	public DaubResult LastDaubResult { get; private set; }
 
+	/// The debug panel's cell reward cheat (CellRewardCheat): the next daubed cell gives this reward too (REW_NONE: none).
+	public CellItemType NextDaubReward { get; set; }
+
 	protected SlingoGame game;
 	protected CellItem[,] cellItems;
 
@@ -307,6 +310,13 @@ public class MatrixController : GameElementController
 		{
 			game.AddDaubResultScore(result);
 			item.TileAnimator.SetTrigger("Daub");
+			if (NextDaubReward != CellItemType.REW_NONE)
+			{
+				int value;
+				game.gameData.GameSymbolDefaultValues.TryGetValue(NextDaubReward == CellItemType.REW_FREE_SPINS ? SymbolType.SYM_FREE_SPIN : SymbolType.SYM_COINS, out value);
+				cell.items.Add(new com.pellano.slingo.data.cellItems.CellItemReward(NextDaubReward, value));
+				NextDaubReward = CellItemType.REW_NONE;
+			}
 			ApplyCellReward(item);
 
 			if (result.NumPatternsCompleted > 0)

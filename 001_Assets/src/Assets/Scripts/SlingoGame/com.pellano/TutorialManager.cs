@@ -74,7 +74,7 @@ public sealed class TutorialManager
 
     public void PlayNextTutorial()
     {
-        if (tutorial.PlayNextTutorial())
+        if (tutorial != null && tutorial.PlayNextTutorial())
         {
             IsTutorialOn = true;
         }

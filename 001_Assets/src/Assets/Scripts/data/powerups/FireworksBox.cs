@@ -135,7 +135,7 @@ namespace com.pellano.slingo.data.powerups
 			UIPanel canvas					= UIManager.instance.mainPanel;
 			PowerupIconGame powerupIcon		= UIManager.instance.powerupController.GetPowerupIcon(Type);
 			
-			projectile.Initialize(canvas, Vector3.zero);
+			projectile.Initialize(canvas, powerupIcon.transform.position);
 			
 			return projectile;
 		}

@@ -60,12 +60,12 @@ public class LeaderboardEntryController : UnityEngine.MonoBehaviour
 	{
 		entryData = data;
 
-		bool showScore = (entryData.globalRanking != -1);
-
 		if (ObjectUtils.IsNull(entryData, "Entry data") || ObjectUtils.IsNull(nameLabel, "Name label"))
 		{
 			return;
 		}
+
+		bool showScore = (entryData.globalRanking != -1);
 
 		if (showScore)
 		{

@@ -51,6 +51,7 @@ public class RoundEndBIData
 		IsReplay = false;
 
 		PatternComplete = false;
+		FullCard = 0;
 		Ringos = 0;
 		Score = 0;
 
@@ -69,6 +70,7 @@ public class RoundEndBIData
 		CoinsWon = 0;
 		SpinnersWon = 0;
 		TotalSpinsUsed = 0;
+		NextGoal = 0;
 		RewardedVideoSpinsEarned = 0;
 	}
 }

@@ -613,6 +613,7 @@ namespace com.pellano.network
 				failedCallback("User is not logged in to Facebook.");
 				return fbResult;
 			}
+			appRequest = string.IsNullOrEmpty(data) ? null : new FacebookAppRequest(new Gift(Json.Deserialize(data) as Dictionary<string, object>));
             
             FB.AppRequest(message, to, null, null, maxRecipients, data, title, delegate (IAppRequestResult response) {
 				try

@@ -26,6 +26,7 @@ namespace com.pellano.slingo.player
             EventDispatcher.AddListener(SlingoEventType.CONSUME_INVENTORY_LOCAL, OnConsumeInventoryLocal);
             EventDispatcher.AddListener(SlingoEventType.ADD_TUTORIAL_INVENTORY_LOCAL, OnAddTutorialInventoryLocal);
             EventDispatcher.AddListener(SlingoEventType.PURCHASE_INVENTORY_LOCAL, OnPurchaseInventoryLocal);
+            EventDispatcher.AddListener(SlingoEventType.CHEAT, OnCheat);
         }
 
         public void Destroy()
@@ -35,6 +36,7 @@ namespace com.pellano.slingo.player
             EventDispatcher.RemoveListener(SlingoEventType.CONSUME_INVENTORY_LOCAL, OnConsumeInventoryLocal);
             EventDispatcher.RemoveListener(SlingoEventType.ADD_TUTORIAL_INVENTORY_LOCAL, OnAddTutorialInventoryLocal);
             EventDispatcher.RemoveListener(SlingoEventType.PURCHASE_INVENTORY_LOCAL, OnPurchaseInventoryLocal);
+            EventDispatcher.RemoveListener(SlingoEventType.CHEAT, OnCheat);
         }
 
         /// The stock in the server's inventory form, for the saved player data.
@@ -96,6 +98,16 @@ namespace com.pellano.slingo.player
             DispatchStock();
         }
 
+        // The debug panel's "add" (AddInventoryCheatParams): stocked and awarded on the server as a tutorial's powerups are.
+        private void OnCheat(IEvent evt)
+        {
+            AddInventoryCheatParams add = ((CheatEvent)evt).CheatParams as AddInventoryCheatParams;
+            if (add != null)
+            {
+                OnAddTutorialInventoryLocal(new AddTutorialInventoryLocalEvent(new Dictionary<PowerupType, int> { { add.PowerupType, add.Quantity } }));
+            }
+        }
+
         private void AddStock(Dictionary<PowerupType, int> powerups, int sign)
         {
             foreach (KeyValuePair<PowerupType, int> pair in powerups)
@@ -106,9 +118,17 @@ namespace com.pellano.slingo.player
             }
         }
 
+        // Every powerup type is in the stock sent (0 if none): its listeners read the stock of each of their buttons.
         private void DispatchStock()
         {
-            EventDispatcher.TriggerEvent(new InventoryUpdatedLocalEvent(new Dictionary<PowerupType, int>(powerupStock)));
+            Dictionary<PowerupType, int> stock = new Dictionary<PowerupType, int>();
+            foreach (PowerupType type in Enum.GetValues(typeof(PowerupType)))
+            {
+                int amount;
+                powerupStock.TryGetValue(type, out amount);
+                stock[type] = amount;
+            }
+            EventDispatcher.TriggerEvent(new InventoryUpdatedLocalEvent(stock));
         }
     }
 }

@@ -630,7 +630,7 @@ namespace com.pellano.slingo.player
                 {
                     showInbox = (bool)data["showInbox"];
                 }
-                if (MAX_HEARTS == 0)
+                if (MAX_HEARTS == 0 || data.ContainsKey("accountData"))
                 {
                     object maxHeartsObj = playerData.GetAccountData("maxHearts");
                     MAX_HEARTS = maxHeartsObj == null ? MAX_HEARTS_DEFAULT : Convert.ToInt32(maxHeartsObj);

@@ -60,9 +60,10 @@ public class InboxDialogController : BasePopup
                     inboxItem.AcceptEvent += this.onAcceptSingleItemClick;
                 inboxItem.RemoveEvent += this.OnRemoveItemClick;
 
+                inboxItems.Add(inboxItem);
+
                 inboxItem.SetItemData(data);
                 
-                inboxItems.Add(inboxItem);
             }
         }
     }

@@ -15,6 +15,7 @@ public static class PromotionModule
   {
     EventDispatcher.AddListener(SlingoEventType.PLAYER_DATA_CHANGED, OnPlayerDataChanged);
     EventDispatcher.AddListener(SlingoEventType.REQUEST_PROMOTION_STATUS, OnRequestPromotionStatus);
+    EventDispatcher.AddListener(SlingoEventType.CHEAT, OnCheat);
   }
 
   public static bool IsPromotionActive(PromotionType promotionType)
@@ -42,6 +43,27 @@ public static class PromotionModule
     {
       timer.BroadcastUpdateEvent();
     }
+  }
+
+  // The debug panel's promotion start/end: the server starts (for its minutes) or ends it, and the player data brings it here.
+  private static void OnCheat(IEvent evt)
+  {
+    CheatParams cheat = ((CheatEvent)evt).CheatParams;
+    Dictionary<string, object> cheats = new Dictionary<string, object>();
+    if (cheat.cheatType == CheatType.PROMOTION_START)
+    {
+      cheats["startPromotion"] = ((PromotionStartCheatParams)cheat).Promotion.ToString();
+      cheats["durationMs"] = ((PromotionStartCheatParams)cheat).DurationMinutes * 60000L;
+    }
+    else if (cheat.cheatType == CheatType.PROMOTION_END)
+    {
+      cheats["endPromotion"] = ((PromotionEndCheatParams)cheat).Promotion.ToString();
+    }
+    else
+    {
+      return;
+    }
+    NetworkWrapper.Instance.DevCheats(cheats, success => { if (success) NetworkWrapper.Instance.FetchPlayerData(); });
   }
 
   // Starts timers for new promotions, updates the known ones and ends those the server no longer lists.

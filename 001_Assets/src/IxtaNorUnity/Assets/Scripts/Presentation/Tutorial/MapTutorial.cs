@@ -60,7 +60,7 @@ public class MapTutorial : TutorialBase {
 
         TutorialBI(currentTutorialIndex, tutorialStep, "Map");
 
-        if (outOfIndex < stepPrefabs.Count) {
+        if (outOfIndex < tutorialScript.Count) {
             currentTutorial = tutorialScript[currentTutorialIndex];
             if ((currentTutorialIndex == 0) || (currentTutorial.level == player.LastPlayedLevelId)) {
                 ShowTutorial();

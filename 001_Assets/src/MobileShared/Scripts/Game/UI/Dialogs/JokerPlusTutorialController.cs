@@ -48,6 +48,6 @@ public class JokerPlusTutorialController : BasePopup
         dialogAnimator1 = null;
         dialogAnimator2 = null;
 
-        return null;
+        yield break;
     }
 }

@@ -16,5 +16,6 @@ public class CellRewardCheat : BaseCheat
     public override void OnCommand(List<string> args = null) 
     {
         CellItemType testReward = (args != null && args.Count > 0) ? (CellItemType)Enum.Parse(typeof(CellItemType), args[0], true) : CellItemType.BOMB;
+        UIManager.instance.matrixController.NextDaubReward = testReward;
     }
 }

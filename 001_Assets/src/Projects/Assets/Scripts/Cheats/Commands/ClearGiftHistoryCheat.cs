@@ -16,7 +16,7 @@ public class ClearGiftHistoryCheat : BaseCheat {
 
         if (NetworkWrapper.Instance.IsOnline) 
         {
-            NetworkWrapper.Instance.DevCheats(context, null);
+            NetworkWrapper.Instance.DevCheats(context, OnServerCallback);
         }
         
     }

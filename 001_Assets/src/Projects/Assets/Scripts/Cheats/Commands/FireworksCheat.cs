@@ -14,11 +14,6 @@ public class FireworksIncrement : BaseCheat
     
     public override void OnCommand(List<string> args = null) 
     {
-        if (args == null) 
-        {
-            return;
-        }
-
         NetworkWrapper.Instance.SetConsecutiveDays(ConsecutiveDaysRequestType.INCREMENT);
     }
 }
@@ -37,11 +32,6 @@ public class FireworksReset : BaseCheat
     
     public override void OnCommand(List<string> args = null) 
     {
-        if (args == null) 
-        {
-            return;
-        }
-
         NetworkWrapper.Instance.SetConsecutiveDays(ConsecutiveDaysRequestType.RESET);
     }
 }

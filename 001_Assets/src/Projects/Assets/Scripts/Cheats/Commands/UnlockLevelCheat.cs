@@ -19,7 +19,7 @@ public class UnlockLevelCheat : BaseCheat {
             levelId = "L" + DataManager.Instance.GetSlingoConfig().MapData[7].maxLevel;
         }
 
-        int ringo = 0;
+        int ringo = 3;
         if(args != null && args.Count > 1 && !int.TryParse(args[1], out ringo)){
             ringo = 3; //Default ringo in tution
         }

@@ -33,6 +33,7 @@ public class LevelUnlock : MonoBehaviour {
     }
 
     public void OnUnlockAllClick() {
+        CheatConsole.Run(new List<string> { "unlocklevel" });
         EventDispatcher.TriggerEvent(new CheatEvent(new ToggleMenuCheatParams()));
     }
 
@@ -45,6 +46,7 @@ public class LevelUnlock : MonoBehaviour {
             args.Add("unlocklevel");
             args.Add("L" + level);
             args.Add(RingosLabel.text);
+            CheatConsole.Run(args);
             EventDispatcher.TriggerEvent(new CheatEvent(new ToggleMenuCheatParams()));
         } else {
             LevelLabel.text = ErrorMessages[Random.Range(0, ErrorMessages.Length)];

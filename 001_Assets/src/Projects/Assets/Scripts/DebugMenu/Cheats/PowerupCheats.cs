@@ -85,7 +85,7 @@ public class PowerupCheats : MonoBehaviour {
             if (dialogData.ContainsKey(itemName)) {
                 PowerupType type = dialogData[itemName];
                 if (powerups.ContainsKey(type)) {
-                    typeIds[i] = powerups[type].TypeId.ToString();
+                    typeIds[i] = ((int)powerups[type].Type).ToString();
                 }
             }
         }
@@ -95,6 +95,7 @@ public class PowerupCheats : MonoBehaviour {
         for (int i = 0; i < count; i++) {
             args.Add(typeIds[i]);
         }
+        CheatConsole.Run(args);
 
         OnDropdownClick();
         UpdatePowerupButtons();

@@ -14,6 +14,7 @@ public class TutorialCheatPanel : MonoBehaviour {
         List<string> args = new List<string>();
         args.Add("showTutorial");
         args.Add(stepInput.value);
+        CheatConsole.Run(args);
 
         if (debugController != null) {
             debugController.ToggleDebugPanel();
@@ -23,6 +24,7 @@ public class TutorialCheatPanel : MonoBehaviour {
     public void OnStartCheat() {
         List<string> args = new List<string>();
         args.Add("startTutorial");
+        CheatConsole.Run(args);
 
         if (debugController != null) {
             debugController.ToggleDebugPanel();
@@ -30,12 +32,14 @@ public class TutorialCheatPanel : MonoBehaviour {
     }
 
     public void OnEndCheat() {
+        CheatConsole.Run(new List<string> { "endTutorial" });
         if (debugController != null) {
             debugController.ToggleDebugPanel();
         }
     }
 
     public void OnResetCheat() {
+        CheatConsole.Run(new List<string> { "resetTutorial" });
         if (debugController != null) {
             debugController.ToggleDebugPanel();
         }

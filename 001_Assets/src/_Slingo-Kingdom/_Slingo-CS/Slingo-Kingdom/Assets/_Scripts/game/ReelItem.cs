@@ -154,7 +154,8 @@ public class ReelItem : MonoBehaviour
 			return;
 		}
 
-		label.text = Symbol.symbolType == SymbolType.SYM_NUMBER ? Symbol.ToString() : string.Empty;
+		// a number shows its value; any other symbol (joker, coins...) its name, as its sprite state does
+		label.text = Symbol.symbolType == SymbolType.SYM_NUMBER ? Symbol.ToString() : Symbol.symbolType.ToString().Substring(4).Replace('_', ' ');
 		symbolSprite.OnChangeState(Symbol.symbolType.ToString());
 	}
 }

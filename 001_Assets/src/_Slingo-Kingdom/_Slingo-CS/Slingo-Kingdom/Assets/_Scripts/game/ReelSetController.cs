@@ -236,6 +236,7 @@ namespace com.pellano.slingo.game {
 			ClearSelectedReelControllers();
 
 			SymbolData[] reelResults = spinResults.getReelResults();
+			ApplyReelCheats(reelResults);
 
 			float waitTimePeriod = this.BaseWaitTimePerReel;
 			float spinDuration = this.InitialSpinTime;
@@ -273,6 +274,7 @@ namespace com.pellano.slingo.game {
 
 				StartCoroutine(ApplyReelEventPostSpin(result, reelItem));
 			}
+			this.BaseWaitTimePerReel = waitTimePeriod;	// getSpinDuration decays it reel by reel within this spin only
 		}
 		
 		float getSpinDuration(int reelIndex, int numReelsProcessed, bool isRespin)
@@ -450,6 +452,7 @@ namespace com.pellano.slingo.game {
 				case SymbolType.SYM_JOKER:
 				case SymbolType.SYM_NEXT_SPIN_JOKER:
 				case SymbolType.SYM_FRIENDLY_JOKER:
+				case SymbolType.SYM_ROCKET:
 					reelItem = reelItemByCell;
 					break;
 				}
@@ -683,6 +686,24 @@ namespace com.pellano.slingo.game {
 			foreach (ReelItem ri in reelItems)
 			{
 				ri.SetScrim(scrim);
+			}
+		}
+
+		// The debug panel's reel cheats (ReelCheats) give the next spin their symbols, in the game's result too.
+		private void ApplyReelCheats(SymbolData[] reelResults)
+		{
+			for (int i = 0; i < reelResults.Length && i < reelCheatsActive.Length; i++)
+			{
+				if (reelCheatsActive[i] && reelResults[i] != null)
+				{
+					int value;
+					if (!this.game.gameData.GameSymbolDefaultValues.TryGetValue(reelCheatSettings[i], out value))
+					{
+						value = reelResults[i].symbolValue;
+					}
+					reelResults[i] = new SymbolData(reelCheatSettings[i], value);
+					reelCheatsActive[i] = false;
+				}
 			}
 		}
 

@@ -347,7 +347,9 @@ namespace com.pellano.slingo.engine.game
 			List<int> candidates = unmatched.Count > 0 ? unmatched : columns;
 			if (candidates.Count > 0)
 			{
-				symbols[candidates[RandomProvider.GetThreadRandom().Next(candidates.Count)]] = new SymbolData(SymbolType.SYM_NEXT_SPIN_JOKER, 0);
+				int reel = candidates[RandomProvider.GetThreadRandom().Next(candidates.Count)];
+				symbols[reel] = new SymbolData(SymbolType.SYM_NEXT_SPIN_JOKER, 0);
+				BWLogger.Info("next spin joker on reel " + (reel + 1));
 			}
 		}
 
@@ -368,11 +370,11 @@ namespace com.pellano.slingo.engine.game
 			return objective.isAchieved();
 		}
 
-		// A devil starts the coin minigame only if the level has it, the minigames left, the spin allows it and no blocker runs.
+		// A devil starts the level's minigame only if the level has one, the minigames left, the spin allows it and no blocker runs.
 		protected bool IsMiniGameAllowed(int spinNumber)
 		{
 			MiniGameConfig config = gameData.MiniGameConfig;
-			return gameData.LevelData.AvailableMiniGames.Contains(MiniGameType.COINS)
+			return gameData.LevelData.AvailableMiniGames.Count > 0
 				&& totalMiniGames < config.MaxGames
 				&& !config.MiniGameRestrictedSpins.Contains(spinNumber)
 				&& GetActivePowerup(PowerupType.PUP_MINIGAME_BLOCKER) == null;

@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Slingo.Tests
+{
+	/// <summary>Playing a level as a person does: the start popup on the map, spins and daubs, final spins, the result.</summary>
+	public class LevelPlayTests
+	{
+		// A new player: title, map, level L1's start popup, Play; a level is playable some 7 s after it loads.
+		static readonly string[] PlayL1 = { "wait 3", "tap ActionButton", "wait 15", "tap L1/LevelNode(Clone)/NodeButton", "wait 3", "tap playButton", "wait 20" };
+
+		// Each spin: the spin button, the devil coin minigame skipped if one comes, then a tap on every cell of the card
+		// (a tap daubs the cell if a reel matches it, and does nothing else).
+		static IEnumerable<string> Spins(int count)
+		{
+			for (int spin = 0; spin < count; spin++)
+			{
+				yield return "tap SpinButton";
+				yield return "wait 10";
+				yield return "tap skipGameBtn";
+				yield return "wait 3";
+				for (int row = 0; row < 5; row++)
+					for (int col = 0; col < 5; col++) { yield return "tap Cell_" + col + "_" + row; yield return "wait 0.5"; }
+			}
+		}
+
+		static string[] Commands(params IEnumerable<string>[] parts) { return parts.SelectMany(p => p).ToArray(); }
+
+		static long Value(Dictionary<string, object> result, string key) { return Convert.ToInt64(result[key].ToString()); }
+
+		[Fact]
+		public void TheStartPopupShowsTheLevelAndPlaySpendsAHeartOrOpensTheHeartStore()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play("wait 3", "tap ActionButton", "wait 15", "tap L1/LevelNode(Clone)/NodeButton", "wait 3", "screen", "tap playButton", "wait 20", "screen");
+				Assert.Contains("titleLabel \"Spin and Daub\"", output);
+				Assert.Contains("subTitleLabel \"Score 2000 points\"", output);
+				Assert.Contains("PowerupIconMap(Clone) [tap]", output);
+				Assert.Contains("Leaderboard(Clone)", output);
+				Assert.Contains("--- ClassicMode ---", output);
+				Assert.Contains("SpinButton [tap]", output);
+				Assert.Equal(4, run.Player.Currency["HEARTS"]);
+
+				run.Player.Currency["HEARTS"] = 0;
+				output = run.Play("wait 15", "tap L1/LevelNode(Clone)/NodeButton", "wait 3", "tap playButton", "wait 3", "screen");
+				Assert.Contains("StoreHeartRefillDialog(Clone)", output);
+				Assert.DoesNotContain("--- ClassicMode ---", output);
+			}
+		}
+
+		[Fact]
+		public void TheTutorialLevelPlaysItsScriptedSpinsToAWinAndOpensTheNextLevel()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(PlayL1, Spins(1), new[] { "screen" }, Spins(4),
+					new[] { "wait 5", "screen", "tap closeButton", "wait 25", "screen", "tap NextButton", "wait 10", "screen" }));
+				// the first scripted spin and its three daubs
+				Assert.Matches("label \"3\"\\s+Reel\\(Clone\\)\\s+label \"18\"\\s+Reel\\(Clone\\)\\s+label \"35\"\\s+Reel\\(Clone\\)\\s+label \"48\"", output);
+				Assert.Matches("Cell_3_0\\s+Number \"48\"\\s+DaubMark \"X\"", output);
+				// out of spins: the final spins offer, declined
+				Assert.Contains("title \"Last Ringo!\"", output);
+				Assert.Contains("subtitle \"1,500 points to go!\"", output);
+				// the result on the map: score and coins won; then the next level is open
+				Assert.Contains("SubTitleLabel \"4,500\"", output);
+				Assert.Contains("CoinsWonLabel \"You have won 20 coins!\"", output);
+				Assert.Matches("L2\\s+LevelNode\\(Clone\\)\\s+LevelNumber \"2\"", output);
+
+				Dictionary<string, object> end = run.Player.LevelEnds.Last();
+				Assert.Equal("L1", end["levelId"].ToString());
+				Assert.Equal(4500, Value(end, "score"));
+				Assert.Equal(2, Value(end, "stars"));
+				Assert.Equal(2, run.Player.Levels["L1"].MaxStars);
+				Assert.True(run.Player.Levels.ContainsKey("L2"));
+			}
+		}
+
+		[Fact]
+		public void FinalSpinsBoughtWithSpinnersFillTheHopperAndPlayOn()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(PlayL1, Spins(5), new[] { "wait 5", "tap optionABtn", "wait 5", "screen" }, Spins(4), new[] { "wait 5", "screen" }));
+				Assert.Contains("SpinnersLabel \"45\"", output);
+				Assert.Equal(4, Regex.Matches(output, "\"SpinType\":\"gold\"").Count);
+				Assert.Equal(45, run.Player.Currency["PREMIUM_GOLD"]);
+				Assert.Equal(2, Regex.Matches(output, "title \"Last Ringo!\"|title \"Beat Your High Score!\"|title \"Nearly There!\"").Count);
+			}
+		}
+
+		[Fact]
+		public void QuittingALevelLosesTheHeartAndShowsTheFirstGoal()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(PlayL1, new[] { "tap SpinButton", "wait 5", "key Escape", "wait 2", "screen", "tap quitButton", "wait 25", "screen" }));
+				Assert.Contains("message \"If you quit now you will lose a heart.\"", output);
+				string map = output.Substring(output.LastIndexOf("--- "));
+				Assert.StartsWith("--- MapMode ---", map);
+				Assert.Contains("titleLabel \"Level Failed\"", map);
+				Assert.Contains("descriptionLabel \"Score 2000 points\"", map);
+
+				Dictionary<string, object> end = run.Player.LevelEnds.Single();
+				Assert.Equal("L1", end["levelId"].ToString());
+				Assert.Equal(0, Value(end, "stars"));
+				Assert.Equal(4, run.Player.Currency["HEARTS"]);
+			}
+		}
+
+		[Fact]
+		public void SlingoramaPlaysTheBonusGameToTheResult()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(PlayL1, Spins(1), new[] { "/slingoramatime", "wait 10", "screen", "wait 60", "screen" }));
+				// the bonus reels hold jokers and coins, shown by name
+				Assert.Matches("label \"(JOKER|SUPER JOKER|COINS)\"", output);
+				Assert.Contains("WinPopup(Clone)", output);
+
+				Dictionary<string, object> end = run.Player.LevelEnds.Single();
+				Assert.True(Value(end, "score") >= 6000);
+				Assert.Equal(3, Value(end, "stars"));
+			}
+		}
+
+		[Fact]
+		public void ACascadeLevelAndADevilkinLevelPlayToTheEnd()
+		{
+			using (var run = new ProgramRun())
+			{
+				foreach (string level in new[] { "L7", "L8" })
+				{
+					string[] enter = level == "L7"
+						? new[] { "wait 3", "tap ActionButton", "wait 15", "/unlocklevel L8", "wait 3" }
+						: new[] { "wait 15" };
+					string output = run.Play(Commands(enter,
+						new[] { "tap " + level + "/LevelNode(Clone)/NodeButton", "wait 3", "tap GotitButton", "wait 2", "tap playButton", "wait 20" },
+						Spins(16), new[] { "tap closeButton", "wait 25", "screen" }));
+					Assert.DoesNotContain("[Exception]", output);
+					Assert.Matches("--- MapMode ---(.|\\n)*(WinPopup|LosePopup)\\(Clone\\)(.|\\n)*quit\\s*$", output);
+					Assert.Contains(run.Player.LevelEnds, end => end["levelId"].ToString() == level);
+				}
+			}
+		}
+	}
+}

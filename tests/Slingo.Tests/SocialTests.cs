@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using GameServer;
+using Xunit;
+
+namespace Slingo.Tests
+{
+    /// <summary>Facebook login, gifts and the inbox, friends on the map, the level leaderboard and deep-link gifts, run
+    /// through the program's start. The Facebook stand-in's player is Sam; Alice, Ben and Chloe play the game, Dan and
+    /// Emma can be invited; the inbox holds a heart from Alice and 50 coins from Ben (stubs/Plugins/facebook.json).</summary>
+    public class SocialTests
+    {
+        const string Sam = "100000000000001", Alice = "100000000000002", Ben = "100000000000003", Chloe = "100000000000004";
+        static readonly string[] ToMap = { "wait 3", "tap ActionButton", "wait 10" };
+        static readonly string[] TitleLoginToMap = { "wait 3", "tap SocialNetworkButton", "wait 2", "tap ActionButton", "wait 10" };
+        static readonly string[] MenuLogin = { "tap MenuButton", "wait 1", "tap FacebookButton", "wait 2" };
+        static readonly string[] OpenInbox = { "tap MenuButton", "wait 1", "tap InboxButton", "wait 2" };
+        static readonly string[] OpenL1 = { "tap L1/LevelNode(Clone)/NodeButton", "wait 3" };
+
+        /// <summary>A friend who plays on their own device: known to the server by their Facebook id, at a level, with a score on L1.</summary>
+        static void Friend(ProgramRun run, string facebookId, string currentLevel, long scoreL1)
+        {
+            using (var http = new HttpClient())
+            {
+                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "uid", "device-" + facebookId }, { "altUid", facebookId } });
+                http.PostAsync(run.Server.Url + "slingo/session/initiate.json", form).Result.EnsureSuccessStatusCode();
+            }
+            PlayerState friend = run.Server.GetPlayer(facebookId);
+            friend.CurrentLevel = currentLevel;
+            friend.Levels["L1"].MaxScore = scoreL1;
+        }
+
+        /// <summary>Plays the steps; returns the screens printed (what came before the first is dropped).</summary>
+        static string[] Screens(ProgramRun run, params string[][] steps)
+        {
+            string output = run.Play(steps.SelectMany(s => s).Append("screen").ToArray());
+            Assert.DoesNotContain("[Exception]", output);
+            return output.Split("--- MapMode ---").Skip(1).ToArray();
+        }
+
+        [Fact]
+        public void ALoginFromTheLeaderboardShowsFriendsOnTheLeaderboardAndTheMapWhereATokenSendsAGiftAndALogoutEndsIt()
+        {
+            using (var run = new ProgramRun())
+            {
+                Friend(run, Alice, "L3", 4000);
+                string[] screens = Screens(run, ToMap, OpenL1, new[] { "screen", "tap FacebookConnectButtonP", "wait 3", "screen", "tap closeButton", "wait 2",
+                    "screen", "tap FriendToken(Clone)/giftButton", "wait 1", "tap MenuButton", "wait 1", "tap FacebookButton", "wait 1" });
+                Assert.Contains("FacebookConnectButtonP [tap]", screens[0]);
+                Assert.DoesNotContain("Alice", screens[0]);
+                Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[1]);
+                Assert.Contains("nameLabel \"Dan\"", screens[1]);
+                Assert.Contains("FriendToken(Clone)", screens[2]);
+                Assert.Contains("Label \"Log Out\"", screens[2]);
+                Assert.Contains("Label \"Log In\"", screens[3]);
+                Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Alice && g.Type == 2);
+            }
+        }
+
+        [Fact]
+        public void TheInboxConnectsFirstThenCoinsSentFromTheGiftingDialogReachTheServersRecordAndAFriendTakesOneADay()
+        {
+            using (var run = new ProgramRun())
+            {
+                string[] screens = Screens(run, ToMap, OpenInbox, new[] { "screen", "tap ConnectButton", "wait 2", "tap InboxButton", "wait 2",
+                    "tap RemoveButton", "tap RemoveButton", "wait 1", "tap closeButton", "wait 2", "tap InboxButton", "wait 2", "screen",
+                    "tap selectAllCheckbox", "tap sendButton", "wait 2", "screen", "tap InboxButton", "wait 2" });
+                Assert.Contains("SocialNetworkConnectDialog(Clone)", screens[0]);
+                Assert.Contains("Label \"Alice - 50 coins\"", screens[1]);
+                Assert.Contains("Label \"Chloe - 50 coins\"", screens[1]);
+                Assert.DoesNotContain("GiftingDialog", screens[2]);
+                Assert.Contains("bodyCopy \"None of your friends can take a gift right now.\"", screens[3]);
+                Assert.Equal(new[] { Alice, Ben, Chloe }, run.Player.GiftsSent.Where(g => g.Type == 4 && g.Qty == 50).Select(g => g.To).OrderBy(id => id));
+            }
+        }
+
+        [Fact]
+        public void AnInboxGiftAcceptedAddsItsCoinsAndAHeartWaitsWhileHeartsAreFull()
+        {
+            using (var run = new ProgramRun())
+            {
+                string[] screens = Screens(run, TitleLoginToMap, OpenInbox, new[] { "screen", "tap AcceptButton", "wait 2" });
+                Assert.Contains("InboxCountLabel \"2\"", screens[0]);
+                Assert.Contains("TitleLabel \"50 Coins\"", screens[0]);
+                Assert.Contains("CoinsLabel \"1,050\"", screens[1]);
+                Assert.Contains("InboxCountLabel \"1\"", screens[1]);
+                Assert.Contains("TitleLabel \"Heart\"", screens[1]);
+                Assert.Equal(1050, run.Player.Currency["COINS"]);
+                Assert.Equal(5, run.Player.Currency["HEARTS"]);
+            }
+        }
+
+        [Fact]
+        public void TheLevelLeaderboardListsThePlayerAndFriendsByScoreAndSendsAHeart()
+        {
+            using (var run = new ProgramRun())
+            {
+                Friend(run, Alice, "L1", 4000);
+                Friend(run, Ben, "L1", 1000);
+                Screens(run, TitleLoginToMap);
+                run.Server.GetPlayer(Sam).Levels["L1"].MaxScore = 2500;
+                // Coming back, the player goes straight to the map and logs in from the menu.
+                string[] screens = Screens(run, new[] { "wait 5" }, MenuLogin, new[] { "tap MenuButton", "wait 1" }, OpenL1,
+                    new[] { "screen", "tap LeaderboardEntry   3/giftButton", "wait 2" });
+                Assert.Matches("LeaderboardEntry +2\n[^\"]*nameLabel \"Sam\"\n *scoreLabel \"2,500\"", screens[0]);
+                Assert.Matches("LeaderboardEntry +3\n[^\"]*nameLabel \"Ben\"\n *scoreLabel \"1,000\"", screens[0]);
+                Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[0]);
+                Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Ben && g.Type == 1);
+            }
+        }
+
+        [Fact]
+        public void ADeepLinkOnTheTitleClaimsItsShareWhenTheMapStarts()
+        {
+            using (var run = new ProgramRun())
+            {
+                string[] screens = Screens(run, new[] { "wait 3", "send SceneManager OnDeepLink slingo://?source=push&senderId=777&shareId=S1" }, ToMap.Skip(1).ToArray(),
+                    new[] { "screen", "tap actionButton", "wait 2" });
+                Assert.Contains("caption \"250 Coins!\"", screens[0]);
+                Assert.Contains("CoinsLabel \"1,250\"", screens[1]);
+                Assert.Contains("S1", run.Player.SharesClaimed);
+                Assert.Equal(1250, run.Player.Currency["COINS"]);
+            }
+        }
+    }
+}
