@@ -84,11 +84,12 @@ namespace Slingo.Tests
 		{
 			using (var run = new ProgramRun())
 			{
-				string output = run.Play(Commands(PlayL1, Spins(5), new[] { "wait 5", "tap optionABtn", "wait 5", "screen" }, Spins(4), new[] { "wait 5", "screen" }));
+				string output = run.Play(Commands(PlayL1, Spins(5), new[] { "wait 10", "screen", "tap optionABtn", "wait 5", "screen" }, Spins(4), new[] { "wait 15", "screen" }));
 				Assert.Contains("SpinnersLabel \"45\"", output);
 				Assert.Equal(4, Regex.Matches(output, "\"SpinType\":\"gold\"").Count);
 				Assert.Equal(45, run.Player.Currency["PREMIUM_GOLD"]);
-				Assert.Equal(2, Regex.Matches(output, "title \"Last Ringo!\"|title \"Beat Your High Score!\"|title \"Nearly There!\"").Count);
+				// offered before the purchase and again when the bought spins are spent
+				Assert.Equal(2, Regex.Matches(output, "FinalSpins\\(Clone\\)").Count);
 			}
 		}
 

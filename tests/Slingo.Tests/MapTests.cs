@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Slingo.Tests
@@ -37,7 +35,7 @@ namespace Slingo.Tests
 			}
 		}
 
-		/// <summary>A player who reached this node (the levels before it won with these stars).</summary>
+		/// <summary>A player who reached this node (the levels before it won with 3 stars), and more cheats.</summary>
 		static ProgramRun At(string node, string more = "")
 		{
 			var run = new ProgramRun();
@@ -168,6 +166,8 @@ namespace Slingo.Tests
 			{
 				run.Play(ToMap);
 				Cheat(run, "{\"setHearts\":0,\"startPromotion\":\"HEARTS_HAPPY_HOUR\",\"durationMs\":3600000}");
+				var promotion = (Dictionary<string, object>)run.Player.Promotions[0];
+				promotion["startTime"] = (long)promotion["startTime"] - 60000; // begun a minute ago: the device's clock may lag the server's by a second
 				string[] screens = Play(run, "wait 2", "screen", "tap HeartsHappyHourDialog(Clone)/closeButton", "wait 2",
 					"tap L1/LevelNode(Clone)/NodeButton", "wait 2", "tap playButton", "wait 10", "screen");
 				Assert.Contains("TitleText \"Hearts Happy Hour!\"", screens[0]);

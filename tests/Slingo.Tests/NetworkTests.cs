@@ -32,6 +32,8 @@ namespace Slingo.Tests
 		public NetworkTests()
 		{
 			EngineHost.Reset();
+			// A wrapper made while another test's Reset ran (an OnDestroy logging through analytics) outlives it idle: drop it.
+			UnityEngine.Object.DestroyImmediate(Network.gameObject);
 			EventDispatcher.RemoveAllListeners();
 			FB.Reset();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "slingo-tests-" + Guid.NewGuid().ToString("N"));
