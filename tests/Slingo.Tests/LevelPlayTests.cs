@@ -12,7 +12,7 @@ namespace Slingo.Tests
 		// A new player: title, map, level L1's start popup, Play; a level is playable some 7 s after it loads.
 		static readonly string[] PlayL1 = { "wait 3", "tap ActionButton", "wait 15", "tap L1/LevelNode(Clone)/NodeButton", "wait 3", "tap playButton", "wait 20" };
 
-		// Each spin: the spin button, the devil coin minigame skipped if one comes, then a tap on every cell of the card
+		// Each spin: the spin button, the devil coin minigame skipped (1,000 coins) if one comes, then a tap on every cell of the card
 		// (a tap daubs the cell if a reel matches it, and does nothing else).
 		static IEnumerable<string> Spins(int count)
 		{
@@ -139,8 +139,8 @@ namespace Slingo.Tests
 						? new[] { "wait 3", "tap ActionButton", "wait 15", "/unlocklevel L8", "wait 3" }
 						: new[] { "wait 15" };
 					string output = run.Play(Commands(enter,
-						new[] { "tap " + level + "/LevelNode(Clone)/NodeButton", "wait 3", "tap GotitButton", "wait 2", "tap playButton", "wait 20" },
-						Spins(16), new[] { "tap closeButton", "wait 25", "screen" }));
+						new[] { "tap " + level + "/LevelNode(Clone)/NodeButton", "wait 3", "tap GotitButton", "wait 2", "tap playButton", "wait 20", "/addcoins 5000" },
+						Spins(18), new[] { "wait 10", "tap closeButton", "wait 25", "screen" }));
 					Assert.DoesNotContain("[Exception]", output);
 					Assert.Matches("--- MapMode ---(.|\\n)*(WinPopup|LosePopup)\\(Clone\\)(.|\\n)*quit\\s*$", output);
 					Assert.Contains(run.Player.LevelEnds, end => end["levelId"].ToString() == level);

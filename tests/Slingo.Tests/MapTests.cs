@@ -98,13 +98,14 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
-		public void TheTutorialGateOpensFreeAndTheNextMapCanBeVisited()
+		public void AfterLevel8TheTutorialGateOpensFreeAndTheNextMapCanBeVisited()
 		{
-			using (var run = At("G1"))
+			using (var run = At("L8"))
 			{
-				string[] screens = Play(run, CloseDaily, "tap G1/GateNode(Clone)/NodeButton", "wait 2", "screen", "tap unlockButton", "wait 5",
+				string[] screens = Play(run, CloseDaily, "tap L8/LevelNode(Clone)/NodeButton", "wait 2", "tap GotitButton", "wait 1", "tap playButton", "wait 12",
+					"/wingame3stars", "wait 15", "tap NextButton", "wait 6", "screen", "tap unlockButton", "wait 5",
 					"screen", "tap NextMapButton", "wait 8", "screen", "tap PreviousMapButton", "wait 8", "screen");
-				Assert.Contains("unlockButtonFreeLabel \"Free\"", screens[0]);
+				Assert.Contains("unlockButtonFreeLabel \"Free\"", screens[0]); // the token went on to the gate after the win
 				Assert.DoesNotContain("NextMapButton", screens[0]);
 				Assert.Contains("NextMapButton [tap]", screens[1]);
 				Assert.StartsWith("MapMode2 ---", screens[2]);
@@ -122,8 +123,10 @@ namespace Slingo.Tests
 			const string TapG2 = "tap G2/GateNode(Clone)/NodeButton";
 			using (var run = At("G2", ",\"setRingos\":40"))
 			{
-				string[] screens = Play(run, CloseDaily, TapG2, "wait 6", "screen");
-				Assert.Contains("LevelNumber \"13\"", screens[0]); // the clouds revealed it and the token moved there
+				string[] screens = Play(run, CloseDaily, TapG2, "wait 1", "sounds", "wait 5", "screen");
+				Assert.Contains("GSKKeyGateUnlockGeneric", Sounds(screens[0])); // the gate opens
+				Assert.Contains("GSKMapCloudDisperse", Sounds(screens[0])); // its clouds go
+				Assert.Contains("LevelNumber \"13\"", screens[1]); // the token moved on to the level behind
 				Assert.Equal(10, run.Player.Currency["RINGOS"]);
 				Assert.False(run.Player.Gates["G2"].Locked);
 

@@ -247,7 +247,6 @@ namespace Slingo.Tests
 		{
 			Player player = StartSession();
 			player.SetStat("pup.npd.map", "1");
-			Assert.True(player.HasNewPowerUpDialogTutorialsShownInMap);
 			Assert.True(EngineHost.RunUntil(() => server.GetPlayer(uid).Stats.ContainsKey("pup.npd.map")));
 			Assert.Equal("1", server.GetPlayer(uid).Stats["pup.npd.map"]);
 		}

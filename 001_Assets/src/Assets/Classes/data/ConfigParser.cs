@@ -5,6 +5,7 @@ namespace com.pellano.slingo.data
     using Facebook.MiniJSON;
     using com.pellano.slingo.data.cellItems;
     using com.pellano.slingo.data.objectives;
+    using com.pellano.slingo.data.powerups;
     using com.pellano.slingo.engine.game;
 
     /// <summary>
@@ -131,7 +132,7 @@ namespace com.pellano.slingo.data
             level.AvailableMiniGames = ParseList<MiniGameType>(Get<object>(data, "miniGames", new List<object>()));
             foreach (PowerupType powerupType in ParseList<PowerupType>(Get<object>(data, "powerups", new List<object>())))
             {
-                level.powerups.Add(com.pellano.slingo.data.powerups.PowerupFactory.CreatePowerup(powerupType));
+                level.powerups.Add(PowerupFactory.CreatePowerup(powerupType));
             }
 
             foreach (object objective in Get(data, "objectives", new List<object>()))
