@@ -93,7 +93,7 @@ namespace GameServer
 				case "config/levels":
 					IEnumerable<string> ids = L(Get(d, "min")) != 0 ? Enumerable.Range((int)L(d["min"]), (int)(L(d["max"]) - L(d["min"]) + 1)).Select(n => "L" + n)
 						: L(Get(d, "level")) != 0 ? new[] { "L" + L(d["level"]) } : nodes.Where(n => n[0] == 'L' && nodeMap[n] == S(Get(d, "mapId")));
-					return Ok(null, "levels", ids.Where(nodeMap.ContainsKey).Select(LevelConfig).ToList());
+					return Ok(null, "levels", ids.Where(D(data["levels"]).ContainsKey).Select(LevelConfig).ToList());
 				case "level-start": return LevelStart(p, d);
 				case "level-end": return LevelEnd(p, d);
 				case "level-leaderboard": return LevelLeaderboard(p, d);
@@ -435,12 +435,11 @@ namespace GameServer
 			return null;
 		}
 
-		// Level config: "levelDefaults" with the level's entry of "levels" laid over it.
+		// Level config: the level's entry of "levels", in the game's level format (the levels the server changes).
 		Dictionary<string, object> LevelConfig(string id)
 		{
-			var c = new Dictionary<string, object>(D(data["levelDefaults"]));
-			foreach (var kv in D(Get(D(data["levels"]), id))) c[kv.Key] = kv.Value;
-			c["levelId"] = id;
+			var c = new Dictionary<string, object>(D(Get(D(data["levels"]), id)));
+			c["id"] = id;
 			return c;
 		}
 
