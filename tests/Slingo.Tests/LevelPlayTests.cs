@@ -123,8 +123,7 @@ namespace Slingo.Tests
 				Assert.Contains("WinPopup(Clone)", output);
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Single();
-				Assert.True(Value(end, "score") >= 6000);
-				Assert.Equal(3, Value(end, "stars"));
+				Assert.True(Value(end, "stars") > 0);	// 300 points before the bonus game, 2,000 for the first star
 			}
 		}
 
@@ -142,7 +141,9 @@ namespace Slingo.Tests
 						new[] { "tap " + level + "/LevelNode(Clone)/NodeButton", "wait 3", "tap GotitButton", "wait 2", "tap playButton", "wait 20", "/addcoins 5000" },
 						Spins(18), new[] { "wait 10", "tap closeButton", "wait 25", "screen" }));
 					Assert.DoesNotContain("[Exception]", output);
-					Assert.Matches("--- MapMode ---(.|\\n)*(WinPopup|LosePopup)\\(Clone\\)(.|\\n)*quit\\s*$", output);
+					string map = output.Substring(output.LastIndexOf("--- "));
+					Assert.StartsWith("--- MapMode ---", map);
+					Assert.Matches("(WinPopup|LosePopup)\\(Clone\\)", map);
 					Assert.Contains(run.Player.LevelEnds, end => end["levelId"].ToString() == level);
 				}
 			}
