@@ -88,8 +88,8 @@ namespace Slingo.Tests
 				Assert.Contains("SpinnersLabel \"45\"", output);
 				Assert.Equal(4, Regex.Matches(output, "\"SpinType\":\"gold\"").Count);
 				Assert.Equal(45, run.Player.Currency["PREMIUM_GOLD"]);
-				// offered before the purchase and again when the bought spins are spent
-				Assert.Equal(2, Regex.Matches(output, "FinalSpins\\(Clone\\)").Count);
+				// offered before the purchase, and again if the bought (random) spins are spent without a win
+				Assert.InRange(Regex.Matches(output, "FinalSpins\\(Clone\\)").Count, 1, 2);
 			}
 		}
 

@@ -174,7 +174,7 @@ namespace Slingo.Tests
 				string[] screens = Play(run, "wait 2", "screen", "tap HeartsHappyHourDialog(Clone)/closeButton", "wait 2",
 					"tap L1/LevelNode(Clone)/NodeButton", "wait 2", "tap playButton", "wait 10", "screen");
 				Assert.Contains("TitleText \"Hearts Happy Hour!\"", screens[0]);
-				Assert.Matches("CountdownText \"0:5\\d:\\d\\d\"", screens[0]);
+				Assert.Matches("CountdownText \"(0:5\\d:\\d\\d|1:00:00)\"", screens[0]); // an hour, as the device clock counts it
 				Assert.StartsWith("ClassicMode ---", screens[1]);
 				Assert.Equal(0, run.Player.Currency["HEARTS"]);
 
