@@ -450,8 +450,9 @@ namespace GameServer
 			Challenge c = challenges.LastOrDefault();
 			if (c == null || Now > c.Tally)
 			{
+				// a running challenge: it began a minute ago, so a device clock a little behind the server sees it started
 				long now = Now;
-				c = new Challenge { Id = challenges.Count + 1, Start = now, End = now + L(cd["durationMs"]), Tally = now + L(cd["durationMs"]) + L(cd["tallyMs"]) };
+				c = new Challenge { Id = challenges.Count + 1, Start = now - 60000, End = now + L(cd["durationMs"]), Tally = now + L(cd["durationMs"]) + L(cd["tallyMs"]) };
 				challenges.Add(c);
 			}
 			return c;
