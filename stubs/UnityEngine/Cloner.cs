@@ -40,7 +40,7 @@ namespace UnityEngine
 			{
 				if (c is Transform) continue;
 				var clone = (Component)c.ShallowCopy();
-				if (clone is MonoBehaviour mb) { mb.awoken = mb.started = mb.startQueued = false; mb.coroutines.Clear(); mb.invokes.Clear(); }
+				if (clone is MonoBehaviour mb) { mb.awoken = mb.started = mb.startQueued = false; }
 				resetLists(clone);
 				go.AddCopiedComponent(clone);
 				map[c] = clone;
