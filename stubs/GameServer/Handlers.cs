@@ -103,7 +103,7 @@ namespace GameServer
 				case "friend-data":
 					return Ok(p, "friends", A(Get(d, "friendIds")).Select(S).Select(Find).Where(x => x != null).Select(x => (object)new Dictionary<string, object> {
 						{ "friendId", x.FbId ?? x.Uid }, { "playerId", x.Id }, { "currentMapLevel", x.CurrentLevel },
-						{ "maxLevelId", x.MaxMapLevels.Values.OrderBy(nodes.IndexOf).Last() } }).ToList());
+						{ "maxLevelId", x.MaxMapLevels.Values.OrderBy(nodes.IndexOf).LastOrDefault() } }).ToList());
 				case "store/purchase-non-premium":
 					err = Buy(p, S(Get(d, "storeId")), L(Get(d, "itemId")));
 					return err == null ? Ok(p, "storeId", Get(d, "storeId"), "itemId", Get(d, "itemId")) : Refused(err);
@@ -217,8 +217,8 @@ namespace GameServer
 			return Ok(p, "levelToken", token, "levelId", levelId, "cost", cost);
 		}
 
-		// Records score and stars; a win (stars > 0) opens the next node (level or gate). RINGOS grow by the new stars
-		// unless currencyEarned names them; COINS already given through coins.json for this levelToken are not given twice.
+		// Records score and stars; a win (stars > 0) goes into maxMapLevels and opens the next node (level or gate). RINGOS grow by
+		// the new stars unless currencyEarned names them; COINS already given through coins.json for this levelToken are not given twice.
 		object LevelEnd(PlayerState p, Dictionary<string, object> d)
 		{
 			var r = D(Get(d, "gameResult"));
@@ -236,6 +236,7 @@ namespace GameServer
 			p.LastPlayedLevel = levelId;
 			p.LevelEnds.Add(r);
 			string next = stars > 0 ? Next(levelId) : null;
+			if (stars > 0) Passed(p, levelId);
 			if (next != null) OpenNode(p, next);
 			return Ok(p, "level", LevelJson(lvl), "unlocked", next,
 				"levelResult", new Dictionary<string, object> { { "id", levelId }, { "ringos", stars }, { "points", score }, { "win", stars > 0 } });
@@ -324,6 +325,7 @@ namespace GameServer
 					LevelState l;
 					if (p.Levels.TryGetValue(nodes[i], out l)) { l.MaxStars = Math.Max(l.MaxStars, L(Get(d, "ringos"))); l.PlayCount = Math.Max(l.PlayCount, 1); }
 					else if (p.Gates[nodes[i]].Locked) { p.Gates[nodes[i]].Locked = false; p.Gates[nodes[i]].UnlockDate = Now; }
+					Passed(p, nodes[i]);
 				}
 			}
 			if (d.ContainsKey("clearGiftHistory")) { p.GiftsSent.Clear(); p.GiftsReceived.Clear(); }
@@ -372,11 +374,17 @@ namespace GameServer
 
 		void OpenNode(PlayerState p, string node)
 		{
-			string map = nodeMap[node], max;
-			if (node[0] == 'G') { if (!p.Gates.ContainsKey(node)) p.Gates[node] = new GateState { Id = node, MapId = map, Reached = Now }; }
+			string map = nodeMap[node];
+			if (node[0] == 'G') { if (!p.Gates.ContainsKey(node)) p.Gates[node] = new GateState { Id = node, MapId = map, Reached = Now }; Passed(p, node); }
 			else if (!p.Levels.ContainsKey(node)) p.Levels[node] = new LevelState { Id = node, MapId = map };
-			if (!p.MaxMapLevels.TryGetValue(map, out max) || nodes.IndexOf(max) < nodes.IndexOf(node)) p.MaxMapLevels[map] = node;
 			if (p.CurrentLevel == null || nodes.IndexOf(p.CurrentLevel) < nodes.IndexOf(node)) p.CurrentLevel = node;
+		}
+
+		// maxMapLevels: per map, the furthest level won or gate reached (none for a new player, who goes from the title into L1).
+		void Passed(PlayerState p, string node)
+		{
+			string map = nodeMap[node], max;
+			if (!p.MaxMapLevels.TryGetValue(map, out max) || nodes.IndexOf(max) < nodes.IndexOf(node)) p.MaxMapLevels[map] = node;
 		}
 
 		string Next(string node)

@@ -7,7 +7,7 @@ namespace Slingo.Tests
     {
         const long WeekMs = 604800000L, TallyMs = 3600000L;
 
-        // A new player (the challenge is hidden below L6) comes back having reached L8; returns the first run's output.
+        // A player on the map below L6 (the challenge is hidden there) comes back having reached L8; returns the first map visit.
         static string NewPlayerAtL8(ProgramRun run)
         {
             string first = run.Play("wait 3", "tap ActionButton", "wait 15", "screen");
@@ -25,7 +25,7 @@ namespace Slingo.Tests
         [Fact]
         public void ARunningChallengeShowsOnTheMapWithItsCountdownAndOpensItsStartDialog()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 Assert.DoesNotContain("ChallengeMapIcon [tap]", NewPlayerAtL8(run));
                 string output = run.Play("wait 15", "tap closeButton", "wait 2", "screen", "tap ChallengeMapIcon", "wait 3", "screen");
@@ -41,7 +41,7 @@ namespace Slingo.Tests
         [Fact]
         public void TheChallengeGameCostsNoHeartAndEndsWithItsScoreOnTheServersLeaderboard()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 NewPlayerAtL8(run);
                 string output = PlayTheChallenge(run);
@@ -59,7 +59,7 @@ namespace Slingo.Tests
         [Fact]
         public void AfterTheTallyAWonChallengesRewardIsClaimedOnce()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 NewPlayerAtL8(run);
                 PlayTheChallenge(run);

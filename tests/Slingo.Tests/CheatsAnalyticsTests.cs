@@ -9,12 +9,12 @@ namespace Slingo.Tests
     public class CheatsAnalyticsTests
     {
         static readonly string[] ToMap = { "wait 3", "tap ActionButton", "wait 10" };
-        static readonly string[] IntoLevel1 = { "wait 3", "tap ActionButton", "wait 10", "tap L1/LevelNode(Clone)/NodeButton", "wait 2", "tap playButton", "wait 12" };
+        static readonly string[] IntoLevel1 = { "wait 3", "tap ActionButton", "wait 20" }; // a new player goes straight into level 1
 
         [Fact]
         public void TypedCommandsOnTheMapRunThereAndOthersAreRefusedWithAMessage()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] {
                     "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2",
@@ -50,7 +50,7 @@ namespace Slingo.Tests
         [Fact]
         public void TheDebugPanelOpensFromItsHotkeyAndItsButtonsRunTheirCheats()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] {
                     "screen", "key F1", "screen", "tap Fireworks/IncrementButton",
@@ -85,7 +85,7 @@ namespace Slingo.Tests
         [Fact]
         public void APurchaseIsRecorded()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] { "tap CoinsButton", "wait 2", "tap StoreCoinRefillItem(Clone)", "wait 3" }).ToArray());
 

@@ -9,8 +9,8 @@ namespace Slingo.Tests
 	/// <summary>Playing a level as a person does: the start popup on the map, spins and daubs, final spins, the result.</summary>
 	public class LevelPlayTests
 	{
-		// A new player: title, map, level L1's start popup, Play; a level is playable some 7 s after it loads.
-		static readonly string[] PlayL1 = { "wait 3", "tap ActionButton", "wait 15", "tap L1/LevelNode(Clone)/NodeButton", "wait 3", "tap playButton", "wait 20" };
+		// A new player: title, Play, straight into level L1; a level is playable some 7 s after it loads.
+		static readonly string[] PlayL1 = { "wait 3", "tap ActionButton", "wait 25" };
 
 		// Each spin: the spin button, the devil coin minigame skipped (1,000 coins) if one comes, then a tap on every cell of the card
 		// (a tap daubs the cell if a reel matches it, and does nothing else).
@@ -34,11 +34,11 @@ namespace Slingo.Tests
 		[Fact]
 		public void TheStartPopupShowsTheLevelAndPlaySpendsAHeartOrOpensTheHeartStore()
 		{
-			using (var run = new ProgramRun())
+			using (var run = MapTests.At("L2"))
 			{
 				string output = run.Play("wait 3", "tap ActionButton", "wait 15", "tap L1/LevelNode(Clone)/NodeButton", "wait 3", "screen", "tap playButton", "wait 20", "screen");
 				Assert.Contains("titleLabel \"Spin and Daub\"", output);
-				Assert.Contains("subTitleLabel \"Score 2000 points\"", output);
+				Assert.Contains("subTitleLabel \"Make a Slingo!\"", output); // won with 3 stars: no goal left, the subtitle
 				Assert.Contains("PowerupIconMap(Clone) [tap]", output);
 				Assert.Contains("Leaderboard(Clone)", output);
 				Assert.Contains("--- ClassicMode ---", output);
@@ -130,14 +130,11 @@ namespace Slingo.Tests
 		[Fact]
 		public void ACascadeLevelAndADevilkinLevelPlayToTheEnd()
 		{
-			using (var run = new ProgramRun())
+			using (var run = MapTests.At("L8"))
 			{
 				foreach (string level in new[] { "L7", "L8" })
 				{
-					string[] enter = level == "L7"
-						? new[] { "wait 3", "tap ActionButton", "wait 15", "/unlocklevel L8", "wait 3" }
-						: new[] { "wait 15" };
-					string output = run.Play(Commands(enter,
+					string output = run.Play(Commands(new[] { "wait 15", "tap DailyFireworksPowerup(Clone)/closeButton" },
 						new[] { "tap " + level + "/LevelNode(Clone)/NodeButton", "wait 3", "tap GotitButton", "wait 2", "tap playButton", "wait 20", "/addcoins 5000" },
 						Spins(18), new[] { "wait 10", "tap closeButton", "wait 25", "screen" }));
 					Assert.DoesNotContain("[Exception]", output);

@@ -35,11 +35,13 @@ namespace Slingo.Tests
 			}
 		}
 
-		/// <summary>A player who reached this node (the levels before it won with 3 stars), and more cheats.</summary>
-		static ProgramRun At(string node, string more = "")
+		/// <summary>A player who reached this node (the levels before it won with 3 stars), and more cheats: after a first Play
+		/// that took the new player into level 1, the next Play starts on the map.</summary>
+		internal static ProgramRun At(string node, string more = "")
 		{
 			var run = new ProgramRun();
 			run.Play(ToMap);
+			Cheat(run, "{\"deletePlayer\":\"delete\"}");
 			Cheat(run, "{\"setLevel\":\"" + node + "\",\"ringos\":3" + more + "}");
 			return run;
 		}
@@ -47,12 +49,12 @@ namespace Slingo.Tests
 		[Fact]
 		public void TheMapShowsTheLevelsReachedAndTheTopBarCountsDown()
 		{
-			using (var run = new ProgramRun())
+			using (var run = At("L2"))
 			{
 				string map = Play(run, "screen")[0];
 				Assert.StartsWith("MapMode ---", map);
-				Assert.Contains("LevelNumber \"1\"", map);
-				Assert.DoesNotContain("LevelNumber \"2\"", map);
+				Assert.Contains("LevelNumber \"2\"", map);
+				Assert.DoesNotContain("LevelNumber \"3\"", map);
 				Assert.Contains("CoinsLabel \"1,000\"", map);
 				Assert.Contains("SpinnersLabel \"50\"", map);
 				Assert.Contains("HeartsLabel \"5\"", map);
@@ -71,7 +73,7 @@ namespace Slingo.Tests
 		[Fact]
 		public void EscapeClosesAPopupThenLeavesTheMapThenQuits()
 		{
-			using (var run = new ProgramRun())
+			using (var run = At("L2"))
 			{
 				string[] screens = Play(run, "tap L1/LevelNode(Clone)/NodeButton", "wait 2", "screen", "key Escape", "wait 2", "screen",
 					"key Escape", "wait 3", "screen", "key Escape", "screen");
@@ -165,9 +167,8 @@ namespace Slingo.Tests
 		[Fact]
 		public void HeartsHappyHourLetsPlayWithoutHeartsUntilItEnds()
 		{
-			using (var run = new ProgramRun())
+			using (var run = At("L2"))
 			{
-				run.Play(ToMap);
 				Cheat(run, "{\"setHearts\":0,\"startPromotion\":\"HEARTS_HAPPY_HOUR\",\"durationMs\":3600000}");
 				var promotion = (Dictionary<string, object>)run.Player.Promotions[0];
 				promotion["startTime"] = (long)promotion["startTime"] - 60000; // begun a minute ago: the device's clock may lag the server's by a second
@@ -200,7 +201,7 @@ namespace Slingo.Tests
 		[Fact]
 		public void TheSettingsMenuTogglesSoundAndMusicOpensLinksAndLeaves()
 		{
-			using (var run = new ProgramRun())
+			using (var run = At("L2"))
 			{
 				string output = run.Play(ToMap.Concat(new[] { "screen", "tap MenuButton", "wait 1", "tap MusicButton", "tap SoundButton",
 					"tap TermsButton", "tap CustomerServiceButton", "tap L1/LevelNode(Clone)/NodeButton", "sounds", "tap MainMenuButton", "wait 3", "screen" }).ToArray());
@@ -233,12 +234,13 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
-		public void TheMapTutorialPointsAtLevel2AfterTheFirstWin()
+		public void ANewPlayerGoesIntoLevel1AndAfterTheWinTheMapTutorialPointsAtLevel2()
 		{
 			using (var run = new ProgramRun())
 			{
-				string[] screens = Play(run, "tap L1/LevelNode(Clone)/NodeButton", "wait 2", "tap playButton", "wait 10", "/wingame3stars", "wait 15",
+				string[] screens = Play(run, "wait 2", "screen", "/wingame3stars", "wait 15",
 					"tap NextButton", "wait 5", "screen", "tap Step1/L2Node/NodeButton", "wait 3", "screen");
+				Assert.StartsWith("ClassicMode ---", screens[0]);
 				Assert.Contains("Step1", screens[screens.Length - 2]);
 				Assert.Contains("titleLabel \"Jokers\"", screens[screens.Length - 1]);
 				Assert.Equal("1", run.Player.Stats["MapFUXState"]);
@@ -248,7 +250,7 @@ namespace Slingo.Tests
 		[Fact]
 		public void TheTopBarOffersARewardVideoWhenCoinsRunLow()
 		{
-			using (var run = new ProgramRun())
+			using (var run = At("L2"))
 			{
 				Assert.DoesNotContain("RewardVideoCoinButton", Play(run, "screen")[0]);
 				Cheat(run, "{\"setCoins\":400}");

@@ -119,7 +119,7 @@ namespace Slingo.Tests
 			Assert.Equal(state.Id.ToString(), player.UserId);
 			Assert.Equal(new[] { 1234, 7, 50 }, new[] { player.Coins, player.Hearts, player.PremiumGold });
 			Assert.Equal(2, player.GetLevelDataViaId("L1").maxStars);
-			Assert.Equal("L1", player.MaximumLevelIdReached);
+			Assert.Null(player.MaximumLevelIdReached); // none won yet: the title goes straight into L1
 			data.HeartTimerComplete(); // refills up to the server's max hearts
 			Assert.Equal(8, player.Hearts);
 		}

@@ -13,7 +13,6 @@ namespace Slingo.Tests
     {
         const string Sam = "100000000000001", Alice = "100000000000002", Ben = "100000000000003", Chloe = "100000000000004";
         static readonly string[] ToMap = { "wait 3", "tap ActionButton", "wait 10" };
-        static readonly string[] TitleLoginToMap = { "wait 3", "tap SocialNetworkButton", "wait 2", "tap ActionButton", "wait 10" };
         static readonly string[] MenuLogin = { "tap MenuButton", "wait 1", "tap FacebookButton", "wait 2" };
         static readonly string[] OpenInbox = { "tap MenuButton", "wait 1", "tap InboxButton", "wait 2" };
         static readonly string[] OpenL1 = { "tap L1/LevelNode(Clone)/NodeButton", "wait 3" };
@@ -42,7 +41,7 @@ namespace Slingo.Tests
         [Fact]
         public void ALoginFromTheLeaderboardShowsFriendsOnTheLeaderboardAndTheMapWhereATokenSendsAGiftAndALogoutEndsIt()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 Friend(run, Alice, "L3", 4000);
                 string[] screens = Screens(run, ToMap, OpenL1, new[] { "screen", "tap FacebookConnectButtonP", "wait 3", "screen", "tap closeButton", "wait 2",
@@ -61,7 +60,7 @@ namespace Slingo.Tests
         [Fact]
         public void TheInboxConnectsFirstThenCoinsSentFromTheGiftingDialogReachTheServersRecordAndAFriendTakesOneADay()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string[] screens = Screens(run, ToMap, OpenInbox, new[] { "screen", "tap ConnectButton", "wait 2", "tap InboxButton", "wait 2",
                     "tap RemoveButton", "tap RemoveButton", "wait 1", "tap closeButton", "wait 2", "tap InboxButton", "wait 2", "screen",
@@ -78,9 +77,9 @@ namespace Slingo.Tests
         [Fact]
         public void AnInboxGiftAcceptedAddsItsCoinsAndAHeartWaitsWhileHeartsAreFull()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
-                string[] screens = Screens(run, TitleLoginToMap, OpenInbox, new[] { "screen", "tap AcceptButton", "wait 2" });
+                string[] screens = Screens(run, ToMap, MenuLogin, new[] { "tap InboxButton", "wait 2", "screen", "tap AcceptButton", "wait 2" });
                 Assert.Contains("InboxCountLabel \"2\"", screens[0]);
                 Assert.Contains("TitleLabel \"50 Coins\"", screens[0]);
                 Assert.Contains("CoinsLabel \"1,050\"", screens[1]);
@@ -94,12 +93,11 @@ namespace Slingo.Tests
         [Fact]
         public void TheLevelLeaderboardListsThePlayerAndFriendsByScoreAndSendsAHeart()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 Friend(run, Alice, "L1", 4000);
                 Friend(run, Ben, "L1", 1000);
-                Screens(run, TitleLoginToMap);
-                run.Server.GetPlayer(Sam).Levels["L1"].MaxScore = 2500;
+                run.Player.Levels["L1"].MaxScore = 2500;
                 // Coming back, the player goes straight to the map and logs in from the menu.
                 string[] screens = Screens(run, new[] { "wait 5" }, MenuLogin, new[] { "tap MenuButton", "wait 1" }, OpenL1,
                     new[] { "screen", "tap LeaderboardEntry   3/giftButton", "wait 2" });
@@ -113,7 +111,7 @@ namespace Slingo.Tests
         [Fact]
         public void ADeepLinkOnTheTitleClaimsItsShareWhenTheMapStarts()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string[] screens = Screens(run, new[] { "wait 3", "send SceneManager OnDeepLink slingo://?source=push&senderId=777&shareId=S1" }, ToMap.Skip(1).ToArray(),
                     new[] { "screen", "tap actionButton", "wait 2" });

@@ -27,14 +27,15 @@ namespace Slingo.Tests
         {
             for (int i = 1; i <= n; i++)
                 if (!p.Levels.ContainsKey("L" + i)) p.Levels["L" + i] = new LevelState { Id = "L" + i, MapId = "1", MaxStars = i < n ? 3 : 0, MaxScore = i < n ? 5000 : 0, PlayCount = i < n ? 1 : 0 };
-            p.MaxMapLevels["1"] = p.CurrentLevel = "L" + n;
+            p.MaxMapLevels["1"] = "L" + (n - 1);
+            p.CurrentLevel = "L" + n;
             p.Stats["pup.intro.unlocks"] = "3,1";
         }
 
         [Fact]
         public void CoinsBoughtWithSpinnersReachTheBarAndTheServer()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string[] screens = Screens(run, ToMap.Concat(new[] { "tap CoinsButton", "wait 2", "screen", "tap StoreCoinRefillItem(Clone)", "wait 3" }).ToArray());
                 Assert.Contains("title \"Coin Store\"", screens[0]);
@@ -50,7 +51,7 @@ namespace Slingo.Tests
         [Fact]
         public void HeartsRefilledForSpinnersAreFullAgain()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 run.Play(ToMap);
                 run.Player.Currency["HEARTS"] = 2;
@@ -92,7 +93,7 @@ namespace Slingo.Tests
         [Fact]
         public void ARealMoneyPurchaseAnsweredUnpaidShowsTheCancelledErrorWhichClosesAndGrantsNothing()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string[] screens = Screens(run, ToMap.Concat(new[] { "tap SpinnersButton", "wait 2", "screen", "tap StoreItem(Clone)", "wait 2", "screen", "tap ActionButton", "wait 2" }).ToArray());
                 Assert.Contains("nameLabel \"60 Spinners\"\n        priceLabel \"$4.99\"", screens[0]);
@@ -108,7 +109,7 @@ namespace Slingo.Tests
         [Fact]
         public void ARewardVideoFromTheTopBarGrantsCoinsOnceClaimed()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 run.Play(ToMap);
                 run.Player.Currency["COINS"] = 300;
@@ -125,7 +126,7 @@ namespace Slingo.Tests
         [Fact]
         public void AnInterstitialIsShownAfterALevelResult()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] { "tap L1/LevelNode(Clone)/NodeButton", "wait 3", "tap playButton", "wait 15", "/wingame1stars", "wait 15", "screen" }).ToArray());
                 Assert.Contains("WinPopup(Clone)", output.Split("--- MapMode ---").Last());
@@ -138,7 +139,7 @@ namespace Slingo.Tests
         {
             string[] dialogs = { "NotOnlineDialog", "CustomMessageDialog", "ConfirmQuitDialog", "WifiAssetDownloadDialog", "GetCoinsDialog",
                 "GetSpinnersDialog", "ComingSoonDialog", "PurchaseCompleteDialog", "JokerPlusTutorial" };
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string[] screens = Screens(run, ToMap.Concat(dialogs.SelectMany((d, i) => new[] { "/showdialog Prefabs/Popups/" + d, "wait 1", "screen",
                     i % 2 == 0 ? "tap closeButton" : "key Escape", "wait 1", "screen" })).ToArray());
