@@ -71,6 +71,7 @@ namespace GameServer
 			string dir = Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location);
 			data = D(Parse(File.ReadAllText(Path.Combine(dir, "serverdata.json"))));
 			BuildMap();
+			AddFriends(D(Parse(File.ReadAllText(Path.Combine(dir, "facebook.json")))));
 			listener.Prefixes.Add(Url);
 			listener.Start();
 			Task.Run(Loop);

@@ -46,6 +46,25 @@ namespace GameServer
 			}
 		}
 
+		// The Facebook stand-in's friends who play ("installed" in facebook.json), on their own devices: uid, Facebook id and
+		// player id their Facebook id; the levels of "friends" in serverdata.json (by name) won with those scores, the next one open.
+		void AddFriends(Dictionary<string, object> facebook)
+		{
+			foreach (var f in A(Get(facebook, "friends")).Select(D).Where(f => Get(f, "installed") is true))
+			{
+				PlayerState p = NewPlayer(S(f["id"]), L(f["id"]));
+				p.FbId = S(f["id"]);
+				foreach (var kv in D(Get(D(data["friends"]), S(Get(f, "name")))))
+				{
+					OpenNode(p, kv.Key);
+					p.Levels[kv.Key].MaxScore = L(kv.Value);
+					p.Levels[kv.Key].PlayCount = 1;
+					Passed(p, kv.Key);
+					OpenNode(p, Next(kv.Key));
+				}
+			}
+		}
+
 		object Handle(string path, Dictionary<string, string> form)
 		{
 			if (path.EndsWith(".json", StringComparison.Ordinal)) path = path.Substring(0, path.Length - 5);

@@ -21,7 +21,7 @@ namespace Slingo.Tests
 {
 	public class NetworkTests : IDisposable
 	{
-		const string Alice = "100000000000002"; // a friend in stubs/Plugins/facebook.json
+		const string Alice = "100000000000002", Ben = "100000000000003", Chloe = "100000000000004"; // friends in stubs/Plugins/facebook.json
 		readonly string uid = "device-" + Guid.NewGuid().ToString("N");
 		readonly GameServerHost server;
 		readonly SlingoConfig config;
@@ -222,14 +222,12 @@ namespace Slingo.Tests
 		{
 			StartSession();
 			LogInToFacebook();
-			InitiateElsewhere(Alice);
-			server.GetPlayer(Alice).Levels["L1"].MaxScore = 9000;
-			server.GetPlayer(uid).Levels["L1"].MaxScore = 4000;
+			server.GetPlayer(uid).Levels["L1"].MaxScore = 2500; // the friends who play are on the server from its start
 
 			List<object> board = null;
 			Network.LevelLeaderboard("L1", "1", entries => board = entries);
 			Assert.True(EngineHost.RunUntil(() => board != null));
-			Assert.Equal(new[] { Alice + ":1", AccessToken.CurrentAccessToken.UserId + ":2" },
+			Assert.Equal(new[] { Alice + ":1", AccessToken.CurrentAccessToken.UserId + ":2", Ben + ":3", Chloe + ":4" },
 				board.Cast<Dictionary<string, object>>().Select(e => e["friendId"] + ":" + e["place"]));
 		}
 

@@ -1,14 +1,12 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using GameServer;
 using Xunit;
 
 namespace Slingo.Tests
 {
     /// <summary>Facebook login, gifts and the inbox, friends on the map, the level leaderboard and deep-link gifts, run
     /// through the program's start. The Facebook stand-in's player is Sam; Alice, Ben and Chloe play the game, Dan and
-    /// Emma can be invited; the inbox holds a heart from Alice and 50 coins from Ben (stubs/Plugins/facebook.json).</summary>
+    /// Emma can be invited; the inbox holds a heart from Alice and 50 coins from Ben (stubs/Plugins/facebook.json). The game
+    /// server knows the friends who play: Alice at L4 (4,000 points on L1), Ben and Chloe at L2 (1,000 and 500 on L1).</summary>
     public class SocialTests
     {
         const string Sam = "100000000000001", Alice = "100000000000002", Ben = "100000000000003", Chloe = "100000000000004";
@@ -16,19 +14,6 @@ namespace Slingo.Tests
         static readonly string[] MenuLogin = { "tap MenuButton", "wait 1", "tap FacebookButton", "wait 2" };
         static readonly string[] OpenInbox = { "tap MenuButton", "wait 1", "tap InboxButton", "wait 2" };
         static readonly string[] OpenL1 = { "tap L1/LevelNode(Clone)/NodeButton", "wait 3" };
-
-        /// <summary>A friend who plays on their own device: known to the server by their Facebook id, at a level, with a score on L1.</summary>
-        static void Friend(ProgramRun run, string facebookId, string currentLevel, long scoreL1)
-        {
-            using (var http = new HttpClient())
-            {
-                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "uid", "device-" + facebookId }, { "altUid", facebookId } });
-                http.PostAsync(run.Server.Url + "slingo/session/initiate.json", form).Result.EnsureSuccessStatusCode();
-            }
-            PlayerState friend = run.Server.GetPlayer(facebookId);
-            friend.CurrentLevel = currentLevel;
-            friend.Levels["L1"].MaxScore = scoreL1;
-        }
 
         /// <summary>Plays the steps; returns the screens printed (what came before the first is dropped).</summary>
         static string[] Screens(ProgramRun run, params string[][] steps)
@@ -43,7 +28,6 @@ namespace Slingo.Tests
         {
             using (var run = MapTests.At("L2"))
             {
-                Friend(run, Alice, "L3", 4000);
                 string[] screens = Screens(run, ToMap, OpenL1, new[] { "screen", "tap FacebookConnectButtonP", "wait 3", "screen", "tap closeButton", "wait 2",
                     "screen", "tap FriendToken(Clone)/giftButton", "wait 1", "tap MenuButton", "wait 1", "tap FacebookButton", "wait 1" });
                 Assert.Contains("FacebookConnectButtonP [tap]", screens[0]);
@@ -95,8 +79,6 @@ namespace Slingo.Tests
         {
             using (var run = MapTests.At("L2"))
             {
-                Friend(run, Alice, "L1", 4000);
-                Friend(run, Ben, "L1", 1000);
                 run.Player.Levels["L1"].MaxScore = 2500;
                 // Coming back, the player goes straight to the map and logs in from the menu.
                 string[] screens = Screens(run, new[] { "wait 5" }, MenuLogin, new[] { "tap MenuButton", "wait 1" }, OpenL1,
@@ -105,6 +87,19 @@ namespace Slingo.Tests
                 Assert.Matches("LeaderboardEntry +3\n[^\"]*nameLabel \"Ben\"\n *scoreLabel \"1,000\"", screens[0]);
                 Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[0]);
                 Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Ben && g.Type == 1);
+            }
+        }
+
+        [Fact]
+        public void AFirstWinOnTheLevelWhereFriendsStandShowsThatThePlayerPassedOne()
+        {
+            using (var run = new ProgramRun())
+            {
+                // A new player logs in on the title, wins L1 (Play goes straight into it), then L2, where Ben and Chloe stand.
+                string[] screens = Screens(run, new[] { "wait 3", "tap SocialNetworkButton", "wait 2", "tap ActionButton", "wait 12", "/wingame3stars", "wait 15",
+                    "tap NextButton", "wait 6", "tap Step1/L2Node/NodeButton", "wait 3", "tap playButton", "wait 15", "/wingame3stars", "wait 15", "tap NextButton", "wait 8" });
+                Assert.Contains("title \"Friend Passed!\"", screens.Last());
+                Assert.Matches("friendInformation \"You passed (Ben Carter|Chloe Davis)!\"", screens.Last());
             }
         }
 
