@@ -136,7 +136,6 @@ namespace GameServer
 				case "store/currency-debit": return Debit(p, D(Get(d, "currencyUsed"))) ? Ok(p) : Refused("not enough currency");
 				case "currency/award/coins":
 					Add(p, "COINS", L(Get(d, "award")));
-					AwardToken(p, S(Get(d, "levelToken")), L(Get(d, "award")));
 					return Ok(p, "awarded", L(Get(d, "award")));
 				case "inventory/award":
 				case "inventory/deduct":
@@ -188,7 +187,6 @@ namespace GameServer
 				case "challenge/coins":
 					if (c == null || !p.TokenCoins.ContainsKey(S(Get(d, "token")) ?? "")) return Refused("unknown challenge or token");
 					Add(p, "COINS", L(Get(d, "amount")));
-					AwardToken(p, S(d["token"]), L(Get(d, "amount")));
 					return Ok(p);
 				case "challenge/end":
 					if (c == null || Now > c.Tally || !p.TokenCoins.ContainsKey(S(Get(d, "token")) ?? "")) return Refused("unknown challenge or token, or challenge over");
@@ -237,7 +235,7 @@ namespace GameServer
 		}
 
 		// Records score and stars; a win (stars > 0) goes into maxMapLevels and opens the next node (level or gate). RINGOS grow by
-		// the new stars unless currencyEarned names them; COINS already given through coins.json for this levelToken are not given twice.
+		// the new stars unless currencyEarned names them; COINS (those coins.json did not report, and the star rewards) are given in full.
 		object LevelEnd(PlayerState p, Dictionary<string, object> d)
 		{
 			var r = D(Get(d, "gameResult"));
@@ -430,13 +428,11 @@ namespace GameServer
 		static void AddSpins(PlayerState p, long type, long n) { p.ExtraSpins[type] = Math.Max(0, Has(p.ExtraSpins, type) + n); }
 		static long Has<K>(Dictionary<K, long> d, K k) { long v; return k != null && d.TryGetValue(k, out v) ? v : 0; }
 		static string Stat(PlayerState p, string k) { string v; return p.Stats.TryGetValue(k, out v) ? v : null; }
-		static void AwardToken(PlayerState p, string token, long n) { if (token != null) p.TokenCoins[token] = Has(p.TokenCoins, token) + n; }
 
 		static void Earn(PlayerState p, Dictionary<string, object> earned, string token)
 		{
-			long awarded = Has(p.TokenCoins, token);
 			if (token != null) p.TokenCoins.Remove(token);
-			foreach (var kv in earned) Add(p, kv.Key, kv.Key == "COINS" ? Math.Max(0, L(kv.Value) - awarded) : L(kv.Value));
+			foreach (var kv in earned) Add(p, kv.Key, L(kv.Value));
 		}
 
 		// A non-premium store item: takes cost in costCurrencyType, gives currency{} or type+baseAmount (+bonusAmount)

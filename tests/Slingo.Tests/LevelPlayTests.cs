@@ -128,6 +128,19 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void TheCoinsOfAReelAndOfTheStarWonAllReachTheServer()
+		{
+			using (var run = MapTests.At("L2"))
+			{
+				string output = run.Play("wait 12", "tap L2/LevelNode(Clone)/NodeButton", "wait 3", "tap GotitButton", "wait 1", "tap playButton", "wait 16",
+					"key F1", "tap ReelList1", "tap \"SYM_COINS\"", "key F1", "tap SpinButton", "wait 12", "/wingame1stars", "wait 15", "screen");
+				Assert.Contains("CoinsWonLabel \"You have won 10 coins!\"", output);
+				Assert.Contains("CoinsLabel \"1,035\"", output.Substring(output.LastIndexOf("--- MapMode ---")));
+				Assert.Equal(1035, run.Player.Currency["COINS"]); // 1,000, the reel's 25 (coins.json), the star's 10 (level end)
+			}
+		}
+
+		[Fact]
 		public void ACascadeLevelAndADevilkinLevelPlayToTheEnd()
 		{
 			using (var run = MapTests.At("L8"))
