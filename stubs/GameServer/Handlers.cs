@@ -227,7 +227,8 @@ namespace GameServer
 			if (!Debit(p, cost)) return Refused("not enough currency to start " + levelId);
 			string err = A(Get(d, "purchases")).Select(D).Select(i => Buy(p, S(Get(i, "storeId")), L(Get(i, "itemId")))).FirstOrDefault(e => e != null);
 			if (err != null) return Refused(err);
-			foreach (var s in A(Get(D(Get(d, "inventoryUsed")), "EXTRA_SPIN")).Select(D)) AddSpins(p, L(Get(s, "itemType")), -L(Get(s, "amount")));
+			// The ball packs used (BallPackType: EXTRA_BALL 4 only, which the level popup equips for Extra Play) are the store's PUP_EXTRA_PLAY.
+			foreach (var s in A(Get(D(Get(d, "inventoryUsed")), "EXTRA_SPIN")).Select(D)) Add(p, "PUP_EXTRA_PLAY", -L(Get(s, "amount")));
 			string token = S(Get(d, "levelToken")) ?? Guid.NewGuid().ToString("N");
 			p.TokenCoins[token] = 0;
 			p.LastPlayedLevel = levelId;

@@ -91,6 +91,19 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void AnExtraPlayEquippedInTheLevelPopupIsUsedUpWhenTheLevelStarts()
+        {
+            using (var run = MapTests.At("L5"))
+            {
+                run.Player.PowerUps["PUP_EXTRA_PLAY"] = 1; // as the power-up store sells it
+                string output = run.Play("wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L5/LevelNode(Clone)/NodeButton", "wait 3",
+                    "tap PowerupSlot3/PowerupIconMap(Clone)", "wait 2", "tap playButton", "wait 16", "screen");
+                Assert.Contains("--- ClassicMode ---", output);
+                Assert.Equal(0, run.Player.PowerUps["PUP_EXTRA_PLAY"]);
+            }
+        }
+
+        [Fact]
         public void ARealMoneyPurchaseAnsweredUnpaidShowsTheCancelledErrorWhichClosesAndGrantsNothing()
         {
             using (var run = MapTests.At("L2"))
