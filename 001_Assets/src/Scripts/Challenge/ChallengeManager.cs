@@ -193,7 +193,7 @@ namespace com.pellano.challenge
       }
     }
 
-    private void OnChallengeActiveSuccess(AbstractSlingoGameRequest request, Dictionary<string,object> response)
+    private void OnChallengeActiveSuccess(AbstractElreviaGameRequest request, Dictionary<string,object> response)
     {
       try
       {
@@ -310,7 +310,7 @@ namespace com.pellano.challenge
       return leaderboard;
     }
 
-    void OnChallengeActiveFailed(AbstractSlingoGameRequest request)
+    void OnChallengeActiveFailed(AbstractElreviaGameRequest request)
     {
       // We have to assume here that there is no active challenge. We're not supplied a response message that helps distinguish
       // if it's a failed HTTP connection vs. no challenge functioning.
@@ -327,7 +327,7 @@ namespace com.pellano.challenge
       NetworkWrapper.Instance.GetChallengeLeaderboard(lastQueriedChallenge.Id, OnUpdateLeaderboardSuccess, OnUpdateLeaderboardFail);
     }
     
-    void OnUpdateLeaderboardSuccess(AbstractSlingoGameRequest request, Dictionary<string,object> response)
+    void OnUpdateLeaderboardSuccess(AbstractElreviaGameRequest request, Dictionary<string,object> response)
     {
       try
       {
@@ -344,7 +344,7 @@ namespace com.pellano.challenge
       catch (Exception) { }
     }
     
-    void OnUpdateLeaderboardFail(AbstractSlingoGameRequest request)
+    void OnUpdateLeaderboardFail(AbstractElreviaGameRequest request)
     {
       
     }
@@ -432,7 +432,7 @@ namespace com.pellano.challenge
       return NetworkWrapper.Instance.ChallengeStart(levelToken, challengeId, itemsToPurchase, OnChallengeStartSuccess, OnChallengeStartFailed);
     }
 
-    private void OnChallengeStartSuccess(AbstractSlingoGameRequest req, Dictionary<string,object> json)
+    private void OnChallengeStartSuccess(AbstractElreviaGameRequest req, Dictionary<string,object> json)
     {
       try
       {
@@ -453,7 +453,7 @@ namespace com.pellano.challenge
       OnChallengeStartFailed(req);
     }
     
-    private void OnChallengeStartFailed(AbstractSlingoGameRequest req)
+    private void OnChallengeStartFailed(AbstractElreviaGameRequest req)
     {
       ShowOopsDialog((int)ErrorCode.UNKNOWN_ERROR);
     }
@@ -467,7 +467,7 @@ namespace com.pellano.challenge
       return NetworkWrapper.Instance.ChallengeCoins(levelToken, challengeId, type, amount, OnChallengeCoinsSuccess, OnChallengeCoinsFailure);
     }
     
-    private void OnChallengeCoinsSuccess(AbstractSlingoGameRequest req, Dictionary<string,object> json)
+    private void OnChallengeCoinsSuccess(AbstractElreviaGameRequest req, Dictionary<string,object> json)
     {
       try
       {
@@ -482,7 +482,7 @@ namespace com.pellano.challenge
       OnChallengeEndFailure(req);
     }
     
-    private void OnChallengeCoinsFailure(AbstractSlingoGameRequest req)
+    private void OnChallengeCoinsFailure(AbstractElreviaGameRequest req)
     {
       ShowOopsDialog((int)ErrorCode.UNKNOWN_ERROR);
     }
@@ -509,7 +509,7 @@ namespace com.pellano.challenge
       }
     }
     
-    private void OnChallengeEndSuccess(AbstractSlingoGameRequest req, Dictionary<string,object> json)
+    private void OnChallengeEndSuccess(AbstractElreviaGameRequest req, Dictionary<string,object> json)
     {
       ChallengeEndRequest request = req as ChallengeEndRequest;
       try
@@ -545,7 +545,7 @@ namespace com.pellano.challenge
       OnChallengeEndFailure(req);
     }
     
-    private void OnChallengeEndFailure(AbstractSlingoGameRequest req)
+    private void OnChallengeEndFailure(AbstractElreviaGameRequest req)
     {
       ShowOopsDialog((int)ErrorCode.UNKNOWN_ERROR);
     }

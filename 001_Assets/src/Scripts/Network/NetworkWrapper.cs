@@ -44,8 +44,8 @@ namespace com.pellano.network
 
 		private readonly FacebookManager facebookManager = new FacebookManager();
 		private readonly RequestHandlerMiniJson requestHandler = new RequestHandlerMiniJson();
-		private readonly List<AbstractSlingoGameRequest> requests = new List<AbstractSlingoGameRequest>();
-		private readonly List<AbstractSlingoGameRequest> operations = new List<AbstractSlingoGameRequest>();
+		private readonly List<AbstractElreviaGameRequest> requests = new List<AbstractElreviaGameRequest>();
+		private readonly List<AbstractElreviaGameRequest> operations = new List<AbstractElreviaGameRequest>();
 		private string serverUrl;
 		private string uid;
 		private string swrveId;
@@ -140,7 +140,7 @@ namespace com.pellano.network
 			return request;
 		}
 
-		private void OnInitiated(AbstractSlingoGameRequest request, Dictionary<string, object> json) {
+		private void OnInitiated(AbstractElreviaGameRequest request, Dictionary<string, object> json) {
 			if (!(bool)json["success"]) {
 				return;
 			}
@@ -200,7 +200,7 @@ namespace com.pellano.network
 		#endregion
 
 		#region Transport
-		private void Send(AbstractSlingoGameRequest request) {
+		private void Send(AbstractElreviaGameRequest request) {
 			bool operation = request.GetRequestOperation() != null && !Tweaks.GetBool("blockResumeRequests", false);
 			(operation && (EnableExperimentalServerRequestQueue || !IsOnline) ? operations : requests).Add(request);
 		}
@@ -210,7 +210,7 @@ namespace com.pellano.network
 		}
 
 		/// <summary>Posts one request; a request that is not disposable is tried again, an operation is kept while offline.</summary>
-		private IEnumerator Post(AbstractSlingoGameRequest request) {
+		private IEnumerator Post(AbstractElreviaGameRequest request) {
 			sending = true;
 			int tries = request.IsDisposable ? 1 : request.IsDisposableAfterRetry ? 2 : 3;
 			WWW www = null;
@@ -234,7 +234,7 @@ namespace com.pellano.network
 		/// <summary>Sends the kept operations in one call; the answer holds one result per operation, in order.</summary>
 		private IEnumerator Resume() {
 			sending = true;
-			List<AbstractSlingoGameRequest> batch = new List<AbstractSlingoGameRequest>(operations);
+			List<AbstractElreviaGameRequest> batch = new List<AbstractElreviaGameRequest>(operations);
 			Dictionary<string, object> data = new Dictionary<string, object>();
 			data["operations"] = batch.Select(r => (object)r.GetRequestOperation()).ToList();
 			WWWForm form = new WWWForm();
@@ -254,7 +254,7 @@ namespace com.pellano.network
 			sending = false;
 		}
 
-		private void Receive(ISlingoGameRequest request, string text, string error) {
+		private void Receive(IElreviaGameRequest request, string text, string error) {
 			request.response = text;
 			Dictionary<string, object> json = Json.Deserialize(text) as Dictionary<string, object>;
 			requestHandler.ReceiveRequest(request, json, error == null ? null : new NetworkError(error));
@@ -538,22 +538,22 @@ namespace com.pellano.network
 		#endregion
 
 		#region Challenge
-		public ChallengeActiveRequest GetActiveChallenge(Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
+		public ChallengeActiveRequest GetActiveChallenge(Action<AbstractElreviaGameRequest, Dictionary<string, object>> success, Action<AbstractElreviaGameRequest> fail) {
 			ChallengeActiveRequest request = new ChallengeActiveRequest(success, fail);
 			Send(request);
 			return request;
 		}
 
-		public void GetChallengeLeaderboard(int challengeId, Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
+		public void GetChallengeLeaderboard(int challengeId, Action<AbstractElreviaGameRequest, Dictionary<string, object>> success, Action<AbstractElreviaGameRequest> fail) {
 			Send(new ChallengeLeaderboardRequest(challengeId, success, fail));
 		}
 
-		public void GetChallengeResult(int challengeId, Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
+		public void GetChallengeResult(int challengeId, Action<AbstractElreviaGameRequest, Dictionary<string, object>> success, Action<AbstractElreviaGameRequest> fail) {
 			Send(new ChallengeResultRequest(challengeId, success, fail));
 		}
 
 		public ChallengeStartRequest ChallengeStart(LevelToken levelToken, int challengeId, List<PurchaseItem> itemsToPurchase,
-			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
+			Action<AbstractElreviaGameRequest, Dictionary<string, object>> success, Action<AbstractElreviaGameRequest> fail) {
 			ChallengeStartRequest request = new ChallengeStartRequest(levelToken, challengeId, (r, json) => {
 				ApplyPlayerData(json);
 				success(r, json);
@@ -564,14 +564,14 @@ namespace com.pellano.network
 		}
 
 		public ChallengeCoinsRequest ChallengeCoins(LevelToken levelToken, int challengeId, CoinAwardType awardType, int amount,
-			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
+			Action<AbstractElreviaGameRequest, Dictionary<string, object>> success, Action<AbstractElreviaGameRequest> fail) {
 			ChallengeCoinsRequest request = new ChallengeCoinsRequest(levelToken, challengeId, awardType, amount, success, fail);
 			Send(request);
 			return request;
 		}
 
 		public ChallengeEndRequest ChallengeEnd(LevelToken levelToken, Player player, int challengeId, ChallengeScoreResults results,
-			Action<AbstractSlingoGameRequest, Dictionary<string, object>> success, Action<AbstractSlingoGameRequest> fail) {
+			Action<AbstractElreviaGameRequest, Dictionary<string, object>> success, Action<AbstractElreviaGameRequest> fail) {
 			ChallengeEndRequest request = new ChallengeEndRequest(levelToken, player, challengeId, results, (r, json) => {
 				ApplyPlayerData(json);
 				success(r, json);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-public class GiftsRequest : AbstractSlingoGameRequest
+public class GiftsRequest : AbstractElreviaGameRequest
 {
     private CurrencyType type;
     private int value;
@@ -10,22 +10,22 @@ public class GiftsRequest : AbstractSlingoGameRequest
     private FacebookAppRequest fbAppRequest;
     private List<string> friendsList;
 
-    public GiftsRequest(InboxMessageData inbox, Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+    public GiftsRequest(InboxMessageData inbox, Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
     {
         path = "slingo/game/service/gifts.json";
         this.inbox = inbox;
     }
 
-    public GiftsRequest(FacebookAppRequest fbAppRequest, List<string> friendsList, Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+    public GiftsRequest(FacebookAppRequest fbAppRequest, List<string> friendsList, Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
     {
         path = "slingo/game/service/gifts.json";
         this.fbAppRequest = fbAppRequest;
         this.friendsList = friendsList;
     }
 
-    public override SlingoRequestType GetRequestType()
+    public override ElreviaRequestType GetRequestType()
     {
-        return SlingoRequestType.GIFT;
+        return ElreviaRequestType.GIFT;
     }
 
     protected override Dictionary<string, object> GetFormData(Dictionary<string, object> formData) 

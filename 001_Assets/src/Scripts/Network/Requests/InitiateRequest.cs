@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-public class InitiateRequest : AbstractSlingoGameRequest
+public class InitiateRequest : AbstractElreviaGameRequest
 {
     public string Platform
     {
@@ -50,15 +50,15 @@ public class InitiateRequest : AbstractSlingoGameRequest
         set;
     }
 
-    public InitiateRequest(Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+    public InitiateRequest(Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
     {
         path = "slingo/session/initiate.json";
         IsDisposable = true;
     }
 
-    public override SlingoRequestType GetRequestType()
+    public override ElreviaRequestType GetRequestType()
     {
-        return SlingoRequestType.INITIATE;
+        return ElreviaRequestType.INITIATE;
     }
 
     public override WWWForm GetParameters(string playerToken)

@@ -5,27 +5,27 @@ using System.Collections.Generic;
 /// <summary>
 /// Request to fetch level configuration.
 /// </summary>
-public class LevelConfigRequest : AbstractSlingoGameRequest
+public class LevelConfigRequest : AbstractElreviaGameRequest
 {
     public int mapNumber;
     private int level;
     private int min;
     private int max;
 
-    public LevelConfigRequest(Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+    public LevelConfigRequest(Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
     {
         IsDisposableAfterRetry = true;
         path = "slingo/game/service/config/levels.json";
     }
     
-    public LevelConfigRequest(int level, Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+    public LevelConfigRequest(int level, Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
     {
         IsDisposableAfterRetry = true;
         path = "slingo/game/service/config/levels.json";
         this.level = level;
     }
 
-    public LevelConfigRequest(int min, int max, Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+    public LevelConfigRequest(int min, int max, Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
     {
         IsDisposableAfterRetry = true;
         path = "slingo/game/service/config/levels.json";
@@ -33,9 +33,9 @@ public class LevelConfigRequest : AbstractSlingoGameRequest
         this.max = max;
     }
 
-    public override SlingoRequestType GetRequestType()
+    public override ElreviaRequestType GetRequestType()
     {
-        return SlingoRequestType.LEVEL_CONFIG;
+        return ElreviaRequestType.LEVEL_CONFIG;
     }
 
     public override Dictionary<string, object> GetRequestOperation()

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Request object used at the end of a level. It will send final level scores, star count, currency, and inventory used.The player is being presented with a score and lose or win screen.
 /// </summary>
 [Serializable]
-public class LevelEndGameRequest : AbstractSlingoGameRequest
+public class LevelEndGameRequest : AbstractElreviaGameRequest
 {
     public string levelToken;
     public LevelToken sharedLevelToken;
@@ -19,14 +19,14 @@ public class LevelEndGameRequest : AbstractSlingoGameRequest
     DateTime startTime;
     DateTime endTime;
 
-	public LevelEndGameRequest(Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+	public LevelEndGameRequest(Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
 	{
 		path = "slingo/game/service/level-end.json";
 	}
 
-	public override SlingoRequestType GetRequestType()
+	public override ElreviaRequestType GetRequestType()
 	{
-		return SlingoRequestType.LEVEL_END;
+		return ElreviaRequestType.LEVEL_END;
 	}
 
 	public void SetCurrencyEarned(Dictionary<string, int> currency)

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-public class LevelLeaderboardRequest : AbstractSlingoGameRequest
+public class LevelLeaderboardRequest : AbstractElreviaGameRequest
 {
     private enum Keys
     {
@@ -22,14 +22,14 @@ public class LevelLeaderboardRequest : AbstractSlingoGameRequest
     public List<string> levelIds { set { _levelIds = value; } }
     public List<string> friendIds { set { _friendIds = value; } }
 
-    public LevelLeaderboardRequest(Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+    public LevelLeaderboardRequest(Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
     {
         path = "slingo/game/service/level-leaderboard.json";
     }
 
-    public override SlingoRequestType GetRequestType()
+    public override ElreviaRequestType GetRequestType()
     {
-        return SlingoRequestType.LEADERBOARD;
+        return ElreviaRequestType.LEADERBOARD;
     }
 
     protected override Dictionary<string, object> GetFormData(Dictionary<string, object> formData)

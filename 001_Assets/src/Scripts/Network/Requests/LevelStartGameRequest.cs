@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Request object used at the start of a level/board. The player is being presented with a loading/start screen while requesting the initial state of the board
 /// </summary>
 [Serializable]
-public class LevelStartGameRequest : AbstractSlingoGameRequest
+public class LevelStartGameRequest : AbstractElreviaGameRequest
 {
 	private Dictionary<string, int> costData;
 	private List<PurchaseItem> purchaseData;
@@ -13,14 +13,14 @@ public class LevelStartGameRequest : AbstractSlingoGameRequest
 
     public LevelToken SharedLevelToken;
 
-	public LevelStartGameRequest(Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback)
+	public LevelStartGameRequest(Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback)
 	{
 		path = "slingo/game/service/level-start.json";
 	}
 
-	public override SlingoRequestType GetRequestType()
+	public override ElreviaRequestType GetRequestType()
 	{
-		return SlingoRequestType.LEVEL_START;
+		return ElreviaRequestType.LEVEL_START;
 	}
 
 	public void SetCostData(Dictionary<string, int> data)

@@ -4,20 +4,20 @@ using System.Collections.Generic;
 /// <summary>
 /// Request to notify backend of non-premium purchases so the customer is properly credited with the item he bought
 /// </summary>
-public class NonPremiumPurchaseRequest : AbstractSlingoGameRequest
+public class NonPremiumPurchaseRequest : AbstractElreviaGameRequest
 {
     public PurchaseItem ItemPurchased { get; private set; }
 
-    public NonPremiumPurchaseRequest(PurchaseItem item, Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback)
+    public NonPremiumPurchaseRequest(PurchaseItem item, Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback)
         : base(successCallback, failCallback)
     {
         path = "slingo/game/service/store/purchase-non-premium.json";
         ItemPurchased = item;
     }
 
-    public override SlingoRequestType GetRequestType()
+    public override ElreviaRequestType GetRequestType()
     {
-        return SlingoRequestType.PURCHASE_NONPREMIUM;
+        return ElreviaRequestType.PURCHASE_NONPREMIUM;
     }
 
     /// <summary>

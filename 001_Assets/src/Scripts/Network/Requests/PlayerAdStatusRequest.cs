@@ -4,17 +4,17 @@ using System.Collections.Generic;
 /// <summary>
 /// Request player status when displaying ads  
 /// </summary>
-public class PlayerAdStatusRequest : AbstractSlingoGameRequest
+public class PlayerAdStatusRequest : AbstractElreviaGameRequest
 {
-    public PlayerAdStatusRequest(Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback) 
+    public PlayerAdStatusRequest(Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback) 
         : base(successCallback, failCallback)
     {
         path = "slingo/game/service/ads/player-ad-status.json";
     }
 
-    public override SlingoRequestType GetRequestType()
+    public override ElreviaRequestType GetRequestType()
     {
-        return SlingoRequestType.PLAYER_AD_STATUS;
+        return ElreviaRequestType.PLAYER_AD_STATUS;
     }
 
     protected override Dictionary<string, object> GetFormData(Dictionary<string, object> formData)

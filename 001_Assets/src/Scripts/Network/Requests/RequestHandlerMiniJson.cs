@@ -9,7 +9,7 @@ public class RequestHandlerMiniJson
     /// <summary>
     /// Handle a response to a request.
     /// </summary>
-    public void ReceiveRequest(ISlingoGameRequest request, Dictionary<string, object> json, NetworkError error = null)
+    public void ReceiveRequest(IElreviaGameRequest request, Dictionary<string, object> json, NetworkError error = null)
     {
         if (error != null)
         {

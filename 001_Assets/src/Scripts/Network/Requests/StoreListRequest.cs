@@ -4,18 +4,18 @@ using System.Collections.Generic;
 /// <summary>
 /// Request for the store list: the premium stores and the non-premium stores with their items.
 /// </summary>
-public class StoreListRequest : AbstractSlingoGameRequest
+public class StoreListRequest : AbstractElreviaGameRequest
 {
-    public StoreListRequest(Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback)
+    public StoreListRequest(Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback)
         : base(successCallback, failCallback)
     {
         path = "slingo/game/service/store/list.json";
         IsDisposableAfterRetry = true;
     }
 
-    public override SlingoRequestType GetRequestType()
+    public override ElreviaRequestType GetRequestType()
     {
-        return SlingoRequestType.STORE_LIST;
+        return ElreviaRequestType.STORE_LIST;
     }
 
     protected override Dictionary<string, object> GetFormData(Dictionary<string, object> formData)

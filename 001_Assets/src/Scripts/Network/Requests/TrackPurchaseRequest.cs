@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Request to report a premium (real money) purchase with its receipt, so the server credits what was bought.
 /// </summary>
-public class TrackPurchaseRequest : AbstractSlingoGameRequest
+public class TrackPurchaseRequest : AbstractElreviaGameRequest
 {
     private PurchaseItem item;
     private int amount;
@@ -14,7 +14,7 @@ public class TrackPurchaseRequest : AbstractSlingoGameRequest
     private bool restored;
 
     public TrackPurchaseRequest(PurchaseItem item, int amount, float cost, string transactionId, string receipt, bool restored,
-        Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, Action<AbstractSlingoGameRequest> failCallback)
+        Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, Action<AbstractElreviaGameRequest> failCallback)
         : base(successCallback, failCallback)
     {
         path = "slingo/game/service/store/track-purchase.json";
@@ -26,9 +26,9 @@ public class TrackPurchaseRequest : AbstractSlingoGameRequest
         this.restored = restored;
     }
 
-    public override SlingoRequestType GetRequestType()
+    public override ElreviaRequestType GetRequestType()
     {
-        return SlingoRequestType.TRACK_PURCHASE;
+        return ElreviaRequestType.TRACK_PURCHASE;
     }
 
     protected override Dictionary<string, object> GetFormData(Dictionary<string, object> formData)

@@ -2,27 +2,27 @@ using UnityEngine;
 using System.Collections.Generic;
 using com.pellano.slingo.data;
 
-public class DevCheatsRequest : AbstractSlingoGameRequest {
+public class DevCheatsRequest : AbstractElreviaGameRequest {
 	
 	private CurrencyType type;
 	private int value;
 	private  Dictionary<string, object> customJson;
 	
-	public DevCheatsRequest(CurrencyType type, int value, System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+	public DevCheatsRequest(CurrencyType type, int value, System.Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback) {
 		path = "slingo/game/service/dev-cheats.json";
 		this.type = type;
 		this.value = value;
 		IsDisposable = true;
 	}
 
-    public DevCheatsRequest(Dictionary<string, object> json, System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+    public DevCheatsRequest(Dictionary<string, object> json, System.Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback) {
         path = "slingo/game/service/dev-cheats.json";
         customJson = json;
         IsDisposable = true;
     }
 
-    public override SlingoRequestType GetRequestType() {
-		return SlingoRequestType.DEV_CHEATS;
+    public override ElreviaRequestType GetRequestType() {
+		return ElreviaRequestType.DEV_CHEATS;
 	}
 
 	override protected Dictionary<string,object> GetFormData(Dictionary<string,object> formData) {

@@ -1,16 +1,16 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class FetchPlayerDataRequest : AbstractSlingoGameRequest {
+public class FetchPlayerDataRequest : AbstractElreviaGameRequest {
 	
-	public FetchPlayerDataRequest(System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+	public FetchPlayerDataRequest(System.Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback) {
 		path = "slingo/game/service/player-data.json";
 		IsDisposableAfterRetry = true;
 
 	}
 
-	public override SlingoRequestType GetRequestType() {
-		return SlingoRequestType.FETCH_PLAYER_DATA;
+	public override ElreviaRequestType GetRequestType() {
+		return ElreviaRequestType.FETCH_PLAYER_DATA;
 	}
 	
 	public override WWWForm GetParameters(string playerToken) {

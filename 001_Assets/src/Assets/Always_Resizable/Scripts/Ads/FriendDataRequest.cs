@@ -1,19 +1,19 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class FriendDataRequest : AbstractSlingoGameRequest {
+public class FriendDataRequest : AbstractElreviaGameRequest {
 	
 	private List<string> friendIds;
 	
-	public FriendDataRequest(List<string> friendIds, System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+	public FriendDataRequest(List<string> friendIds, System.Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback) {
 		path = "slingo/game/service/friend-data.json";
 		this.friendIds = friendIds;
 		IsDisposable = true;
 
 	}
 
-	public override SlingoRequestType GetRequestType() {
-		return SlingoRequestType.FRIEND_DATA;
+	public override ElreviaRequestType GetRequestType() {
+		return ElreviaRequestType.FRIEND_DATA;
 	}
 	
 	override protected Dictionary<string,object> GetFormData(Dictionary<string,object> formData) {

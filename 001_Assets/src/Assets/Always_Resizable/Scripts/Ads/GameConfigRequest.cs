@@ -1,19 +1,19 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class GameConfigRequest : AbstractSlingoGameRequest {
+public class GameConfigRequest : AbstractElreviaGameRequest {
 	
 	private List<string> keys;
 	
-	public GameConfigRequest(List<string> keys, System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+	public GameConfigRequest(List<string> keys, System.Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback) {
 		path = "slingo/game/service/game-config.json";
 		this.keys = keys;
 		IsDisposable = true;
 
 	}
 
-	public override SlingoRequestType GetRequestType() {
-		return SlingoRequestType.GAME_CONFIG;
+	public override ElreviaRequestType GetRequestType() {
+		return ElreviaRequestType.GAME_CONFIG;
 	}
 	
 	override protected Dictionary<string,object> GetFormData(Dictionary<string,object> formData) {

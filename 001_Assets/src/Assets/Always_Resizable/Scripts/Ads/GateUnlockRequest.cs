@@ -2,21 +2,21 @@ using UnityEngine;
 using System.Collections.Generic;
 using com.pellano.slingo.data;
 
-public class GateUnlockRequest : AbstractSlingoGameRequest {
+public class GateUnlockRequest : AbstractElreviaGameRequest {
 	
 	public string gateId { get; set; }
 	public Dictionary<string, int> currencyCost { get; set; }
 	public Dictionary<string, object> itemCost { get; set; }
 	public GateType unlockType { get; set; }
 	
-	public GateUnlockRequest(System.Action<AbstractSlingoGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractSlingoGameRequest> failCallback) : base(successCallback, failCallback) {
+	public GateUnlockRequest(System.Action<AbstractElreviaGameRequest, Dictionary<string, object>> successCallback, System.Action<AbstractElreviaGameRequest> failCallback) : base(successCallback, failCallback) {
 		path = "slingo/game/service/gate-unlock.json";
 		currencyCost = new Dictionary<string, int>();
 		itemCost = new Dictionary<string, object>();
 	}
 
-	public override SlingoRequestType GetRequestType() {
-		return SlingoRequestType.GATE_UNLOCK;
+	public override ElreviaRequestType GetRequestType() {
+		return ElreviaRequestType.GATE_UNLOCK;
 	}
 	
 	override protected Dictionary<string,object> GetFormData(Dictionary<string,object> formData) {

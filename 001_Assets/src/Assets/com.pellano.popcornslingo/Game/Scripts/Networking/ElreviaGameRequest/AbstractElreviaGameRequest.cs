@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SimpleJSON ;
 using Facebook.MiniJSON;
-public abstract class AbstractElreviaGameRequest : AbstractSlingoGameRequest, IElreviaGameRequest
+public abstract class AbstractElreviaGameRequest : IElreviaGameRequest
 {
 
     #region static
@@ -14,12 +14,15 @@ public abstract class AbstractElreviaGameRequest : AbstractSlingoGameRequest, IE
     #region vars
     protected Action<AbstractElreviaGameRequest, Dictionary<string, object> > completeCallback;
     protected Action< AbstractElreviaGameRequest > failureCallback;
+    protected string path;
     protected string sequenceID;
     protected long clientTime;
     protected Dictionary<string, object> deserializedObject;
+    public object userData;
     #endregion
 
     #region Properties
+    public string response { get; set; } // server's response
 
     public string relativePath
     {
@@ -31,10 +34,13 @@ public abstract class AbstractElreviaGameRequest : AbstractSlingoGameRequest, IE
 
     public RequestMethodType method { get; set; }
 
+    public bool IsDisposable { get; protected set; }
+    public bool IsDisposableAfterRetry { get; protected set; }
     public int ErrorCount { get; set; }
 
     public int ServerErrorCode { get; set; }
 
+    public bool IsDone   { get; protected set; }
     #endregion
     #region methods
     public AbstractElreviaGameRequest()
@@ -86,7 +92,7 @@ public abstract class AbstractElreviaGameRequest : AbstractSlingoGameRequest, IE
         return currentSequenceIndex;
     }
 
-    public override UnityEngine.WWWForm GetParameters( string playerToken )
+    public virtual UnityEngine.WWWForm GetParameters( string playerToken )
     {
         UnityEngine.WWWForm wwwForm = new UnityEngine.WWWForm();
         
@@ -114,7 +120,7 @@ public abstract class AbstractElreviaGameRequest : AbstractSlingoGameRequest, IE
         throw new NotSupportedException();
     }
 
-    public override Dictionary <string, object> GetRequestOperation()
+    public virtual Dictionary <string, object> GetRequestOperation()
     {
         Dictionary<string, object> opCode = new Dictionary<string, object>();
         Dictionary<string, object> formData = GetFormData();

@@ -1,4 +1,4 @@
-/// <summary>Request types of the elrevia/ services; the names go on the wire as operation types.</summary>
+/// <summary>Request types of the game's services; the names go on the wire as operation types.</summary>
 public enum ElreviaRequestType
 {
     RECORD_AD_VIEW,
@@ -17,4 +17,19 @@ public enum ElreviaRequestType
     COIN_AWARD,
     DEDUCT_INVENTORY,
     CURRENCY_DEBIT,
+    GIFT,
+    INITIATE,
+    LEVEL_CONFIG,
+    LEVEL_END,
+    LEADERBOARD,
+    LEVEL_START,
+    PURCHASE_NONPREMIUM,
+    PLAYER_AD_STATUS,
+    DEV_CHEATS,
+    FETCH_PLAYER_DATA,
+    FRIEND_DATA,
+    GAME_CONFIG,
+    GATE_UNLOCK,
+    STORE_LIST,
+    TRACK_PURCHASE,
 }

@@ -1,8 +1,7 @@
-using System.Collections.Generic;
-
-public interface IElreviaGameRequest : ISlingoGameRequest
+/// <summary>What RequestHandlerMiniJson needs of a request: the server's answer and where to hand it.</summary>
+public interface IElreviaGameRequest
 {
-    RequestMethodType GetRequestMethodType();
-    ElreviaRequestType GetRequestType();
-    Dictionary<string, object> GetRequestOperation();
+    string response { get; set; }
+    void OnComplete();
+    void OnFailure();
 }
