@@ -41,7 +41,7 @@ public class StorePopup : BasePopup
         {
             // Get the store items and sort from least expensive to more expensive
             PurchaseItem[] items = store.GetItems();
-            if (items != null) Array.Sort(items,
+            Array.Sort(items,
                           delegate (PurchaseItem item1, PurchaseItem item2)
                           {
                               return item1.cost.CompareTo(item2.cost);

@@ -339,10 +339,10 @@ namespace com.pellano.slingo.data
 
 		public void SetEventTimes(string statName, object val)
 		{
-			if(eventTimes == null)
+			if(playerData.ContainsKey("accountData") && accountData.ContainsKey("eventTimes") && accountData["eventTimes"] == null)
 			{
-				eventTimes = new Dictionary<string, object>();
-				(accountData ?? playerData)["eventTimes"] = eventTimes;
+				accountData["eventTimes"] = new Dictionary<string, object>();
+				eventTimes = accountData["eventTimes"] as Dictionary<string, object>;
 			}
 			
 			if(eventTimes != null)
@@ -363,7 +363,7 @@ namespace com.pellano.slingo.data
 
 		public void SetAccountData(string statName, object val)
 		{
-			if(accountData != null && accountData.ContainsKey(statName))
+			if(accountData.ContainsKey(statName))
 			{
 				(playerData["accountData"] as Dictionary<string, object>)[statName] = val;
 			}
@@ -454,6 +454,7 @@ namespace com.pellano.slingo.data
 		public void SetCurrency(CurrencyType type, int value){
 			var currencyDictionary = (Dictionary<string, object>)playerData["currency"];
 			string currencyType = type.ToString();
+			if(currencyDictionary.ContainsKey(currencyType ))
 			{		
 				currencyDictionary[currencyType] = value;
 			}

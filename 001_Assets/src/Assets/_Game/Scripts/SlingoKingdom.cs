@@ -120,12 +120,6 @@ public class SlingoKingdom : MonoBehaviour
 		else
 		{
 			StartNewGameByLevelId(currentLevelId, slingoConfig);
-			if (currentGame == null)
-			{
-				// the level is not in the config (logged): back to the map, nothing spent
-				LoadingManager.SwitchToScene(LoadingManager.GetLastPlayedMapScene());
-				return;
-			}
 		}
 
 		DrareVanManager.Instance.DispatchRoundStartEvent(DataManager.Instance.GetCurrentPlayer(), currentLevelId);

@@ -95,7 +95,7 @@ namespace com.pellano.slingo.states
 						PlayerPrefs.SetInt("seenL100nis", 1);
 					}
 				}
-				else if (levelData == null || levelData.playCount <= 1)
+				else if (levelData.playCount <= 1)
 				{
 					NISManager.instance.startOutroNIS();
 				}

@@ -473,7 +473,7 @@ public class MapManager : MonoBehaviour
 		drag.draggableCamera = DragCamera;
 		
 		mapNodesDict.Add(id, node);
-		if(MapNodesReady() && MapNodesLoadedEvent != null)
+		if(MapNodesReady())
 			MapNodesLoadedEvent();
 	}
 	

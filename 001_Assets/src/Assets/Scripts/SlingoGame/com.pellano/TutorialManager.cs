@@ -51,8 +51,8 @@ public sealed class TutorialManager
 
     public bool IsTutorialConstructed
     {
-        get { return tutorial != null && tutorial.IsTutorialConstructed; }
-        set { if (tutorial != null) tutorial.IsTutorialConstructed = value; }
+        get { return tutorial.IsTutorialConstructed; }
+        set { tutorial.IsTutorialConstructed = value; }
     }
 
     public void UpdateController(TutorialBase tutorial)
@@ -74,7 +74,7 @@ public sealed class TutorialManager
 
     public void PlayNextTutorial()
     {
-        if (tutorial != null && tutorial.PlayNextTutorial())
+        if (tutorial.PlayNextTutorial())
         {
             IsTutorialOn = true;
         }

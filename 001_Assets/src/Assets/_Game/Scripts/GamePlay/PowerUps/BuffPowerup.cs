@@ -45,7 +45,7 @@ namespace com.pellano.slingo.data.powerups
 		public void ConsumeCharge()
 		{
 			RemainingCharges--;
-			if (ChargeConsumedEvent != null) ChargeConsumedEvent(this);
+			ChargeConsumedEvent(this);
 
 			if (RemainingCharges <= 0)
 			{

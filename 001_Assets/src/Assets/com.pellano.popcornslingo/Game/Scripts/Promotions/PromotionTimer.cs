@@ -143,7 +143,7 @@ public class PromotionTimer : IDisposable
   {
     int secondsUntilEnd = (int)((PromoData.EndTimeMS - GetCurrentTimeMS()) / 1000);
     StartCountdown(secondsUntilEnd);
-    PromotionStartedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
+    PromotionStartedEvent(PromoData.Type, PromoData.EndTimeMS);
   }
 
 
@@ -152,7 +152,7 @@ public class PromotionTimer : IDisposable
   {
     int secondsUntilEnd = (int)((PromoData.EndTimeMS - GetCurrentTimeMS()) / 1000);
     StartCountdown(secondsUntilEnd);
-    PromotionUpdatedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
+    PromotionUpdatedEvent(PromoData.Type, PromoData.EndTimeMS);
   }
 
 
@@ -165,7 +165,7 @@ public class PromotionTimer : IDisposable
   // Logic to run when entering the Finished state
   private void OnEnterStateFinished()
   {
-    PromotionFinishedEvent?.Invoke(PromoData.Type);
+    PromotionFinishedEvent(PromoData.Type);
   }
 
 
@@ -184,11 +184,11 @@ public class PromotionTimer : IDisposable
   {
     if (CurrentState == PromotionState.IN_PROGRESS)
     {
-      PromotionUpdatedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
+      PromotionUpdatedEvent(PromoData.Type, PromoData.EndTimeMS);
     }
     else if (CurrentState == PromotionState.FINISHED)
     {
-      PromotionFinishedEvent?.Invoke(PromoData.Type);
+      PromotionFinishedEvent(PromoData.Type);
     }
   }
 
