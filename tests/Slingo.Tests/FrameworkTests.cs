@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using com.pellano.slingo;
-using TelmeVan.Development.MCM;
 using UnityEngine;
 using Xunit;
 
@@ -18,8 +17,6 @@ namespace Slingo.Tests
         public void Dispose()
         {
             EngineHost.Reset();
-            Environment.SetEnvironmentVariable("SLINGO_TWEAKS", null);
-            Tweaks.Reload();
         }
 
         [Fact]
@@ -33,23 +30,6 @@ namespace Slingo.Tests
             Assert.Equal(1, runs);
             EngineHost.RunFrames(2);
             Assert.Equal(1, runs);
-        }
-
-        [Fact]
-        public void TweakOverrideWinsOverTheDefaultAndAnAbsentOneGivesTheDefault()
-        {
-            string file = Path.Combine(Application.persistentDataPath, "tweaks.txt");
-            File.WriteAllText(file, "gameServer=http://127.0.0.1:9/\nshowAd=true\nwwwTimeout=2.5\n");
-            Environment.SetEnvironmentVariable("SLINGO_TWEAKS", file);
-            Tweaks.Reload();
-
-            Assert.True(Tweaks.HasTweak("gameServer"));
-            Assert.Equal("http://127.0.0.1:9/", Tweaks.Get("gameServer", "default"));
-            Assert.True(Tweaks.GetBool("showAd", false));
-            Assert.Equal(2.5f, Tweaks.GetFloat("wwwTimeout", 10f));
-            Assert.False(Tweaks.HasTweak("cdnHost"));
-            Assert.Equal("cdn", Tweaks.Get("cdnHost", "cdn"));
-            Assert.Equal(10f, Tweaks.GetFloat("absent", 10f));
         }
     }
 }

@@ -10,7 +10,7 @@ namespace TelmeVan.Development.MCM
     /// <summary>
     /// Developer overrides ("tweaks") by name. Overrides come from a plain settings file of "name=value" lines:
     /// the file named by SLINGO_TWEAKS, else tweaks.txt in the persistent data folder. Absent ones give the caller's default.
-    /// Statics marked [Bind] take their tweak's value; methods marked [BindTrigger] become triggers.
+    /// Statics marked [Bind] take their tweak's value.
     /// </summary>
     public static class Tweaks
     {
@@ -29,8 +29,6 @@ namespace TelmeVan.Development.MCM
         }
 
         private static Dictionary<string, string> overrides;
-        private static readonly Dictionary<string, Action<string>> triggers = new Dictionary<string, Action<string>>();
-        private static readonly Dictionary<string, string> descriptions = new Dictionary<string, string>();
 
         private static Dictionary<string, string> Overrides
         {
@@ -55,12 +53,6 @@ namespace TelmeVan.Development.MCM
             }
         }
 
-        /// <summary>Forgets the loaded overrides; the next read loads the settings file again.</summary>
-        public static void Reload()
-        {
-            overrides = null;
-        }
-
         private static void BindAll()
         {
             foreach (Type type in typeof(Tweaks).Assembly.GetTypes())
@@ -68,7 +60,6 @@ namespace TelmeVan.Development.MCM
                 foreach (MemberInfo member in type.GetMembers(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     BindAttribute bind = member.GetCustomAttribute<BindAttribute>();
-                    BindTriggerAttribute trigger = member.GetCustomAttribute<BindTriggerAttribute>();
                     string value;
                     if (bind != null && overrides.TryGetValue(bind.Name ?? member.Name, out value))
                     {
@@ -76,11 +67,6 @@ namespace TelmeVan.Development.MCM
                             field.SetValue(null, Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
                         else if (member is PropertyInfo prop && prop.CanWrite)
                             prop.SetValue(null, Convert.ChangeType(value, prop.PropertyType, CultureInfo.InvariantCulture));
-                    }
-                    if (trigger != null && member is MethodInfo method && method.IsStatic)
-                    {
-                        triggers[trigger.Name ?? method.Name] = v => method.Invoke(null, method.GetParameters().Length == 0 ? null : new object[] { v });
-                        descriptions[trigger.Name ?? method.Name] = trigger.Description;
                     }
                 }
             }
@@ -111,12 +97,10 @@ namespace TelmeVan.Development.MCM
 
         public static void RegisterTweakTrigger(string name, Action<string> trigger)
         {
-            triggers[name] = trigger;
         }
 
         public static void AddTweakDescription(string name, string type, string description)
         {
-            descriptions[name] = type + ": " + description;
         }
     }
 }
