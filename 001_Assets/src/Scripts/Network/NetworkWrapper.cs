@@ -605,6 +605,8 @@ namespace com.pellano.network
 			facebookManager.Logout();
 			DetailedFriendDataRetrieved = false;
 			DataManager.Instance.GetCurrentPlayer().SetFacebookData(new FacebookPlayerInfo());
+			EventDispatcher.TriggerEvent(new FacebookMessagesChangedEvent());
+			EventDispatcher.TriggerEvent(new FriendDataRetrievedEvent(DataManager.Instance.GetCurrentPlayer().facebookData.Friends));
 		}
 
 		/// <summary>Facebook's player and friends: the session is started again to join the Facebook id, then the friends' progress is fetched.</summary>
