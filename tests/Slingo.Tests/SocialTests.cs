@@ -51,6 +51,7 @@ namespace Slingo.Tests
                 Assert.DoesNotContain("Alice", screens[0]);
                 Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[1]);
                 Assert.Contains("nameLabel \"Dan\"", screens[1]);
+                Assert.DoesNotContain("Facebook user info", screens[0]); // an invite row finds its friend (and picture)
                 Assert.Contains("FriendToken(Clone)", screens[2]);
                 Assert.Contains("Label \"Log Out\"", screens[2]);
                 Assert.Contains("Label \"Log In\"", screens[3]);

@@ -28,7 +28,7 @@ public class FacebookPlayerInfo
 
 	public FbUserInfo GetFriendById(string id)
 	{
-		return AppFriends.Find(friend => friend.id == id);
+		return AppFriends.Find(friend => friend.id == id) ?? NonAppFriends.Find(friend => friend.id == id);
 	}
 
 	public bool IsPermissionGranted(string permission)
