@@ -13,12 +13,13 @@ namespace Slingo.Example
 		public static readonly (string scene, string[] prefabs)[] Scenes =
 		{
 			(SceneMode.NotSet.ToString(), new[] { "Scenes/Boot", "Prefabs/Managers/NISManager" }),
-			(SceneMode.TitleScreenMode.ToString(), new[] { "Scenes/Boot", "Scenes/TitleScreen", "Prefabs/Managers/PopupManager", "Prefabs/Debug/DebugController" }),
-			(SceneMode.LoadingMode.ToString(), new[] { "Scenes/Boot", "Scenes/Loading", "Prefabs/Managers/PopupManager" }),
-			// The top bar starts before the map: its Start hides the reward-video button that the map's Start then shows.
-			(SceneMode.MapMode.ToString(), new[] { "Scenes/Boot", "Prefabs/UI/TopBar", "Scenes/Map1", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager", "Prefabs/Debug/DebugController" }),
-			(SceneMode.MapMode2.ToString(), new[] { "Scenes/Boot", "Prefabs/UI/TopBar", "Scenes/Map2", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager", "Prefabs/Debug/DebugController" }),
-			(SceneMode.ClassicMode.ToString(), new[] { "Scenes/Boot", "Scenes/ClassicMode", "Prefabs/UI/TopBar", "Prefabs/UI/SettingMenu", "Prefabs/Managers/PopupManager", "Prefabs/Debug/DebugController" }),
+			(SceneMode.TitleScreenMode.ToString(), new[] { "Scenes/Boot", "Prefabs/Managers/PopupManager", "Scenes/TitleScreen", "Prefabs/Debug/DebugController" }),
+			(SceneMode.LoadingMode.ToString(), new[] { "Scenes/Boot", "Prefabs/Managers/PopupManager", "Scenes/Loading" }),
+			// The managers start before what uses them (the map's Start asks the PopupManager's Hearts Happy Hour module), and the
+			// top bar before the map: its Start hides the reward-video button that the map's Start then shows.
+			(SceneMode.MapMode.ToString(), new[] { "Scenes/Boot", "Prefabs/Managers/PopupManager", "Prefabs/UI/TopBar", "Scenes/Map1", "Prefabs/UI/SettingMenu", "Prefabs/Debug/DebugController" }),
+			(SceneMode.MapMode2.ToString(), new[] { "Scenes/Boot", "Prefabs/Managers/PopupManager", "Prefabs/UI/TopBar", "Scenes/Map2", "Prefabs/UI/SettingMenu", "Prefabs/Debug/DebugController" }),
+			(SceneMode.ClassicMode.ToString(), new[] { "Scenes/Boot", "Prefabs/Managers/PopupManager", "Scenes/ClassicMode", "Prefabs/UI/TopBar", "Prefabs/UI/SettingMenu", "Prefabs/Debug/DebugController" }),
 		};
 
 		/// <summary>Starts the game server (unless one already runs at SLINGO_SERVER_PORT) and the game at its boot scene.</summary>

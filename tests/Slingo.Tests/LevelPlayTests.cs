@@ -104,6 +104,7 @@ namespace Slingo.Tests
 				Assert.StartsWith("--- MapMode ---", map);
 				Assert.Contains("titleLabel \"Level Failed\"", map);
 				Assert.Contains("descriptionLabel \"Score 2000 points\"", map);
+				Assert.DoesNotContain("Hearts Happy Hour Helper", output); // the popup manager started before the map
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Single();
 				Assert.Equal("L1", end["levelId"].ToString());
