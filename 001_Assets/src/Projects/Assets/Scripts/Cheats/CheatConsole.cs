@@ -61,7 +61,7 @@ public class CheatConsole : MonoBehaviour
 		}
 
 		try {
-			found.OnCommand(command.Count > 1 ? command.GetRange(1, command.Count - 1) : null);
+			found.OnCommand(command.GetRange(1, command.Count - 1));
 		} catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException) {
 			Debug.Log("Cheat refused: bad argument for /" + found.commandName + " (" + found.description + ")");
 			return false;

@@ -14,6 +14,11 @@ public class FireworksIncrement : BaseCheat
     
     public override void OnCommand(List<string> args = null) 
     {
+        if (args == null) 
+        {
+            return;
+        }
+
         NetworkWrapper.Instance.SetConsecutiveDays(ConsecutiveDaysRequestType.INCREMENT);
     }
 }
@@ -32,6 +37,11 @@ public class FireworksReset : BaseCheat
     
     public override void OnCommand(List<string> args = null) 
     {
+        if (args == null) 
+        {
+            return;
+        }
+
         NetworkWrapper.Instance.SetConsecutiveDays(ConsecutiveDaysRequestType.RESET);
     }
 }
