@@ -14,7 +14,7 @@ public class PowerupCheat : BaseCheat {
 
     public override void OnCommand(List<string> args = null) {
         Player player = DataManager.Instance.GetCurrentPlayer();
-        int count = args == null ? 0 : args.Count;
+        int count = args.Count;
         List<PowerupType> powerups = new List<PowerupType>(count);
 
         for (int i = 0; i < count; i++) {
