@@ -67,6 +67,19 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void TheDebugPanelRefusesAMissingLevelAndUnlocksEveryLevelOfTheLastMap()
+        {
+            using (var run = new ProgramRun())
+            {
+                string output = run.Play(ToMap.Concat(new[] { "key F1", "tap UnlockButton", "screen", "tap UnlockAllButton", "wait 3" }).ToArray());
+
+                Assert.DoesNotContain("[Exception]", output);
+                Assert.Matches("LevelLabel \"[^\"]+\"", output);
+                Assert.False(run.Player.Levels["L16"].Locked);
+            }
+        }
+
+        [Fact]
         public void PlayingALevelRecordsItsRoundStartFunnelAndRoundEnd()
         {
             using (var run = new ProgramRun())

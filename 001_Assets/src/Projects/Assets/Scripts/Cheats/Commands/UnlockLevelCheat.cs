@@ -16,7 +16,7 @@ public class UnlockLevelCheat : BaseCheat {
         if (args != null && args.Count > 0) {
             levelId = args[0];
         } else {
-            levelId = "L" + DataManager.Instance.GetSlingoConfig().MapData[7].maxLevel;
+            levelId = "L" + DataManager.Instance.GetSlingoConfig().MapData[DataManager.Instance.GetSlingoConfig().MapData.Count].maxLevel;
         }
 
         int ringo = 3;

@@ -38,7 +38,7 @@ public class LevelUnlock : MonoBehaviour {
     }
 
     public void OnUnlockClick() {
-        int maxLevel = DataManager.Instance.GetSlingoConfig().MapData[7].maxLevel;
+        int maxLevel = DataManager.Instance.GetSlingoConfig().MapData[DataManager.Instance.GetSlingoConfig().MapData.Count].maxLevel;
         int level;
 
         if (int.TryParse(LevelLabel.text, out level) && level > 0 && level <= maxLevel) {
