@@ -18,13 +18,14 @@ namespace Slingo.Tests
             {
                 string output = run.Play(ToMap.Concat(new[] {
                     "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2",
-                    "/addcoins 100", "/wingame3stars", "/nosuch 1", "/powerup abc", "/cellreward", "wait 2", "screen" }).ToArray());
+                    "/addcoins 100", "/wingame3stars", "/slingoramatime", "/nosuch 1", "/powerup abc", "/cellreward", "wait 2", "screen" }).ToArray());
 
                 Assert.False(run.Player.Levels["L4"].Locked);
                 Assert.Equal(2, run.Player.Levels["L3"].MaxStars);
                 Assert.Contains("ComingSoonDialog(Clone)", output);
                 Assert.Contains("Cheat refused: /addcoins works in ClassicMode only", output);
                 Assert.Contains("Cheat refused: /wingame3stars works in ClassicMode only", output);
+                Assert.Contains("Cheat refused: /slingoramatime works in ClassicMode only", output);
                 Assert.Equal(1000, run.Player.Currency["COINS"]);
                 Assert.Contains("Cheat refused: unknown command /nosuch", output);
                 Assert.Contains("Cheat refused: bad argument for /powerup", output);
@@ -112,8 +113,8 @@ namespace Slingo.Tests
         {
             using (var run = new ProgramRun())
             {
-                // Outside a level the bonus game has no game to start: the cheat throws, as a crash would.
-                string output = run.Play("wait 3", "/slingoramatime", "wait 1");
+                // Outside a level the devil minigame has no game to read: its Start throws, as a crash would.
+                string output = run.Play("wait 3", "/devilminigame", "wait 1");
 
                 Assert.Contains("[Exception] System.NullReferenceException", output);
                 Assert.Single(Regex.Matches(output, "NamedEvent custom \\{\"kingdom\":\"crash_report\",\"phylum\":\"sysops\",\"condition\":\"System.NullReferenceException"));

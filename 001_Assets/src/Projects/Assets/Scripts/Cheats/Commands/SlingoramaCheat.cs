@@ -7,6 +7,7 @@ public class SlingoramaCheat : BaseCheat {
 	public SlingoramaCheat() {
 		commandName = "slingoramatime";
 		description = "Start SlingoramaTime";
+		targetScene = SceneMode.ClassicMode;
 	}
 	
 	public override void OnCommand(List<string> args = null) 
