@@ -80,6 +80,16 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void TheTutorialStartsWithTheLevelSoItsNextStepFollowsTheSecondSpinsSlingo()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(PlayL1, Spins(2), new[] { "wait 3", "screen" }));
+				Assert.Matches("Step5\\s+TutorialNextButton \\[tap\\]", output);
+			}
+		}
+
+		[Fact]
 		public void FinalSpinsBoughtWithSpinnersFillTheHopperAndPlayOn()
 		{
 			using (var run = new ProgramRun())

@@ -77,6 +77,11 @@ namespace com.pellano.slingo.states {
                 PVEManager.Instance.Initialize();
             }
 
+            // a level with a tutorial shows its first step before the first spin
+            if(TutorialManager.Instance.IsTutorialConstructed) {
+                TutorialManager.Instance.PlayNextTutorial();
+            }
+
             // a pre-game powerup (fireworks) may already have moved the game on
             if(kingdom.GameStateMachine.CurrentStateId == GameState.INIT_STATE) {
                 EventDispatcher.TriggerEvent(new ChangeGameStateEvent(GameState.PRE_SPIN_STATE));
