@@ -432,6 +432,8 @@ namespace GameServer
 			var inv = D(Get(item, "inventory"));
 			foreach (var e in A(Get(inv, "POWER_UP")).Select(D)) Add(p, S(Get(e, "itemType")) ?? S(Get(item, "description")), L(Get(e, "amount")));
 			foreach (var e in A(Get(inv, "EXTRA_SPIN")).Select(D)) AddSpins(p, L(Get(e, "itemType")), L(Get(e, "amount")));
+			// the free fireworks box is the daily reward (Player.AreDailyFireworksUnclaimed): it is claimed now
+			if (S(Get(item, "description")) == "PUP_FIREWORKS_BOX" && L(Get(item, "cost")) == 0) p.Stats["drb.lct"] = Now.ToString();
 			return null;
 		}
 
