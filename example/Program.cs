@@ -6,7 +6,7 @@ namespace Slingo.Example
 {
 	public static class Program
 	{
-		const string Help = "commands: tap <object name or path> | key <Escape|Menu|...> | run <frames> | wait <seconds> | screen | sounds | send <object> <message> [text] | quit";
+		const string Help = "commands: tap <object name or path> | key <Escape|Menu|...> | run <frames> | wait <seconds> | screen | sounds | send <object> <message> [text] | clock <d.hh:mm> | quit";
 
 		public static int Main(string[] args)
 		{
@@ -49,6 +49,11 @@ namespace Slingo.Example
 							GameObject target = EngineHost.Find(msg[0]);
 							if (target != null && msg.Length > 1) { target.SendMessage(msg[1], msg.Length > 2 ? msg[2] : null, SendMessageOptions.DontRequireReceiver); EngineHost.RunSeconds(0.5f); }
 							else Console.WriteLine("no active object " + msg[0]);
+							break;
+						case "clock":
+							// Moves the game server stand-in's clock forward by a time ("d.hh:mm", e.g. 7.01:00), as the tests do; the game reads it from the server's answers.
+							server.TimeOffsetMs += (long)TimeSpan.Parse(arg, System.Globalization.CultureInfo.InvariantCulture).TotalMilliseconds;
+							Console.WriteLine("server clock +" + TimeSpan.FromMilliseconds(server.TimeOffsetMs));
 							break;
 						case "quit": Application.Quit(); break;
 						default: Console.WriteLine(Help); break;

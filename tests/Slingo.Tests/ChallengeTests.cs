@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Slingo.Tests
@@ -53,6 +54,23 @@ namespace Slingo.Tests
                 Assert.Contains("actionButtonLabel \"Keep Playing\"", lead);
                 Assert.Equal(5, run.Player.Currency["HEARTS"]);
                 Assert.Equal("1", run.Player.Stats["cc.lcp"]);
+            }
+        }
+
+        [Fact]
+        public void TheClockCommandMovesAPlayedChallengeToItsTallyAndThenItsReward()
+        {
+            using (var run = new ProgramRun(hostServer: true))
+            {
+                string[] again = { "tap MainMenuButton", "wait 3", "tap ActionButton", "wait 10" };
+                string output = run.Play(new[] { "wait 3", "tap ActionButton", "wait 10", "/unlocklevel L8", "wait 3", "tap ChallengeMapIcon", "wait 3",
+                    "tap actionButton", "wait 10", "/wingame3stars", "wait 20", "tap closeButton", "wait 2", "clock 7.00:01" }.Concat(again)
+                    .Concat(new[] { "tap closeButton", "wait 2", "tap ChallengeMapIcon", "wait 3", "screen", "clock 0.01:00" }).Concat(again)
+                    .Concat(new[] { "tap actionButton", "wait 5", "screen" }).ToArray());
+                string[] screens = output.Split("--- MapMode ---").Skip(1).ToArray();
+                Assert.Contains("BodyText \"The weekly challenge is being tallied.\"", screens[0]);
+                Assert.Contains("titleLabel \"You Won!\"", screens[1]);
+                Assert.Contains("CoinsLabel \"2,000\"", screens[1]);
             }
         }
 

@@ -17,13 +17,16 @@ namespace Slingo.Tests
         public readonly GameServerHost Server;
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "slingo-run-" + Guid.NewGuid().ToString("N"));
 
-        public ProgramRun()
+        readonly int port;
+
+        /// <summary>hostServer: the program starts its own game server, as a person's run does (its host commands reach it; Server is null).</summary>
+        public ProgramRun(bool hostServer = false)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server = GameServerHost.Start(port);
+            if (!hostServer) Server = GameServerHost.Start(port);
         }
 
         /// <summary>The first player the server made (ids start at 1001).</summary>
@@ -36,11 +39,11 @@ namespace Slingo.Tests
             string config = new DirectoryInfo(dir).Parent.Name;
             string root = dir;
             while (!File.Exists(Path.Combine(root, "Slingo.sln"))) root = Path.GetDirectoryName(root);
-            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(root, "example", "bin", config, "net10.0", "Slingo.Example.dll") + "\" --no-server")
+            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(root, "example", "bin", config, "net10.0", "Slingo.Example.dll") + "\"" + (Server != null ? " --no-server" : ""))
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
             };
-            start.Environment["SLINGO_SERVER_PORT"] = Server.Port.ToString();
+            start.Environment["SLINGO_SERVER_PORT"] = port.ToString();
             start.Environment["SLINGO_DATA_PATH"] = DataPath;
             using (Process game = Process.Start(start))
             {
@@ -56,7 +59,7 @@ namespace Slingo.Tests
 
         public void Dispose()
         {
-            Server.Dispose();
+            if (Server != null) Server.Dispose();
         }
     }
 }
