@@ -6,7 +6,7 @@ namespace Slingo.Example
 {
 	public static class Program
 	{
-		const string Help = "commands: tap <object name or path> | key <Escape|Menu|...> | run <frames> | wait <seconds> | screen | sounds | send <object> <message> [text] | clock <d.hh:mm> | quit";
+		const string Help = "commands: tap <object name or path> | key <Escape|Menu|...> | run <frames> | wait <seconds> | screen | sounds | send <object> <message> [text] | clock <d.hh:mm> | swrve <action> | quit";
 
 		public static int Main(string[] args)
 		{
@@ -54,6 +54,11 @@ namespace Slingo.Example
 							// Moves the game server stand-in's clock forward by a time ("d.hh:mm", e.g. 7.01:00), as the tests do; the game reads it from the server's answers.
 							server.TimeOffsetMs += (long)TimeSpan.Parse(arg, System.Globalization.CultureInfo.InvariantCulture).TotalMilliseconds;
 							Console.WriteLine("server clock +" + TimeSpan.FromMilliseconds(server.TimeOffsetMs));
+							break;
+						case "swrve":
+							// A press of a Swrve in-app message's custom button with this action text: the SDK calls the game's listener.
+							SwrveComponent.Instance.SDK.GlobalCustomButtonListener.OnAction(arg);
+							EngineHost.RunSeconds(0.5f);
 							break;
 						case "quit": Application.Quit(); break;
 						default: Console.WriteLine(Help); break;

@@ -123,6 +123,16 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void ASwrveMessagesFreePowerupButtonPlaysTheVideoAndGrantsItsPowerup()
+        {
+            using (var run = new ProgramRun())
+            {
+                Screens(run, ToMap.Append("swrve adView=true").Append("wait 3").ToArray());
+                Assert.Equal(1, run.Player.PowerUps["PUP_SUPER_JOKER"]);
+            }
+        }
+
+        [Fact]
         public void AnInterstitialIsShownAfterALevelResult()
         {
             using (var run = new ProgramRun())
