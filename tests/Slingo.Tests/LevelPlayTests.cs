@@ -80,6 +80,16 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void TheTutorialStartsWithTheLevelSoItsNextStepFollowsTheSecondSpinsSlingo()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(PlayL1, Spins(2), new[] { "wait 3", "screen" }));
+				Assert.Matches("Step5\\s+TutorialNextButton \\[tap\\]", output);
+			}
+		}
+
+		[Fact]
 		public void FinalSpinsBoughtWithSpinnersFillTheHopperAndPlayOn()
 		{
 			using (var run = new ProgramRun())
@@ -104,6 +114,7 @@ namespace Slingo.Tests
 				Assert.StartsWith("--- MapMode ---", map);
 				Assert.Contains("titleLabel \"Level Failed\"", map);
 				Assert.Contains("descriptionLabel \"Score 2000 points\"", map);
+				Assert.DoesNotContain("Hearts Happy Hour Helper", output); // the popup manager started before the map
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Single();
 				Assert.Equal("L1", end["levelId"].ToString());

@@ -51,9 +51,13 @@ namespace Slingo.Tests
                 Assert.DoesNotContain("Alice", screens[0]);
                 Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[1]);
                 Assert.Contains("nameLabel \"Dan\"", screens[1]);
+                Assert.DoesNotContain("Facebook user info", screens[0]); // an invite row finds its friend (and picture)
                 Assert.Contains("FriendToken(Clone)", screens[2]);
                 Assert.Contains("Label \"Log Out\"", screens[2]);
                 Assert.Contains("Label \"Log In\"", screens[3]);
+                Assert.Contains("InboxCountLabel \"2\"", screens[2]);
+                Assert.DoesNotContain("InboxCountLabel", screens[3]); // the badge and the tokens go at once
+                Assert.DoesNotContain("FriendToken(Clone)", screens[3]);
                 Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Alice && g.Type == 2);
             }
         }
