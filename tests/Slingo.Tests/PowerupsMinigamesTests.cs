@@ -52,6 +52,18 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void ALevelPopupSlotShowsItsCountAndATapEquipsIt()
+        {
+            using (var run = Start())
+            {
+                string[] screens = run.Play("wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L15/LevelNode(Clone)/NodeButton", "wait 3",
+                    "tap GotitButton", "wait 1", "screen", "tap PowerupSlot2/PowerupIconMap(Clone)", "wait 2", "screen").Replace("\r", "").Split("--- MapMode2 ---");
+                Assert.Matches("PowerupSlot2\n\\s+PowerupIconMap\\(Clone\\) \\[tap\\]\n\\s+Quantity\n\\s+Number \"2\"\n\\s+PowerupSlot3", screens[1]);
+                Assert.Matches("PowerupSlot2\n\\s+PowerupIconMap\\(Clone\\) \\[tap\\]\n\\s+Quantity\n\\s+Checkmark \"✓\"\n\\s+PowerupSlot3", screens[2]);
+            }
+        }
+
+        [Fact]
         public void CellPowerupsZapTheDevilkinsDaubBreakTheBlockerAndShowTheBestCells()
         {
             using (var run = Start())
