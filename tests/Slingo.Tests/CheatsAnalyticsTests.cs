@@ -81,6 +81,24 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void TheDebugPanelsDialogListOpensTheLevelAndGateDialogsWithTheLevelOfThePlayer()
+        {
+            using (var run = new ProgramRun())
+            {
+                var commands = new List<string>(ToMap);
+                foreach (string dialog in new[] { "WIN", "LOSE", "GATE", "GATE_UNLOCK_WITH_RINGO", "FINAL_SPINS" })
+                    commands.AddRange(new[] { "key F1", "tap Dialogs/DropdownButton", "tap \"" + dialog + "\"", "run 1", "screen", "tap closeButton", "wait 3" });
+                string output = run.Play(commands.ToArray());
+
+                Assert.DoesNotContain("[Exception]", output);
+                Assert.Contains("WinPopup(Clone)", output);
+                Assert.Contains("LosePopup(Clone)", output);
+                Assert.Contains("GateUnlockAskFriendsV2Dialog(Clone)", output);
+                Assert.Contains("Cheat refused: FINAL_SPINS opens in ClassicMode only", output);
+            }
+        }
+
+        [Fact]
         public void PlayingALevelRecordsItsRoundStartFunnelAndRoundEnd()
         {
             using (var run = new ProgramRun())

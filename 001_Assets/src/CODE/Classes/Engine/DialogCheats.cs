@@ -59,7 +59,16 @@ public class DialogCheats : MonoBehaviour
 	
 	void OnGridItemClick(DialogType dialogType)
 	{
-		GameObject poppedDialog = PopupManager.Instance.RequestPushDialog(dialogType);
+		if (dialogType == DialogType.FINAL_SPINS && DataManager.Instance.CurrentScene != SceneMode.ClassicMode)
+		{
+			Debug.Log("Cheat refused: " + dialogType + " opens in " + SceneMode.ClassicMode + " only");
+			return;
+		}
+		if (DataManager.Instance.CurrentLevelId == null)
+		{
+			DataManager.Instance.CurrentLevelId = DataManager.Instance.GetCurrentPlayer().CurrentLevelId;
+		}
+		GameObject poppedDialog = PopupManager.Instance.RequestPushDialog(dialogType, DataManager.Instance.CurrentLevelId);
 		
 		if (poppedDialog != null)
 		{
@@ -68,6 +77,14 @@ public class DialogCheats : MonoBehaviour
 				case DialogType.ERROR:
 					MessagingController c = poppedDialog.GetComponent<MessagingController>();
 					c.Configure(ErrorMessagingData.GetErrorDefinition(0, true), ()=>{LoadingManager.SwitchToScene(SceneMode.TitleScreenMode);});
+					break;
+				case DialogType.GATE:
+				case DialogType.GATE_UNLOCK_WITH_RINGO:
+					GateDialogData gateDialogData = new GateDialogData();
+					gateDialogData.gateId = DataManager.Instance.GetSlingoConfig().MapNodes.Find(node => node.StartsWith("G"));
+					gateDialogData.msBeforeAutoUnlock = DataManager.Instance.GetCurrentPlayer().GetMsRemainingBeforeAutoUnlock();
+					gateDialogData.ShowRingoUnlock = dialogType == DialogType.GATE_UNLOCK_WITH_RINGO;
+					poppedDialog.GetComponent<GateAskFriendsDialogController>().Configure(gateDialogData);
 					break;
 			}
 			
