@@ -11,6 +11,8 @@ namespace UnityEngine
 	{
 		internal static Object Clone(Object original, Transform parent)
 		{
+			if (original == null)
+				throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null)
 				return original.ShallowCopy();

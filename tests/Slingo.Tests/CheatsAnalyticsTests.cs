@@ -17,12 +17,13 @@ namespace Slingo.Tests
             using (var run = new ProgramRun())
             {
                 string output = run.Play(ToMap.Concat(new[] {
-                    "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2",
+                    "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2", "/showdialog Prefabs/Popups/NoSuchDialog",
                     "/addcoins 100", "/wingame3stars", "/slingoramatime", "/nosuch 1", "/powerup abc", "/cellreward", "wait 2", "screen" }).ToArray());
 
                 Assert.False(run.Player.Levels["L4"].Locked);
                 Assert.Equal(2, run.Player.Levels["L3"].MaxStars);
                 Assert.Contains("ComingSoonDialog(Clone)", output);
+                Assert.Contains("Cheat refused: bad argument for /showdialog", output);
                 Assert.Contains("Cheat refused: /addcoins works in ClassicMode only", output);
                 Assert.Contains("Cheat refused: /wingame3stars works in ClassicMode only", output);
                 Assert.Contains("Cheat refused: /slingoramatime works in ClassicMode only", output);
