@@ -91,6 +91,8 @@ namespace UnityEngine
 			return p != null && p.PropertyType == typeof(string) ? p.GetValue(c) as string : null;
 		}
 		static bool clickable(GameObject go) { return go.components.OfType<MonoBehaviour>().Any(m => Messages.Find(m.GetType(), "OnClick") != null); }
+		/// <summary>Takes no taps: a component of it is not enabled by NGUI's isEnabled (on a device, its collider is off).</summary>
+		static bool disabled(GameObject go) { return go.components.OfType<MonoBehaviour>().Any(m => m.GetType().GetProperty("isEnabled")?.GetValue(m) is false); }
 		static bool shows(GameObject go) { return go.activeInHierarchy && (clickable(go) || go.components.Any(c => !string.IsNullOrEmpty(text(c))) || go.transform.children.Any(c => shows(c.gameObject))); }
 
 		static void print(GameObject go, int depth, StringBuilder sb)
@@ -98,7 +100,7 @@ namespace UnityEngine
 			if (!shows(go)) return;
 			sb.Append(' ', depth * 2).Append(go.name);
 			foreach (Component c in go.components) { string t = text(c); if (!string.IsNullOrEmpty(t)) sb.Append(" \"").Append(t.Replace("\n", "\\n")).Append('"'); }
-			if (clickable(go)) sb.Append(" [tap]");
+			if (clickable(go)) sb.Append(disabled(go) ? " [disabled]" : " [tap]");
 			sb.AppendLine();
 			foreach (Transform child in go.transform.children.ToArray()) print(child.gameObject, depth + 1, sb);
 		}

@@ -124,7 +124,7 @@ namespace Slingo.Tests
                     .Concat(new[] { "tap SpinButton", "wait 12", "screen", "tap perc50Btn", "wait 8", "tap CenterCup", "wait 6", "screen" }).ToArray());
                 string race = Play(run, "L13", "screen", "wait 300", "screen");
 
-                Assert.Contains("CenterCup [tap]", cup);
+                Assert.Contains("CenterCup [disabled]", cup);   // the cups take taps only while the player picks one
                 string afterCup = Screens(cup).Last();
                 Assert.Matches(new Regex("Points \"[+-]50 Points\"\n\\s+Wager \"50% Wager\""), afterCup);
                 Assert.DoesNotContain("MiniGameJokerBallCup(Clone)", afterCup);

@@ -102,11 +102,12 @@ namespace Slingo.Tests
                 run.Server.GetPlayer(Sam).Levels["L1"].MaxScore = 2500;
                 // Coming back, the player goes straight to the map and logs in from the menu.
                 string[] screens = Screens(run, new[] { "wait 5" }, MenuLogin, new[] { "tap MenuButton", "wait 1" }, OpenL1,
-                    new[] { "screen", "tap LeaderboardEntry   3/giftButton", "wait 2" });
+                    new[] { "screen", "tap LeaderboardEntry   3/giftButton", "wait 2", "screen" });
                 Assert.Matches("LeaderboardEntry +2\n[^\"]*nameLabel \"Sam\"\n *scoreLabel \"2,500\"", screens[0]);
                 Assert.Matches("LeaderboardEntry +3\n[^\"]*nameLabel \"Ben\"\n *scoreLabel \"1,000\"", screens[0]);
                 Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[0]);
                 Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Ben && g.Type == 1);
+                Assert.Matches("LeaderboardEntry +3\n *giftButton \\[disabled\\]", screens.Last());
             }
         }
 
