@@ -116,6 +116,19 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void APowerupWithNoneInStockOffersItsPurchaseInstead()
+        {
+            using (var run = Start())
+            {
+                run.Player.PowerUps["PUP_PREMIUM_VISION"] = 0;
+                string screen = Screens(Play(run, "L15", "tap PUP_PREMIUM_VISION", "wait 2", "screen")).Last();
+
+                Assert.Contains("PowerupPurchaseDialog(Clone)", screen);
+                Assert.DoesNotContain("Highlight \"*\"", screen);
+            }
+        }
+
+        [Fact]
         public void TheJokerCupAndTheDevilRaceRunToTheirEnd()
         {
             using (var run = Start())

@@ -61,7 +61,7 @@ public class PowerupController : MonoBehaviour
                 powerup.Cancel();
             }
         }
-        else if( powerup.IsUseable() )
+        else if( powerup.InstanceCount > 0 && powerup.IsUseable() )
         {
             powerup.Begin();
         }
