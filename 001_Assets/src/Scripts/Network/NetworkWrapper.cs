@@ -668,7 +668,7 @@ namespace com.pellano.network
 			Dictionary<string, object> data = new Dictionary<string, object> { { "giftid", gift.giftType }, { "qty", gift.qty }, { "gateid", gift.gateId } };
 			facebookManager.AppRequest(gift.message, friendIds == null ? null : friendIds.ToArray(), gift.maxRecipients, Json.Serialize(data), gift.title,
 				(requestId, recipients) => Send(new GiftsRequest(new FacebookAppRequest(gift), recipients,
-					(r, json) => EventDispatcher.TriggerEvent(new FriendGiftCompleteEvent(recipients)), null)));
+					(r, json) => { DataManager.Instance.RecordGiftSent(gift.giftType, recipients); EventDispatcher.TriggerEvent(new FriendGiftCompleteEvent(recipients)); }, null)));
 		}
 		#endregion
 	}

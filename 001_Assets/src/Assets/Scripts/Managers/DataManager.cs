@@ -53,7 +53,6 @@ public class DataManager : BaseManager
     private List<LeaderboardEntryData> levelOriginalLeaderboard;
     private List<LeaderboardEntryData> levelCurrentLeaderboard;
     private Dictionary<string, object> giftHistory;
-    private int lastGiftType;
     private DateTime levelStartTime;
     private bool savePending;
     private bool isLowFPS;
@@ -71,12 +70,10 @@ public class DataManager : BaseManager
         IsNewPlayer = !File.Exists(SavePath(playerSavePath));
         serverConfig.LoadFromDisk();
         giftHistory = Json.Deserialize(PlayerPrefs.GetString(giftHistoryKey, "{}")) as Dictionary<string, object>;
-        EventDispatcher.AddListener(SlingoEventType.FRIEND_GIFT_COMPLETE, OnFriendGiftComplete);
     }
 
     private void OnDestroy() {
         if (Instance == this) {
-            EventDispatcher.RemoveListener(SlingoEventType.FRIEND_GIFT_COMPLETE, OnFriendGiftComplete);
             Instance = null;
         }
     }
@@ -335,7 +332,6 @@ public class DataManager : BaseManager
     #region Gifts
     /// <summary>A new gift of that type (Gift's constants) to send as a Facebook app request.</summary>
     public Gift GetGiftByType(int giftType) {
-        lastGiftType = giftType;
         return new Gift(giftType, 1, Localization.Get("default_dialog_title"), Localization.Get("gift_request_" + Gift.GetGiftString(giftType).ToLower()));
     }
 
@@ -350,11 +346,11 @@ public class DataManager : BaseManager
         return friends.FindAll(friend => CanGiftFriendByGiftType(giftType, friend.id));
     }
 
-    // a gift is always made by GetGiftByType just before it is sent
-    private void OnFriendGiftComplete(IEvent evt) {
+    /// <summary>A gift of that type was sent to these friends.</summary>
+    public void RecordGiftSent(int giftType, List<string> friends) {
         long nowMs = TimeUtils.PredictedRealTimeSecs() * 1000L;
-        foreach (string friendId in ((FriendGiftCompleteEvent)evt).friends) {
-            giftHistory[lastGiftType + ":" + friendId] = nowMs;
+        foreach (string friendId in friends) {
+            giftHistory[giftType + ":" + friendId] = nowMs;
         }
         PlayerPrefs.SetString(giftHistoryKey, Json.Serialize(giftHistory));
     }
