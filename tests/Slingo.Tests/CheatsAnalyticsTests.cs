@@ -59,6 +59,8 @@ namespace Slingo.Tests
                 string[] screens = output.Split("--- MapMode ---");
                 Assert.DoesNotContain("DebugPanel", screens[1]);
                 Assert.Contains("Hotkey Item (Debug panel)", screens[2]);
+                Assert.Contains("Inventory Item (PUP_EXTRA_PLAY)", screens[2]);
+                Assert.DoesNotContain("Inventory Item (15)", screens[2]);
                 Assert.DoesNotContain("DebugPanel", screens[3]);
                 Assert.Equal("2", run.Player.Stats["cd.cdp"]);   // day 1 counted by the map, then the cheat's +1
                 Assert.Equal(1, run.Player.PowerUps["PUP_SUPER_JOKER"]);

@@ -1,5 +1,5 @@
 /// <summary>
-/// The powerups. The values are their order in the debug panels (InventoryPanel skips 8, PUP_LOCKED); NONE is PUP_NONE.
+/// The powerups. The values are their order in the debug panels (InventoryPanel skips 8, PUP_LOCKED).
 /// </summary>
 public enum PowerupType
 {
@@ -17,6 +17,5 @@ public enum PowerupType
     PUP_PREMIUM_VISION = 11,
     PUP_FIREWORKS_BOX_PREMIUM = 12,
     PUP_AUTO_DAUB = 13,
-    PUP_EXTRA_PLAY = 14,
-    NONE = PUP_NONE
+    PUP_EXTRA_PLAY = 14
 }

@@ -77,7 +77,7 @@ public class ClaimRewardDialogController : BasePopup {
 
             // Convert the claim type to a PowerupType and set the appropriate sign.
             PowerupType powerupType = this.GetPowerupTypeViaClaimType(claimType);
-            if (powerupType != PowerupType.NONE)
+            if (powerupType != PowerupType.PUP_NONE)
             {
                 string spriteBaseName = PowerupUtils.GetSpriteName(powerupType);
                 powerupIconSprite.spriteName = spriteBaseName;
