@@ -68,6 +68,8 @@ namespace Slingo.Tests
 				// the result on the map: score and coins won; then the next level is open
 				Assert.Contains("SubTitleLabel \"4,500\"", output);
 				Assert.Contains("CoinsWonLabel \"You have won 20 coins!\"", output);
+				// round_end analytics: the coins won, the spins used and the next star's points
+				Assert.Contains("\"coinsWon\":\"20\",\"spinnersWon\":\"0\",\"rewardedVideoSpins\":\"0\",\"spinsUsed\":\"5\",\"nextGoal\":\"6000\"", output);
 				Assert.Matches("L2\\s+LevelNode\\(Clone\\)\\s+LevelNumber \"2\"", output);
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Last();

@@ -408,7 +408,9 @@ public class DataManager : BaseManager
         roundData.Success = result.Win;
         roundData.Ringos = stars;
         roundData.Score = result.Points;
-        DrareVanManager.Instance.DispatchRoundEndEvent(kingdom.currentLevelId);
+        roundData.TotalSpinsUsed = gameData.getSpinCount();
+        int[] goals = gameData.GetStarPointThresholds();
+        roundData.NextGoal = stars < goals.Length ? goals[stars] : 0;
 
         Dictionary<string, int> currencyEarned = new Dictionary<string, int>();
         currencyEarned[CurrencyType.COINS.ToString()] = gameData.UnreportedCoinsGained;
@@ -448,6 +450,9 @@ public class DataManager : BaseManager
             NetworkWrapper.Instance.LevelEnd(kingdom.LevelToken, result, GetMapIdForLevel(result.Id).ToString(), currencyEarned,
                 new Dictionary<string, int>(), inventoryUsed, levelStartTime);
         }
+
+        roundData.CoinsWon = currencyEarned[CurrencyType.COINS.ToString()];
+        DrareVanManager.Instance.DispatchRoundEndEvent(kingdom.currentLevelId);
 
         currentPlayer.AddCoins(currencyEarned[CurrencyType.COINS.ToString()]);
         currentPlayer.AddPremiumGold(currencyEarned[CurrencyType.PREMIUM_GOLD.ToString()]);
