@@ -68,6 +68,8 @@ namespace Slingo.Tests
 				// the result on the map: score and coins won; then the next level is open
 				Assert.Contains("SubTitleLabel \"4,500\"", output);
 				Assert.Contains("CoinsWonLabel \"You have won 20 coins!\"", output);
+				// round_end analytics: the coins won, the spins used and the next star's points
+				Assert.Contains("\"coinsWon\":\"20\",\"spinnersWon\":\"0\",\"rewardedVideoSpins\":\"0\",\"spinsUsed\":\"5\",\"nextGoal\":\"6000\"", output);
 				Assert.Matches("L2\\s+LevelNode\\(Clone\\)\\s+LevelNumber \"2\"", output);
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Last();
@@ -86,6 +88,18 @@ namespace Slingo.Tests
 			{
 				string output = run.Play(Commands(PlayL1, Spins(2), new[] { "wait 3", "screen" }));
 				Assert.Matches("Step5\\s+TutorialNextButton \\[tap\\]", output);
+			}
+		}
+
+		[Fact]
+		public void Level4sTutorialOffersFreeSpinnersWhenItsScriptedSpinsRunOut()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(new[] { "wait 3", "tap ActionButton", "wait 15", "/unlocklevel L4", "wait 5", "tap L4/LevelNode(Clone)/NodeButton",
+					"wait 3", "tap PowerupUnlockMoment/closeButton", "wait 2", "tap PowerupSlot1/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 20",
+					"tap Step31/TutorialNextButton", "wait 2" }, Spins(10), new[] { "wait 10", "screen" }));
+				Assert.Matches("FinalSpins\\(Clone\\)\\s+freePanel\\s+freeBtn \\[tap\\]", output);
 			}
 		}
 
