@@ -94,6 +94,20 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void FinalSpinsVideoGivesASpinAndPlayGoesOn()
+		{
+			using (var run = MapTests.At("L3"))
+			{
+				string output = run.Play(Commands(new[] { "wait 12", "tap L3/LevelNode(Clone)/NodeButton", "wait 3", "tap playButton", "wait 16" }, Spins(7),
+					new[] { "wait 10", "screen", "tap RewardedVideoButton", "wait 10" }, Spins(1)));
+				Assert.Contains("RewardedVideoAwardLabel \"+1\\nSpin\"", output);
+				string after = output.Substring(output.IndexOf("tapped RewardedVideoButton"));
+				Assert.Contains("\"type\":\"rewarded_video_last_spins\"", after);
+				Assert.Contains("\"action\":\"spin\"", after);
+			}
+		}
+
+		[Fact]
 		public void QuittingALevelLosesTheHeartAndShowsTheFirstGoal()
 		{
 			using (var run = new ProgramRun())
