@@ -1,6 +1,8 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): one local player and their friends, read from a
 // settings file (stubs/Plugins/facebook.json: the player, friends with an "installed" flag for those who play the
-// game, and app requests waiting in the player's inbox). Login grants the asked permissions; the Graph calls the game
+// game, app requests waiting in the player's inbox, the permissions the player declines and how many of the first logins
+// and app requests the player cancels). Login grants the asked permissions but the declined ones, which a later login
+// asking for them alone grants (as Facebook asks again for a declined permission); the Graph calls the game
 // makes (/me, /me/permissions, /me/friends, /me/invitable_friends, /?ids=, /<id>?fields=picture, /me/apprequests,
 // DELETE /<request id>) answer from that data with the Graph API's JSON; pictures are a blank image file.
 // AppRequest records the sent request (FB.SentAppRequests). Callbacks run at once.
@@ -48,7 +50,7 @@ namespace Facebook.Unity
 		public string Error { get; private set; }
 		public IDictionary<string, object> ResultDictionary { get; private set; }
 		public string RawResult { get; private set; }
-		public bool Cancelled { get { return false; } }
+		public bool Cancelled { get { return ResultDictionary.ContainsKey("cancelled"); } }
 		public string RequestID { get { return ResultDictionary.TryGetValue("request", out object id) ? (string)id : null; } }
 		public IEnumerable<string> To
 		{
@@ -74,8 +76,8 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		/// <summary>The settings file: the player, friends and inbox. Read by Init (and by Reset).</summary>
-		public static string SettingsFile = Path.Combine(UnityEngine.Resources.ProjectRoot, "stubs", "Plugins", "facebook.json");
+		/// <summary>The settings file (SLINGO_FACEBOOK, else stubs/Plugins/facebook.json): the player, friends, inbox, declines and cancels. Read by Init (and by Reset).</summary>
+		public static string SettingsFile = Environment.GetEnvironmentVariable("SLINGO_FACEBOOK") ?? Path.Combine(UnityEngine.Resources.ProjectRoot, "stubs", "Plugins", "facebook.json");
 		/// <summary>The app requests the game sent, in order (for tests).</summary>
 		public static readonly List<SentAppRequest> SentAppRequests = new List<SentAppRequest>();
 
@@ -90,7 +92,11 @@ namespace Facebook.Unity
 
 		class Person { public string id; public string name; public string email; public bool installed; }
 		class InboxRequest { public string id; public string from; public string message; public string data = "{}"; public double minutesAgo; public DateTime created; }
-		class Settings { public Person player; public List<Person> friends = new List<Person>(); public List<InboxRequest> requests = new List<InboxRequest>(); }
+		class Settings
+		{
+			public Person player; public List<Person> friends = new List<Person>(); public List<InboxRequest> requests = new List<InboxRequest>();
+			public List<string> declinedPermissions = new List<string>(); public int cancelledLogins, cancelledRequests;
+		}
 
 		static Settings settings;
 		static string appId;
@@ -129,7 +135,16 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			List<string> granted = (permissions ?? new[] { "public_profile" }).ToList();
+			if (settings.cancelledLogins > 0)
+			{
+				settings.cancelledLogins--;
+				if (callback != null) callback(Cancelled());
+				return;
+			}
+			List<string> asked = (permissions ?? new[] { "public_profile" }).ToList();
+			// The player declines the declined permissions (left out of the token, listed as declined), unless a login asks for them alone.
+			List<string> declined = asked.All(settings.declinedPermissions.Contains) ? new List<string>() : asked.Intersect(settings.declinedPermissions).ToList();
+			List<string> granted = asked.Except(declined).ToList();
 			if (AccessToken.CurrentAccessToken != null) granted = AccessToken.CurrentAccessToken.Permissions.Union(granted).ToList();
 			AccessToken.CurrentAccessToken = new AccessToken(settings.player.id, granted);
 			AccessToken token = AccessToken.CurrentAccessToken;
@@ -138,11 +153,14 @@ namespace Facebook.Unity
 				{ "user_id", token.UserId },
 				{ "permissions", string.Join(",", granted) },
 				{ "granted_permissions", granted },
-				{ "declined_permissions", new List<string>() },
+				{ "declined_permissions", declined },
 				{ "expiration_timestamp", new DateTimeOffset(token.ExpirationTime).ToUnixTimeSeconds().ToString() },
 				{ "callback_id", "1" } };
 			if (callback != null) callback(new Result(answer));
 		}
+
+		/// <summary>The answer to a dialog the player cancelled.</summary>
+		static Result Cancelled() { return new Result(new Dictionary<string, object> { { "cancelled", true }, { "callback_id", "1" } }); }
 
 		public static void LogOut() { AccessToken.CurrentAccessToken = null; }
 
@@ -155,6 +173,12 @@ namespace Facebook.Unity
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
+			if (settings.cancelledRequests > 0)
+			{
+				settings.cancelledRequests--;
+				if (callback != null) callback(Cancelled());
+				return;
+			}
 			// With no recipients named, the friend picker is taken to choose every friend (up to maxRecipients).
 			List<string> recipients = to != null && to.Any() ? to.ToList()
 				: settings.friends.Select(f => f.id).Where(id => excludeIds == null || !excludeIds.Contains(id)).Take(maxRecipients ?? int.MaxValue).ToList();
@@ -281,7 +305,7 @@ namespace Facebook.Unity
 
 		static Dictionary<string, object> picture()
 		{
-			string file = Path.Combine(Path.GetDirectoryName(SettingsFile), "facebook-picture.png");
+			string file = Path.Combine(UnityEngine.Resources.ProjectRoot, "stubs", "Plugins", "facebook-picture.png");
 			var data = new Dictionary<string, object> { { "height", 140 }, { "is_silhouette", false }, { "url", new Uri(file).AbsoluteUri }, { "width", 140 } };
 			return new Dictionary<string, object> { { "data", data } };
 		}

@@ -18,6 +18,8 @@ namespace Slingo.Tests
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "slingo-run-" + Guid.NewGuid().ToString("N"));
 
         readonly int port;
+        /// <summary>The Facebook stand-in's settings file for the program (SLINGO_FACEBOOK), when a test changes them.</summary>
+        public string FacebookSettings;
 
         /// <summary>hostServer: the program starts its own game server, as a person's run does (its host commands reach it; Server is null).</summary>
         public ProgramRun(bool hostServer = false)
@@ -45,6 +47,7 @@ namespace Slingo.Tests
             };
             start.Environment["SLINGO_SERVER_PORT"] = port.ToString();
             start.Environment["SLINGO_DATA_PATH"] = DataPath;
+            if (FacebookSettings != null) start.Environment["SLINGO_FACEBOOK"] = FacebookSettings;
             using (Process game = Process.Start(start))
             {
                 var error = game.StandardError.ReadToEndAsync();

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
+using Facebook.Unity;
 using GameServer;
 using Xunit;
 
@@ -29,6 +31,15 @@ namespace Slingo.Tests
             PlayerState friend = run.Server.GetPlayer(facebookId);
             friend.CurrentLevel = currentLevel;
             friend.Levels["L1"].MaxScore = scoreL1;
+        }
+
+        /// <summary>The Facebook stand-in's settings (stubs/Plugins/facebook.json) with these texts replaced, for the run's program.</summary>
+        static void FacebookSettings(ProgramRun run, params string[] oldAndNew)
+        {
+            string json = File.ReadAllText(FB.SettingsFile);
+            for (int i = 0; i < oldAndNew.Length; i += 2) json = json.Replace(oldAndNew[i], oldAndNew[i + 1]);
+            run.FacebookSettings = run.DataPath + "-facebook.json";
+            File.WriteAllText(run.FacebookSettings, json);
         }
 
         /// <summary>Plays the steps; returns the screens printed (what came before the first is dropped).</summary>
@@ -107,6 +118,38 @@ namespace Slingo.Tests
                 Assert.Matches("LeaderboardEntry +3\n[^\"]*nameLabel \"Ben\"\n *scoreLabel \"1,000\"", screens[0]);
                 Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[0]);
                 Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Ben && g.Type == 1);
+            }
+        }
+
+        [Fact]
+        public void ADeclinedFriendsPermissionShowsThePermissionsDialogsAndTheLeaderboardsPanelUntilAskedForAlone()
+        {
+            using (var run = new ProgramRun())
+            {
+                FacebookSettings(run, "\"declinedPermissions\": []", "\"declinedPermissions\": [\"user_friends\"]");
+                string output = run.Play(new[] { "wait 3", "tap SocialNetworkButton", "wait 2", "screen", "tap closeButton", "wait 1" }.Concat(ToMap.Skip(1))
+                    .Concat(OpenL1).Concat(new[] { "screen", "tap closeButton", "wait 2" }).Concat(OpenInbox).Concat(new[] { "screen", "tap actionButton", "wait 2",
+                    "tap InboxButton", "wait 2", "screen" }).ToArray());
+                string[] screens = output.Split("\n--- ").Skip(1).ToArray();
+                Assert.Contains("FacebookPermissionsDialog(Clone)", screens[0]);
+                Assert.Contains("GetPermissionsButtonP [tap]", screens[1]);
+                Assert.Contains("InboxPermissionsDialog(Clone)", screens[2]);
+                Assert.Contains("TitleLabel \"50 Coins\"", screens[3]);
+            }
+        }
+
+        [Fact]
+        public void ACancelledLoginLeavesThePlayerLoggedOutAndACancelledRequestIsRecorded()
+        {
+            using (var run = new ProgramRun())
+            {
+                FacebookSettings(run, "\"cancelledLogins\": 0", "\"cancelledLogins\": 1", "\"cancelledRequests\": 0", "\"cancelledRequests\": 1");
+                string output = run.Play(ToMap.Concat(MenuLogin).Concat(new[] { "screen", "tap FacebookButton", "wait 2" }).Concat(OpenInbox)
+                    .Concat(new[] { "tap AcceptButton", "wait 2", "screen" }).ToArray());
+                string[] screens = output.Split("--- MapMode ---").Skip(1).ToArray();
+                Assert.Contains("Label \"Log In\"", screens[0]);
+                Assert.Contains("Label \"Log Out\"", screens[1]);
+                Assert.Contains("[Swrve] NamedEvent social {\"action\":\"cancelled\",\"network\":\"request\",\"RequestType\":\"COINS\"}", output);
             }
         }
 
