@@ -163,6 +163,19 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void GateHelpFromFriendsInTheFacebookInboxOpensTheGate()
+		{
+			using (var run = At("G2"))
+			{
+				string[] screens = Play(run, CloseDaily, "tap MenuButton", "wait 1", "tap FacebookButton", "wait 2", "tap InboxButton", "wait 2", "tap AcceptAllButton",
+					"wait 3", "tap closeButton", "wait 2", "tap G2/GateNode(Clone)/NodeButton", "wait 2", "screen", "tap actionButton", "wait 6");
+				Assert.Contains("FriendGateHelpDialog(Clone)", screens[0]);
+				Assert.False(run.Player.Gates["G2"].Locked);
+				Assert.Equal(new object[] { "100000000000004", "100000000000003", "100000000000002" }, run.Player.Gates["G2"].Metadata); // Chloe, Ben, Alice: Accept All takes the last first
+			}
+		}
+
+		[Fact]
 		public void HeartsHappyHourLetsPlayWithoutHeartsUntilItEnds()
 		{
 			using (var run = new ProgramRun())

@@ -190,7 +190,7 @@ namespace Slingo.Tests
 
 			Network.FetchMessages();
 			Assert.True(EngineHost.RunUntil(() => player.HasRetrievedFacebookMessages()));
-			InboxMessageData heart = player.facebookData.GetCurrentMessages().Single(m => m.fromId == Alice);
+			InboxMessageData heart = player.facebookData.GetCurrentMessages().Single(m => m.fromId == Alice && m.giftData.giftType == Gift.HEARTS);
 			int hearts = player.Hearts;
 			Network.ClaimGiftAndRemoveMessage(heart);
 			Assert.True(EngineHost.RunUntil(() => player.Hearts == hearts + 1));

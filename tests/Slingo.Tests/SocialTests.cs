@@ -10,7 +10,8 @@ namespace Slingo.Tests
 {
     /// <summary>Facebook login, gifts and the inbox, friends on the map, the level leaderboard and deep-link gifts, run
     /// through the program's start. The Facebook stand-in's player is Sam; Alice, Ben and Chloe play the game, Dan and
-    /// Emma can be invited; the inbox holds a heart from Alice and 50 coins from Ben (stubs/Plugins/facebook.json).</summary>
+    /// Emma can be invited; the inbox holds gate help from Alice, Ben and Chloe, a heart from Alice and 50 coins from Ben
+    /// (stubs/Plugins/facebook.json).</summary>
     public class SocialTests
     {
         const string Sam = "100000000000001", Alice = "100000000000002", Ben = "100000000000003", Chloe = "100000000000004";
@@ -75,7 +76,7 @@ namespace Slingo.Tests
             using (var run = new ProgramRun())
             {
                 string[] screens = Screens(run, ToMap, OpenInbox, new[] { "screen", "tap ConnectButton", "wait 2", "tap InboxButton", "wait 2",
-                    "tap RemoveButton", "tap RemoveButton", "wait 1", "tap closeButton", "wait 2", "tap InboxButton", "wait 2", "screen",
+                    "tap RemoveButton", "tap RemoveButton", "tap RemoveButton", "tap RemoveButton", "tap RemoveButton", "wait 1", "tap closeButton", "wait 2", "tap InboxButton", "wait 2", "screen",
                     "tap selectAllCheckbox", "tap sendButton", "wait 2", "screen", "tap InboxButton", "wait 2" });
                 Assert.Contains("SocialNetworkConnectDialog(Clone)", screens[0]);
                 Assert.Contains("Label \"Alice - 50 coins\"", screens[1]);
@@ -92,10 +93,10 @@ namespace Slingo.Tests
             using (var run = new ProgramRun())
             {
                 string[] screens = Screens(run, TitleLoginToMap, OpenInbox, new[] { "screen", "tap AcceptButton", "wait 2" });
-                Assert.Contains("InboxCountLabel \"2\"", screens[0]);
+                Assert.Contains("InboxCountLabel \"5\"", screens[0]);
                 Assert.Contains("TitleLabel \"50 Coins\"", screens[0]);
                 Assert.Contains("CoinsLabel \"1,050\"", screens[1]);
-                Assert.Contains("InboxCountLabel \"1\"", screens[1]);
+                Assert.Contains("InboxCountLabel \"4\"", screens[1]);
                 Assert.Contains("TitleLabel \"Heart\"", screens[1]);
                 Assert.Equal(1050, run.Player.Currency["COINS"]);
                 Assert.Equal(5, run.Player.Currency["HEARTS"]);
