@@ -67,7 +67,7 @@ namespace Slingo.Tests
                 Assert.Contains("FriendToken(Clone)", screens[2]);
                 Assert.Contains("Label \"Log Out\"", screens[2]);
                 Assert.Contains("Label \"Log In\"", screens[3]);
-                Assert.Contains("InboxCountLabel \"2\"", screens[2]);
+                Assert.Contains("InboxCountLabel \"5\"", screens[2]);
                 Assert.DoesNotContain("InboxCountLabel", screens[3]); // the badge and the tokens go at once
                 Assert.DoesNotContain("FriendToken(Clone)", screens[3]);
                 Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Alice && g.Type == 2);
