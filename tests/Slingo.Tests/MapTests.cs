@@ -185,6 +185,17 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void AHappyHourEndedEarlyStaysQuietWhenItsTimeComes()
+		{
+			using (var run = new ProgramRun(hostServer: true))
+			{
+				string[] start = { "key F1", "tap Promotions/StartButton", "wait 3" };
+				// the next start's answers bring the server's time past the first one's end: its dropped timer must not fire
+				Play(run, start.Concat(new[] { "key F1", "tap Promotions/EndButton", "wait 3", "clock 0.00:11" }).Concat(start).ToArray());
+			}
+		}
+
+		[Fact]
 		public void TheDailyFireworksGrowWithConsecutiveDays()
 		{
 			using (var run = At("L5"))

@@ -40,6 +40,7 @@ public class PromotionTimer : IDisposable
 
   public void Dispose()
   {
+    IsRunning = false;
   }
 
   public void Initialize(PromotionData promotionData)
@@ -206,6 +207,7 @@ public class PromotionTimer : IDisposable
     while (SecondsRemaining >= 0) 
     {
       yield return new WaitForSeconds(1); 
+      if (!IsRunning) yield break;
       SecondsRemaining = (int)((CurrentState == PromotionState.UPCOMING ? PromoData.StartTimeMS : PromoData.EndTimeMS) / 1000 - TimeUtils.PredictedRealTimeSecs());
     }
     IsRunning = false;
