@@ -69,6 +69,7 @@ public class DataManager : BaseManager
         DontDestroyOnLoad(gameObject);
 
         IsNewPlayer = !File.Exists(SavePath(playerSavePath));
+        currentPlayer = LoadPlayerData();
         serverConfig.LoadFromDisk();
         giftHistory = Json.Deserialize(PlayerPrefs.GetString(giftHistoryKey, "{}")) as Dictionary<string, object>;
         EventDispatcher.AddListener(SlingoEventType.FRIEND_GIFT_COMPLETE, OnFriendGiftComplete);
