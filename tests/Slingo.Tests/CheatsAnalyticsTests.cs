@@ -17,14 +17,16 @@ namespace Slingo.Tests
             using (var run = new ProgramRun())
             {
                 string output = run.Play(ToMap.Concat(new[] {
-                    "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2",
-                    "/addcoins 100", "/wingame3stars", "/nosuch 1", "/powerup abc", "/cellreward", "wait 2", "screen" }).ToArray());
+                    "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2", "/showdialog Prefabs/Popups/NoSuchDialog",
+                    "/addcoins 100", "/wingame3stars", "/slingoramatime", "/nosuch 1", "/powerup abc", "/cellreward", "wait 2", "screen" }).ToArray());
 
                 Assert.False(run.Player.Levels["L4"].Locked);
                 Assert.Equal(2, run.Player.Levels["L3"].MaxStars);
                 Assert.Contains("ComingSoonDialog(Clone)", output);
+                Assert.Contains("Cheat refused: bad argument for /showdialog", output);
                 Assert.Contains("Cheat refused: /addcoins works in ClassicMode only", output);
                 Assert.Contains("Cheat refused: /wingame3stars works in ClassicMode only", output);
+                Assert.Contains("Cheat refused: /slingoramatime works in ClassicMode only", output);
                 Assert.Equal(1000, run.Player.Currency["COINS"]);
                 Assert.Contains("Cheat refused: unknown command /nosuch", output);
                 Assert.Contains("Cheat refused: bad argument for /powerup", output);
@@ -59,10 +61,43 @@ namespace Slingo.Tests
                 string[] screens = output.Split("--- MapMode ---");
                 Assert.DoesNotContain("DebugPanel", screens[1]);
                 Assert.Contains("Hotkey Item (Debug panel)", screens[2]);
+                Assert.Contains("Inventory Item (PUP_EXTRA_PLAY)", screens[2]);
+                Assert.DoesNotContain("Inventory Item (15)", screens[2]);
                 Assert.DoesNotContain("DebugPanel", screens[3]);
                 Assert.Equal("2", run.Player.Stats["cd.cdp"]);   // day 1 counted by the map, then the cheat's +1
                 Assert.Equal(1, run.Player.PowerUps["PUP_SUPER_JOKER"]);
                 Assert.Contains(run.Player.Promotions, p => (string)((Dictionary<string, object>)p)["type"] == "HEARTS_HAPPY_HOUR");
+            }
+        }
+
+        [Fact]
+        public void TheDebugPanelRefusesAMissingLevelAndUnlocksEveryLevelOfTheLastMap()
+        {
+            using (var run = new ProgramRun())
+            {
+                string output = run.Play(ToMap.Concat(new[] { "key F1", "tap UnlockButton", "screen", "tap UnlockAllButton", "wait 3" }).ToArray());
+
+                Assert.DoesNotContain("[Exception]", output);
+                Assert.Matches("LevelLabel \"[^\"]+\"", output);
+                Assert.False(run.Player.Levels["L16"].Locked);
+            }
+        }
+
+        [Fact]
+        public void TheDebugPanelsDialogListOpensTheLevelAndGateDialogsWithTheLevelOfThePlayer()
+        {
+            using (var run = new ProgramRun())
+            {
+                var commands = new List<string>(ToMap);
+                foreach (string dialog in new[] { "WIN", "LOSE", "GATE", "GATE_UNLOCK_WITH_RINGO", "FINAL_SPINS" })
+                    commands.AddRange(new[] { "key F1", "tap Dialogs/DropdownButton", "tap \"" + dialog + "\"", "run 1", "screen", "tap closeButton", "wait 3" });
+                string output = run.Play(commands.ToArray());
+
+                Assert.DoesNotContain("[Exception]", output);
+                Assert.Contains("WinPopup(Clone)", output);
+                Assert.Contains("LosePopup(Clone)", output);
+                Assert.Contains("GateUnlockAskFriendsV2Dialog(Clone)", output);
+                Assert.Contains("Cheat refused: FINAL_SPINS opens in ClassicMode only", output);
             }
         }
 
@@ -99,8 +134,8 @@ namespace Slingo.Tests
         {
             using (var run = new ProgramRun())
             {
-                // Outside a level the bonus game has no game to start: the cheat throws, as a crash would.
-                string output = run.Play("wait 3", "/slingoramatime", "wait 1");
+                // Outside a level the devil minigame has no game to read: its Start throws, as a crash would.
+                string output = run.Play("wait 3", "/devilminigame", "wait 1");
 
                 Assert.Contains("[Exception] System.NullReferenceException", output);
                 Assert.Single(Regex.Matches(output, "NamedEvent custom \\{\"kingdom\":\"crash_report\",\"phylum\":\"sysops\",\"condition\":\"System.NullReferenceException"));

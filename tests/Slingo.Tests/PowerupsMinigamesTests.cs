@@ -128,6 +128,19 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void APowerupWithNoneInStockOffersItsPurchaseInstead()
+        {
+            using (var run = Start())
+            {
+                run.Player.PowerUps["PUP_PREMIUM_VISION"] = 0;
+                string screen = Screens(Play(run, "L15", "tap PUP_PREMIUM_VISION", "wait 2", "screen")).Last();
+
+                Assert.Contains("PowerupPurchaseDialog(Clone)", screen);
+                Assert.DoesNotContain("Highlight \"*\"", screen);
+            }
+        }
+
+        [Fact]
         public void TheJokerCupAndTheDevilRaceRunToTheirEnd()
         {
             using (var run = Start())
@@ -136,7 +149,7 @@ namespace Slingo.Tests
                     .Concat(new[] { "tap SpinButton", "wait 12", "screen", "tap perc50Btn", "wait 8", "tap CenterCup", "wait 6", "screen" }).ToArray());
                 string race = Play(run, "L13", "screen", "wait 300", "screen");
 
-                Assert.Contains("CenterCup [tap]", cup);
+                Assert.Contains("CenterCup [disabled]", cup);   // the cups take taps only while the player picks one
                 string afterCup = Screens(cup).Last();
                 Assert.Matches(new Regex("Points \"[+-]50 Points\"\n\\s+Wager \"50% Wager\""), afterCup);
                 Assert.DoesNotContain("MiniGameJokerBallCup(Clone)", afterCup);
