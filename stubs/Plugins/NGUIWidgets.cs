@@ -158,6 +158,9 @@ public class UIRoot : MonoBehaviour
 {
 	public int manualWidth = 1280;
 	public int manualHeight = 720;
+
+	/// <summary>NGUI's world scale: 2 / the root's height in pixels, so that the screen is 2 world units high.</summary>
+	void Awake() { float size = 2f / manualHeight; transform.localScale = new Vector3(size, size, size); }
 }
 
 public class UIViewport : MonoBehaviour

@@ -8,7 +8,6 @@ namespace Slingo.Tests
     // Powerups and minigames in a level started from the map: the player's inventory is set on the server, levels up to
     // L16 opened by the typed dev cheat, then the program comes back to map 2 and plays a level (every powerup in the bar
     // of L15 and L16, L16 with blockers and devilkins; L11: the joker cup minigame; L13: the race against the devil).
-    // Fireworks fly at the game's speed in world units, and the stand-in's UI is laid out in pixels: a flight takes minutes.
     public class PowerupsMinigamesTests
     {
         static readonly string[] Pups = { "SLINGO_VISION", "SUPER_JOKER", "BLOCKER_BREAKER", "POINT_MULTIPLIER", "NEXT_SPIN_JOKER", "MINIGAME_BLOCKER",
@@ -99,7 +98,7 @@ namespace Slingo.Tests
                 string output = Play(run, "L15", new[] { "tap PUP_PREMIUM_VISION", "wait 2", "tap PUP_NEXT_SPIN_JOKER", "wait 3", "tap SpinButton", "wait 8", "screen",
                     "key F1", "tap AutoDaubButton", "key F1", "wait 3", "tap PUP_AUTO_DAUB", "wait 2", "tap PUP_REEL_SPIN", "wait 2" }
                     .Concat(Reels("SYM_JOKER", "SYM_COINS", "SYM_COINS", "SYM_COINS", "SYM_COINS")).Concat(new[] { "tap SpinButton", "wait 12", "screen",
-                    "tap PUP_FIREWORKS_BOX_PREMIUM", "wait 330", "screen", "tap PUP_FIREWORKS_BOX", "wait 330", "screen" }).ToArray());
+                    "tap PUP_FIREWORKS_BOX_PREMIUM", "wait 5", "screen", "tap PUP_FIREWORKS_BOX", "wait 5", "screen" }).ToArray());
                 string[] screens = Screens(output);
                 string[] spins = output.Replace("\r", "").Split("tapped SpinButton");
 
