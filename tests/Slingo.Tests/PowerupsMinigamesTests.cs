@@ -51,6 +51,18 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void ALevelPopupSlotShowsItsCountAndATapEquipsIt()
+        {
+            using (var run = Start())
+            {
+                string[] screens = run.Play("wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L15/LevelNode(Clone)/NodeButton", "wait 3",
+                    "tap GotitButton", "wait 1", "screen", "tap PowerupSlot2/PowerupIconMap(Clone)", "wait 2", "screen").Replace("\r", "").Split("--- MapMode2 ---");
+                Assert.Matches("PowerupSlot2\n\\s+PowerupIconMap\\(Clone\\) \\[tap\\]\n\\s+Quantity\n\\s+Number \"2\"\n\\s+PowerupSlot3", screens[1]);
+                Assert.Matches("PowerupSlot2\n\\s+PowerupIconMap\\(Clone\\) \\[tap\\]\n\\s+Quantity\n\\s+Checkmark \"✓\"\n\\s+PowerupSlot3", screens[2]);
+            }
+        }
+
+        [Fact]
         public void CellPowerupsZapTheDevilkinsDaubBreakTheBlockerAndShowTheBestCells()
         {
             using (var run = Start())
@@ -111,6 +123,19 @@ namespace Slingo.Tests
                 Assert.Equal(Count(screens[1], "DaubMark \"X\"") + 5, Count(screens[2], "DaubMark \"X\""));
                 Assert.Equal(Count(screens[2], "DaubMark \"X\"") + 1, Count(screens[3], "DaubMark \"X\""));
                 OneFewer(run, "PREMIUM_VISION", "NEXT_SPIN_JOKER", "AUTO_DAUB", "REEL_SPIN", "FIREWORKS_BOX_PREMIUM", "FIREWORKS_BOX");
+            }
+        }
+
+        [Fact]
+        public void APowerupWithNoneInStockOffersItsPurchaseInstead()
+        {
+            using (var run = Start())
+            {
+                run.Player.PowerUps["PUP_PREMIUM_VISION"] = 0;
+                string screen = Screens(Play(run, "L15", "tap PUP_PREMIUM_VISION", "wait 2", "screen")).Last();
+
+                Assert.Contains("PowerupPurchaseDialog(Clone)", screen);
+                Assert.DoesNotContain("Highlight \"*\"", screen);
             }
         }
 
