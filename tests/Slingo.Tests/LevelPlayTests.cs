@@ -94,9 +94,9 @@ namespace Slingo.Tests
 		[Fact]
 		public void Level4sTutorialOffersFreeSpinnersWhenItsScriptedSpinsRunOut()
 		{
-			using (var run = new ProgramRun())
+			using (var run = MapTests.At("L4"))
 			{
-				string output = run.Play(Commands(new[] { "wait 3", "tap ActionButton", "wait 15", "/unlocklevel L4", "wait 5", "tap L4/LevelNode(Clone)/NodeButton",
+				string output = run.Play(Commands(new[] { "wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L4/LevelNode(Clone)/NodeButton",
 					"wait 3", "tap PowerupUnlockMoment/closeButton", "wait 2", "tap PowerupSlot1/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 20",
 					"tap Step31/TutorialNextButton", "wait 2" }, Spins(10), new[] { "wait 10", "screen" }));
 				Assert.Matches("FinalSpins\\(Clone\\)\\s+freePanel\\s+freeBtn \\[tap\\]", output);

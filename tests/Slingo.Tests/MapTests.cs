@@ -36,7 +36,7 @@ namespace Slingo.Tests
 		}
 
 		/// <summary>A player who reached this node (the levels before it won with 3 stars), and more cheats.</summary>
-		static ProgramRun At(string node, string more = "")
+		internal static ProgramRun At(string node, string more = "")
 		{
 			var run = new ProgramRun();
 			run.Play(ToMap);
