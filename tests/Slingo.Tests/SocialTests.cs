@@ -100,9 +100,10 @@ namespace Slingo.Tests
         {
             using (var run = new ProgramRun())
             {
-                // a level quit costs a heart, so the inbox heart from Alice can be accepted and one sent back
-                string[] screens = Screens(run, TitleLoginToMap, OpenL1, new[] { "tap playButton", "wait 20", "key Escape", "wait 2", "tap quitButton", "wait 25",
-                    "tap closeButton", "wait 3" }, OpenInbox, new[] { "tap AcceptAllButton", "wait 3", "tap InboxButton", "wait 2" });
+                Screens(run, TitleLoginToMap);
+                run.Server.GetPlayer(Sam).Currency["HEARTS"] = 4;   // so the inbox heart from Alice can be accepted and one sent back
+                string[] screens = Screens(run, new[] { "wait 5" }, MenuLogin, new[] { "tap MenuButton", "wait 1" }, OpenInbox,
+                    new[] { "tap AcceptAllButton", "wait 3", "tap InboxButton", "wait 2" });
                 Assert.Contains("Label \"Alice - 50 coins\"", screens.Last());
                 Assert.DoesNotContain("Ben - 50 coins", screens.Last());
             }
