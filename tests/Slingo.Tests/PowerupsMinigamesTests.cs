@@ -116,6 +116,24 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void PreLevelPowerupsStartWithTheLevelAndOneWithNoneLeftIsForSale()
+        {
+            using (var run = Start())
+            {
+                run.Player.PowerUps["PUP_SUPER_JOKER"] = 0;
+                string output = run.Play("wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L16/LevelNode(Clone)/NodeButton", "wait 3",
+                    "tap GotitButton", "wait 1", "tap PowerupSlot5/PowerupIconMap(Clone)", "tap PowerupSlot6/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 22",
+                    "tap PUP_SUPER_JOKER", "wait 2", "screen", "tap PurchaseItem1/PurchaseButton", "wait 3");
+
+                Assert.Contains("Powerup instance consumed:PUP_PREMIUM_VISION", output);
+                Assert.Contains("Powerup instance consumed:PUP_AUTO_DAUB", output);
+                Assert.Contains("TitleLabel \"Super Joker\"", Screens(output)[0]);
+                OneFewer(run, "PREMIUM_VISION", "AUTO_DAUB");
+                Assert.Equal(1, run.Player.PowerUps["PUP_SUPER_JOKER"]);
+            }
+        }
+
+        [Fact]
         public void TheJokerCupAndTheDevilRaceRunToTheirEnd()
         {
             using (var run = Start())
