@@ -68,6 +68,8 @@ namespace Slingo.Tests
 				// the result on the map: score and coins won; then the next level is open
 				Assert.Contains("SubTitleLabel \"4,500\"", output);
 				Assert.Contains("CoinsWonLabel \"You have won 20 coins!\"", output);
+				// round_end analytics: the coins won, the spins used and the next star's points
+				Assert.Contains("\"coinsWon\":\"20\",\"spinnersWon\":\"0\",\"rewardedVideoSpins\":\"0\",\"spinsUsed\":\"5\",\"nextGoal\":\"6000\"", output);
 				Assert.Matches("L2\\s+LevelNode\\(Clone\\)\\s+LevelNumber \"2\"", output);
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Last();
@@ -76,6 +78,28 @@ namespace Slingo.Tests
 				Assert.Equal(2, Value(end, "stars"));
 				Assert.Equal(2, run.Player.Levels["L1"].MaxStars);
 				Assert.True(run.Player.Levels.ContainsKey("L2"));
+			}
+		}
+
+		[Fact]
+		public void TheTutorialStartsWithTheLevelSoItsNextStepFollowsTheSecondSpinsSlingo()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(PlayL1, Spins(2), new[] { "wait 3", "screen" }));
+				Assert.Matches("Step5\\s+TutorialNextButton \\[tap\\]", output);
+			}
+		}
+
+		[Fact]
+		public void Level4sTutorialOffersFreeSpinnersWhenItsScriptedSpinsRunOut()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(new[] { "wait 3", "tap ActionButton", "wait 15", "/unlocklevel L4", "wait 5", "tap L4/LevelNode(Clone)/NodeButton",
+					"wait 3", "tap PowerupUnlockMoment/closeButton", "wait 2", "tap PowerupSlot1/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 20",
+					"tap Step31/TutorialNextButton", "wait 2" }, Spins(10), new[] { "wait 10", "screen" }));
+				Assert.Matches("FinalSpins\\(Clone\\)\\s+freePanel\\s+freeBtn \\[tap\\]", output);
 			}
 		}
 
@@ -118,6 +142,7 @@ namespace Slingo.Tests
 				Assert.StartsWith("--- MapMode ---", map);
 				Assert.Contains("titleLabel \"Level Failed\"", map);
 				Assert.Contains("descriptionLabel \"Score 2000 points\"", map);
+				Assert.DoesNotContain("Hearts Happy Hour Helper", output); // the popup manager started before the map
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Single();
 				Assert.Equal("L1", end["levelId"].ToString());

@@ -52,6 +52,18 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void ALevelPopupSlotShowsItsCountAndATapEquipsIt()
+        {
+            using (var run = Start())
+            {
+                string[] screens = run.Play("wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L15/LevelNode(Clone)/NodeButton", "wait 3",
+                    "tap GotitButton", "wait 1", "screen", "tap PowerupSlot2/PowerupIconMap(Clone)", "wait 2", "screen").Replace("\r", "").Split("--- MapMode2 ---");
+                Assert.Matches("PowerupSlot2\n\\s+PowerupIconMap\\(Clone\\) \\[tap\\]\n\\s+Quantity\n\\s+Number \"2\"\n\\s+PowerupSlot3", screens[1]);
+                Assert.Matches("PowerupSlot2\n\\s+PowerupIconMap\\(Clone\\) \\[tap\\]\n\\s+Quantity\n\\s+Checkmark \"✓\"\n\\s+PowerupSlot3", screens[2]);
+            }
+        }
+
+        [Fact]
         public void CellPowerupsZapTheDevilkinsDaubBreakTheBlockerAndShowTheBestCells()
         {
             using (var run = Start())
@@ -127,9 +139,22 @@ namespace Slingo.Tests
 
                 Assert.Contains("Powerup instance consumed:PUP_PREMIUM_VISION", output);
                 Assert.Contains("Powerup instance consumed:PUP_AUTO_DAUB", output);
-                Assert.Contains("TitleLabel \"Super Joker\"", Screens(output)[0]);
+                Assert.Contains("PriceLabel \"800\"", Screens(output)[0]);
                 OneFewer(run, "PREMIUM_VISION", "AUTO_DAUB");
                 Assert.Equal(1, run.Player.PowerUps["PUP_SUPER_JOKER"]);
+            }
+        }
+
+        [Fact]
+        public void APowerupWithNoneInStockOffersItsPurchaseInstead()
+        {
+            using (var run = Start())
+            {
+                run.Player.PowerUps["PUP_PREMIUM_VISION"] = 0;
+                string screen = Screens(Play(run, "L15", "tap PUP_PREMIUM_VISION", "wait 2", "screen")).Last();
+
+                Assert.Contains("PowerupPurchaseDialog(Clone)", screen);
+                Assert.DoesNotContain("Highlight \"*\"", screen);
             }
         }
 
@@ -142,7 +167,7 @@ namespace Slingo.Tests
                     .Concat(new[] { "tap SpinButton", "wait 12", "screen", "tap perc50Btn", "wait 8", "tap CenterCup", "wait 6", "screen" }).ToArray());
                 string race = Play(run, "L13", "screen", "wait 300", "screen");
 
-                Assert.Contains("CenterCup [tap]", cup);
+                Assert.Contains("CenterCup [disabled]", cup);   // the cups take taps only while the player picks one
                 string afterCup = Screens(cup).Last();
                 Assert.Matches(new Regex("Points \"[+-]50 Points\"\n\\s+Wager \"50% Wager\""), afterCup);
                 Assert.DoesNotContain("MiniGameJokerBallCup(Clone)", afterCup);

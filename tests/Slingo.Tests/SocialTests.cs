@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
+using Facebook.Unity;
 using GameServer;
 using Xunit;
 
@@ -8,7 +10,8 @@ namespace Slingo.Tests
 {
     /// <summary>Facebook login, gifts and the inbox, friends on the map, the level leaderboard and deep-link gifts, run
     /// through the program's start. The Facebook stand-in's player is Sam; Alice, Ben and Chloe play the game, Dan and
-    /// Emma can be invited; the inbox holds a heart from Alice and 50 coins from Ben (stubs/Plugins/facebook.json).</summary>
+    /// Emma can be invited; the inbox holds gate help from Alice, Ben and Chloe, a heart from Alice and 50 coins from Ben
+    /// (stubs/Plugins/facebook.json).</summary>
     public class SocialTests
     {
         const string Sam = "100000000000001", Alice = "100000000000002", Ben = "100000000000003", Chloe = "100000000000004";
@@ -31,6 +34,15 @@ namespace Slingo.Tests
             friend.Levels["L1"].MaxScore = scoreL1;
         }
 
+        /// <summary>The Facebook stand-in's settings (stubs/Plugins/facebook.json) with these texts replaced, for the run's program.</summary>
+        static void FacebookSettings(ProgramRun run, params string[] oldAndNew)
+        {
+            string json = File.ReadAllText(FB.SettingsFile);
+            for (int i = 0; i < oldAndNew.Length; i += 2) json = json.Replace(oldAndNew[i], oldAndNew[i + 1]);
+            run.FacebookSettings = run.DataPath + "-facebook.json";
+            File.WriteAllText(run.FacebookSettings, json);
+        }
+
         /// <summary>Plays the steps; returns the screens printed (what came before the first is dropped).</summary>
         static string[] Screens(ProgramRun run, params string[][] steps)
         {
@@ -51,9 +63,13 @@ namespace Slingo.Tests
                 Assert.DoesNotContain("Alice", screens[0]);
                 Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[1]);
                 Assert.Contains("nameLabel \"Dan\"", screens[1]);
+                Assert.DoesNotContain("Facebook user info", screens[0]); // an invite row finds its friend (and picture)
                 Assert.Contains("FriendToken(Clone)", screens[2]);
                 Assert.Contains("Label \"Log Out\"", screens[2]);
                 Assert.Contains("Label \"Log In\"", screens[3]);
+                Assert.Contains("InboxCountLabel \"5\"", screens[2]);
+                Assert.DoesNotContain("InboxCountLabel", screens[3]); // the badge and the tokens go at once
+                Assert.DoesNotContain("FriendToken(Clone)", screens[3]);
                 Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Alice && g.Type == 2);
             }
         }
@@ -64,7 +80,7 @@ namespace Slingo.Tests
             using (var run = new ProgramRun())
             {
                 string[] screens = Screens(run, ToMap, OpenInbox, new[] { "screen", "tap ConnectButton", "wait 2", "tap InboxButton", "wait 2",
-                    "tap RemoveButton", "tap RemoveButton", "wait 1", "tap closeButton", "wait 2", "tap InboxButton", "wait 2", "screen",
+                    "tap RemoveButton", "tap RemoveButton", "tap RemoveButton", "tap RemoveButton", "tap RemoveButton", "wait 1", "tap closeButton", "wait 2", "tap InboxButton", "wait 2", "screen",
                     "tap selectAllCheckbox", "tap sendButton", "wait 2", "screen", "tap InboxButton", "wait 2" });
                 Assert.Contains("SocialNetworkConnectDialog(Clone)", screens[0]);
                 Assert.Contains("Label \"Alice - 50 coins\"", screens[1]);
@@ -81,13 +97,26 @@ namespace Slingo.Tests
             using (var run = new ProgramRun())
             {
                 string[] screens = Screens(run, TitleLoginToMap, OpenInbox, new[] { "screen", "tap AcceptButton", "wait 2" });
-                Assert.Contains("InboxCountLabel \"2\"", screens[0]);
+                Assert.Contains("InboxCountLabel \"5\"", screens[0]);
                 Assert.Contains("TitleLabel \"50 Coins\"", screens[0]);
                 Assert.Contains("CoinsLabel \"1,050\"", screens[1]);
-                Assert.Contains("InboxCountLabel \"1\"", screens[1]);
+                Assert.Contains("InboxCountLabel \"4\"", screens[1]);
                 Assert.Contains("TitleLabel \"Heart\"", screens[1]);
                 Assert.Equal(1050, run.Player.Currency["COINS"]);
                 Assert.Equal(5, run.Player.Currency["HEARTS"]);
+            }
+        }
+
+        [Fact]
+        public void AcceptAllRecordsEachGiftSentBackUnderItsOwnTypeSoTheGiftingDialogLeavesOutWhoGotCoins()
+        {
+            using (var run = new ProgramRun())
+            {
+                // a level quit costs a heart, so the inbox heart from Alice can be accepted and one sent back
+                string[] screens = Screens(run, TitleLoginToMap, OpenL1, new[] { "tap playButton", "wait 20", "key Escape", "wait 2", "tap quitButton", "wait 25",
+                    "tap closeButton", "wait 3" }, OpenInbox, new[] { "tap AcceptAllButton", "wait 3", "tap InboxButton", "wait 2" });
+                Assert.Contains("Label \"Alice - 50 coins\"", screens.Last());
+                Assert.DoesNotContain("Ben - 50 coins", screens.Last());
             }
         }
 
@@ -102,11 +131,44 @@ namespace Slingo.Tests
                 run.Server.GetPlayer(Sam).Levels["L1"].MaxScore = 2500;
                 // Coming back, the player goes straight to the map and logs in from the menu.
                 string[] screens = Screens(run, new[] { "wait 5" }, MenuLogin, new[] { "tap MenuButton", "wait 1" }, OpenL1,
-                    new[] { "screen", "tap LeaderboardEntry   3/giftButton", "wait 2" });
+                    new[] { "screen", "tap LeaderboardEntry   3/giftButton", "wait 2", "screen" });
                 Assert.Matches("LeaderboardEntry +2\n[^\"]*nameLabel \"Sam\"\n *scoreLabel \"2,500\"", screens[0]);
                 Assert.Matches("LeaderboardEntry +3\n[^\"]*nameLabel \"Ben\"\n *scoreLabel \"1,000\"", screens[0]);
                 Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"4,000\"", screens[0]);
                 Assert.Contains(run.Server.GetPlayer(Sam).GiftsSent, g => g.To == Ben && g.Type == 1);
+                Assert.Matches("LeaderboardEntry +3\n *giftButton \\[disabled\\]", screens.Last());
+            }
+        }
+
+        [Fact]
+        public void ADeclinedFriendsPermissionShowsThePermissionsDialogsAndTheLeaderboardsPanelUntilAskedForAlone()
+        {
+            using (var run = new ProgramRun())
+            {
+                FacebookSettings(run, "\"declinedPermissions\": []", "\"declinedPermissions\": [\"user_friends\"]");
+                string output = run.Play(new[] { "wait 3", "tap SocialNetworkButton", "wait 2", "screen", "tap closeButton", "wait 1" }.Concat(ToMap.Skip(1))
+                    .Concat(OpenL1).Concat(new[] { "screen", "tap closeButton", "wait 2" }).Concat(OpenInbox).Concat(new[] { "screen", "tap actionButton", "wait 2",
+                    "tap InboxButton", "wait 2", "screen" }).ToArray());
+                string[] screens = output.Split("\n--- ").Skip(1).ToArray();
+                Assert.Contains("FacebookPermissionsDialog(Clone)", screens[0]);
+                Assert.Contains("GetPermissionsButtonP [tap]", screens[1]);
+                Assert.Contains("InboxPermissionsDialog(Clone)", screens[2]);
+                Assert.Contains("TitleLabel \"50 Coins\"", screens[3]);
+            }
+        }
+
+        [Fact]
+        public void ACancelledLoginLeavesThePlayerLoggedOutAndACancelledRequestIsRecorded()
+        {
+            using (var run = new ProgramRun())
+            {
+                FacebookSettings(run, "\"cancelledLogins\": 0", "\"cancelledLogins\": 1", "\"cancelledRequests\": 0", "\"cancelledRequests\": 1");
+                string output = run.Play(ToMap.Concat(MenuLogin).Concat(new[] { "screen", "tap FacebookButton", "wait 2" }).Concat(OpenInbox)
+                    .Concat(new[] { "tap AcceptButton", "wait 2", "screen" }).ToArray());
+                string[] screens = output.Split("--- MapMode ---").Skip(1).ToArray();
+                Assert.Contains("Label \"Log In\"", screens[0]);
+                Assert.Contains("Label \"Log Out\"", screens[1]);
+                Assert.Contains("[Swrve] NamedEvent social {\"action\":\"cancelled\",\"network\":\"request\",\"RequestType\":\"COINS\"}", output);
             }
         }
 
