@@ -218,10 +218,9 @@ namespace Slingo.Tests
 				string[] popup = { CloseDaily, "tap L5/LevelNode(Clone)/NodeButton", "wait 2", "tap GotitButton", "wait 1", "screen" };
 				string[] first = Play(run, popup.Concat(new[] { "tap PowerupSlot4/PowerupIconMap(Clone)", "wait 2", "tap playButton", "wait 16" }).ToArray());
 				string again = Play(run, popup)[0];
-				Assert.Contains("PowerupSlot4\n        PowerupIconMap(Clone) [tap]\n          instanceLabel \"1\"", first[0].Replace("\r", ""));
+				Assert.Contains("PowerupSlot4\n        PowerupIconMap(Clone) [tap]\n          Quantity\n            Number \"1\"", first[0].Replace("\r", ""));
 				Assert.Contains("Powerup instance consumed:PUP_FIREWORKS_BOX", first[0]);
-				Assert.Contains("PowerupSlot4", again);
-				Assert.DoesNotContain("instanceLabel \"1\"", again);
+				Assert.Contains("PowerupSlot4\n        PowerupIconMap(Clone) [tap]\n      PowerupSlot5", again.Replace("\r", ""));
 			}
 		}
 
