@@ -68,6 +68,8 @@ namespace Slingo.Tests
 				// the result on the map: score and coins won; then the next level is open
 				Assert.Contains("SubTitleLabel \"4,500\"", output);
 				Assert.Contains("CoinsWonLabel \"You have won 20 coins!\"", output);
+				// round_end analytics: the coins won, the spins used and the next star's points
+				Assert.Contains("\"coinsWon\":\"20\",\"spinnersWon\":\"0\",\"rewardedVideoSpins\":\"0\",\"spinsUsed\":\"5\",\"nextGoal\":\"6000\"", output);
 				Assert.Matches("L2\\s+LevelNode\\(Clone\\)\\s+LevelNumber \"2\"", output);
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Last();
@@ -76,6 +78,28 @@ namespace Slingo.Tests
 				Assert.Equal(2, Value(end, "stars"));
 				Assert.Equal(2, run.Player.Levels["L1"].MaxStars);
 				Assert.True(run.Player.Levels.ContainsKey("L2"));
+			}
+		}
+
+		[Fact]
+		public void TheTutorialStartsWithTheLevelSoItsNextStepFollowsTheSecondSpinsSlingo()
+		{
+			using (var run = new ProgramRun())
+			{
+				string output = run.Play(Commands(PlayL1, Spins(2), new[] { "wait 3", "screen" }));
+				Assert.Matches("Step5\\s+TutorialNextButton \\[tap\\]", output);
+			}
+		}
+
+		[Fact]
+		public void Level4sTutorialOffersFreeSpinnersWhenItsScriptedSpinsRunOut()
+		{
+			using (var run = MapTests.At("L4"))
+			{
+				string output = run.Play(Commands(new[] { "wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L4/LevelNode(Clone)/NodeButton",
+					"wait 3", "tap PowerupUnlockMoment/closeButton", "wait 2", "tap PowerupSlot1/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 20",
+					"tap Step31/TutorialNextButton", "wait 2" }, Spins(10), new[] { "wait 10", "screen" }));
+				Assert.Matches("FinalSpins\\(Clone\\)\\s+freePanel\\s+freeBtn \\[tap\\]", output);
 			}
 		}
 
@@ -94,6 +118,20 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void FinalSpinsVideoGivesASpinAndPlayGoesOn()
+		{
+			using (var run = MapTests.At("L3"))
+			{
+				string output = run.Play(Commands(new[] { "wait 12", "tap L3/LevelNode(Clone)/NodeButton", "wait 3", "tap playButton", "wait 16" }, Spins(7),
+					new[] { "wait 10", "screen", "tap RewardedVideoButton", "wait 10" }, Spins(1)));
+				Assert.Contains("RewardedVideoAwardLabel \"+1\\nSpin\"", output);
+				string after = output.Substring(output.IndexOf("tapped RewardedVideoButton"));
+				Assert.Contains("\"type\":\"rewarded_video_last_spins\"", after);
+				Assert.Contains("\"action\":\"spin\"", after);
+			}
+		}
+
+		[Fact]
 		public void QuittingALevelLosesTheHeartAndShowsTheFirstGoal()
 		{
 			using (var run = new ProgramRun())
@@ -104,6 +142,7 @@ namespace Slingo.Tests
 				Assert.StartsWith("--- MapMode ---", map);
 				Assert.Contains("titleLabel \"Level Failed\"", map);
 				Assert.Contains("descriptionLabel \"Score 2000 points\"", map);
+				Assert.DoesNotContain("Hearts Happy Hour Helper", output); // the popup manager started before the map
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Single();
 				Assert.Equal("L1", end["levelId"].ToString());

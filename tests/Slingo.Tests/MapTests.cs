@@ -165,6 +165,19 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void GateHelpFromFriendsInTheFacebookInboxOpensTheGate()
+		{
+			using (var run = At("G2"))
+			{
+				string[] screens = Play(run, CloseDaily, "tap MenuButton", "wait 1", "tap FacebookButton", "wait 2", "tap InboxButton", "wait 2", "tap AcceptAllButton",
+					"wait 3", "tap closeButton", "wait 2", "tap G2/GateNode(Clone)/NodeButton", "wait 2", "screen", "tap actionButton", "wait 6");
+				Assert.Contains("FriendGateHelpDialog(Clone)", screens[0]);
+				Assert.False(run.Player.Gates["G2"].Locked);
+				Assert.Equal(new object[] { "100000000000004", "100000000000003", "100000000000002" }, run.Player.Gates["G2"].Metadata); // Chloe, Ben, Alice: Accept All takes the last first
+			}
+		}
+
+		[Fact]
 		public void HeartsHappyHourLetsPlayWithoutHeartsUntilItEnds()
 		{
 			using (var run = At("L2"))
@@ -186,6 +199,17 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void AHappyHourEndedEarlyStaysQuietWhenItsTimeComes()
+		{
+			using (var run = new ProgramRun(hostServer: true))
+			{
+				string[] start = { "key F1", "tap Promotions/StartButton", "wait 3" };
+				// the next start's answers bring the server's time past the first one's end: its dropped timer must not fire
+				Play(run, start.Concat(new[] { "key F1", "tap Promotions/EndButton", "wait 3", "clock 0.00:11" }).Concat(start).ToArray());
+			}
+		}
+
+		[Fact]
 		public void TheDailyFireworksGrowWithConsecutiveDays()
 		{
 			using (var run = At("L5"))
@@ -195,6 +219,20 @@ namespace Slingo.Tests
 				run.Server.TimeOffsetMs = 24 * 3600 * 1000L;
 				Assert.Contains("MessageRockets \"Day 2: 2 rockets\"", Play(run, "screen")[0]);
 				Assert.Equal("2", run.Player.Stats["cd.cdp"]);
+			}
+		}
+
+		[Fact]
+		public void TheDailyFireworksBoxIsFreeInTheLevelPopupOnceADay()
+		{
+			using (var run = At("L5"))
+			{
+				string[] popup = { CloseDaily, "tap L5/LevelNode(Clone)/NodeButton", "wait 2", "tap GotitButton", "wait 1", "screen" };
+				string[] first = Play(run, popup.Concat(new[] { "tap PowerupSlot4/PowerupIconMap(Clone)", "wait 2", "tap playButton", "wait 16" }).ToArray());
+				string again = Play(run, popup)[0];
+				Assert.Contains("PowerupSlot4\n        PowerupIconMap(Clone) [tap]\n          Quantity\n            Number \"1\"", first[0].Replace("\r", ""));
+				Assert.Contains("Powerup instance consumed:PUP_FIREWORKS_BOX", first[0]);
+				Assert.Contains("PowerupSlot4\n        PowerupIconMap(Clone) [tap]\n      PowerupSlot5", again.Replace("\r", ""));
 			}
 		}
 

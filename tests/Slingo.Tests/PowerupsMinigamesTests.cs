@@ -8,7 +8,6 @@ namespace Slingo.Tests
     // Powerups and minigames in a level started from the map: the player's inventory is set on the server, levels up to
     // L16 opened by the typed dev cheat, then the program comes back to map 2 and plays a level (every powerup in the bar
     // of L15 and L16, L16 with blockers and devilkins; L11: the joker cup minigame; L13: the race against the devil).
-    // Fireworks fly at the game's speed in world units, and the stand-in's UI is laid out in pixels: a flight takes minutes.
     public class PowerupsMinigamesTests
     {
         static readonly string[] Pups = { "SLINGO_VISION", "SUPER_JOKER", "BLOCKER_BREAKER", "POINT_MULTIPLIER", "NEXT_SPIN_JOKER", "MINIGAME_BLOCKER",
@@ -48,6 +47,18 @@ namespace Slingo.Tests
         static void OneFewer(ProgramRun run, params string[] used)
         {
             foreach (string pup in used) Assert.Equal(1, run.Player.PowerUps["PUP_" + pup]);
+        }
+
+        [Fact]
+        public void ALevelPopupSlotShowsItsCountAndATapEquipsIt()
+        {
+            using (var run = Start())
+            {
+                string[] screens = run.Play("wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L15/LevelNode(Clone)/NodeButton", "wait 3",
+                    "tap GotitButton", "wait 1", "screen", "tap PowerupSlot2/PowerupIconMap(Clone)", "wait 2", "screen").Replace("\r", "").Split("--- MapMode2 ---");
+                Assert.Matches("PowerupSlot2\n\\s+PowerupIconMap\\(Clone\\) \\[tap\\]\n\\s+Quantity\n\\s+Number \"2\"\n\\s+PowerupSlot3", screens[1]);
+                Assert.Matches("PowerupSlot2\n\\s+PowerupIconMap\\(Clone\\) \\[tap\\]\n\\s+Quantity\n\\s+Checkmark \"✓\"\n\\s+PowerupSlot3", screens[2]);
+            }
         }
 
         [Fact]
@@ -98,7 +109,7 @@ namespace Slingo.Tests
                 string output = Play(run, "L15", new[] { "tap PUP_PREMIUM_VISION", "wait 2", "tap PUP_NEXT_SPIN_JOKER", "wait 3", "tap SpinButton", "wait 8", "screen",
                     "key F1", "tap AutoDaubButton", "key F1", "wait 3", "tap PUP_AUTO_DAUB", "wait 2", "tap PUP_REEL_SPIN", "wait 2" }
                     .Concat(Reels("SYM_JOKER", "SYM_COINS", "SYM_COINS", "SYM_COINS", "SYM_COINS")).Concat(new[] { "tap SpinButton", "wait 12", "screen",
-                    "tap PUP_FIREWORKS_BOX_PREMIUM", "wait 330", "screen", "tap PUP_FIREWORKS_BOX", "wait 330", "screen" }).ToArray());
+                    "tap PUP_FIREWORKS_BOX_PREMIUM", "wait 5", "screen", "tap PUP_FIREWORKS_BOX", "wait 5", "screen" }).ToArray());
                 string[] screens = Screens(output);
                 string[] spins = output.Replace("\r", "").Split("tapped SpinButton");
 
@@ -115,6 +126,37 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void PreLevelPowerupsStartWithTheLevelAndOneWithNoneLeftIsForSale()
+        {
+            using (var run = Start())
+            {
+                run.Player.PowerUps["PUP_SUPER_JOKER"] = 0;
+                string output = run.Play("wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L16/LevelNode(Clone)/NodeButton", "wait 3",
+                    "tap GotitButton", "wait 1", "tap PowerupSlot5/PowerupIconMap(Clone)", "tap PowerupSlot6/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 22",
+                    "tap PUP_SUPER_JOKER", "wait 2", "screen", "tap PurchaseItem1/PurchaseButton", "wait 3");
+
+                Assert.Contains("Powerup instance consumed:PUP_PREMIUM_VISION", output);
+                Assert.Contains("Powerup instance consumed:PUP_AUTO_DAUB", output);
+                Assert.Contains("PriceLabel \"800\"", Screens(output)[0]);
+                OneFewer(run, "PREMIUM_VISION", "AUTO_DAUB");
+                Assert.Equal(1, run.Player.PowerUps["PUP_SUPER_JOKER"]);
+            }
+        }
+
+        [Fact]
+        public void APowerupWithNoneInStockOffersItsPurchaseInstead()
+        {
+            using (var run = Start())
+            {
+                run.Player.PowerUps["PUP_PREMIUM_VISION"] = 0;
+                string screen = Screens(Play(run, "L15", "tap PUP_PREMIUM_VISION", "wait 2", "screen")).Last();
+
+                Assert.Contains("PowerupPurchaseDialog(Clone)", screen);
+                Assert.DoesNotContain("Highlight \"*\"", screen);
+            }
+        }
+
+        [Fact]
         public void TheJokerCupAndTheDevilRaceRunToTheirEnd()
         {
             using (var run = Start())
@@ -123,7 +165,7 @@ namespace Slingo.Tests
                     .Concat(new[] { "tap SpinButton", "wait 12", "screen", "tap perc50Btn", "wait 8", "tap CenterCup", "wait 6", "screen" }).ToArray());
                 string race = Play(run, "L13", "screen", "wait 300", "screen");
 
-                Assert.Contains("CenterCup [tap]", cup);
+                Assert.Contains("CenterCup [disabled]", cup);   // the cups take taps only while the player picks one
                 string afterCup = Screens(cup).Last();
                 Assert.Matches(new Regex("Points \"[+-]50 Points\"\n\\s+Wager \"50% Wager\""), afterCup);
                 Assert.DoesNotContain("MiniGameJokerBallCup(Clone)", afterCup);

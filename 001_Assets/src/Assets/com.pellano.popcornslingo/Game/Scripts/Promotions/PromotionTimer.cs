@@ -40,6 +40,7 @@ public class PromotionTimer : IDisposable
 
   public void Dispose()
   {
+    IsRunning = false;
   }
 
   public void Initialize(PromotionData promotionData)
@@ -143,7 +144,7 @@ public class PromotionTimer : IDisposable
   {
     int secondsUntilEnd = (int)((PromoData.EndTimeMS - GetCurrentTimeMS()) / 1000);
     StartCountdown(secondsUntilEnd);
-    PromotionStartedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
+    PromotionStartedEvent(PromoData.Type, PromoData.EndTimeMS);
   }
 
 
@@ -152,7 +153,7 @@ public class PromotionTimer : IDisposable
   {
     int secondsUntilEnd = (int)((PromoData.EndTimeMS - GetCurrentTimeMS()) / 1000);
     StartCountdown(secondsUntilEnd);
-    PromotionUpdatedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
+    PromotionUpdatedEvent(PromoData.Type, PromoData.EndTimeMS);
   }
 
 
@@ -165,7 +166,7 @@ public class PromotionTimer : IDisposable
   // Logic to run when entering the Finished state
   private void OnEnterStateFinished()
   {
-    PromotionFinishedEvent?.Invoke(PromoData.Type);
+    PromotionFinishedEvent(PromoData.Type);
   }
 
 
@@ -184,11 +185,11 @@ public class PromotionTimer : IDisposable
   {
     if (CurrentState == PromotionState.IN_PROGRESS)
     {
-      PromotionUpdatedEvent?.Invoke(PromoData.Type, PromoData.EndTimeMS);
+      PromotionUpdatedEvent(PromoData.Type, PromoData.EndTimeMS);
     }
     else if (CurrentState == PromotionState.FINISHED)
     {
-      PromotionFinishedEvent?.Invoke(PromoData.Type);
+      PromotionFinishedEvent(PromoData.Type);
     }
   }
 
@@ -206,6 +207,7 @@ public class PromotionTimer : IDisposable
     while (SecondsRemaining >= 0) 
     {
       yield return new WaitForSeconds(1); 
+      if (!IsRunning) yield break;
       SecondsRemaining = (int)((CurrentState == PromotionState.UPCOMING ? PromoData.StartTimeMS : PromoData.EndTimeMS) / 1000 - TimeUtils.PredictedRealTimeSecs());
     }
     IsRunning = false;
