@@ -63,7 +63,9 @@ namespace Slingo.Tests
             using (var run = new ProgramRun(hostServer: true))
             {
                 string[] again = { "tap MainMenuButton", "wait 3", "tap ActionButton", "wait 10" };
-                string output = run.Play(new[] { "wait 3", "tap ActionButton", "wait 10", "/unlocklevel L8", "wait 3", "tap ChallengeMapIcon", "wait 3",
+                // A new player's Play goes into L1: quitting it leads to the map.
+                string output = run.Play(new[] { "wait 3", "tap ActionButton", "wait 10", "key Escape", "wait 1", "tap quitButton", "wait 20", "tap closeButton", "wait 2",
+                    "/unlocklevel L8", "wait 3", "tap ChallengeMapIcon", "wait 3",
                     "tap actionButton", "wait 10", "/wingame3stars", "wait 20", "tap closeButton", "wait 2", "clock 7.00:01" }.Concat(again)
                     .Concat(new[] { "tap closeButton", "wait 2", "tap ChallengeMapIcon", "wait 3", "screen", "clock 0.01:00" }).Concat(again)
                     .Concat(new[] { "tap actionButton", "wait 5", "screen" }).ToArray());

@@ -73,7 +73,7 @@ namespace Slingo.Tests
         [Fact]
         public void TheDebugPanelRefusesAMissingLevelAndUnlocksEveryLevelOfTheLastMap()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] { "key F1", "tap UnlockButton", "screen", "tap UnlockAllButton", "wait 3" }).ToArray());
 
@@ -86,7 +86,7 @@ namespace Slingo.Tests
         [Fact]
         public void TheDebugPanelsDialogListOpensTheLevelAndGateDialogsWithTheLevelOfThePlayer()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 var commands = new List<string>(ToMap);
                 foreach (string dialog in new[] { "WIN", "LOSE", "GATE", "GATE_UNLOCK_WITH_RINGO", "FINAL_SPINS" })

@@ -97,9 +97,11 @@ namespace Slingo.Tests
 			using (var run = MapTests.At("L4"))
 			{
 				string output = run.Play(Commands(new[] { "wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L4/LevelNode(Clone)/NodeButton",
-					"wait 3", "tap PowerupUnlockMoment/closeButton", "wait 2", "tap PowerupSlot1/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 20",
-					"tap Step31/TutorialNextButton", "wait 2" }, Spins(10), new[] { "wait 10", "screen" }));
-				Assert.Matches("FinalSpins\\(Clone\\)\\s+freePanel\\s+freeBtn \\[tap\\]", output);
+					"wait 3", "tap PowerupUnlockMoment/closeButton", "wait 2", "tap PowerupSlot1/PowerupIconMap(Clone)", "wait 1",
+					"tap PowerupSlot3/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 20", // L4 not won yet: its popup's tutorial hands out an Extra Play
+					"tap Step31/TutorialNextButton", "wait 2" }, Spins(10), Enumerable.Repeat(new[] { "tap SpinButton", "wait 10" }, 4).SelectMany(s => s),
+					new[] { "wait 10", "screen" }));
+				Assert.Matches("Step62\\s+TutorialNextButton \\[tap\\]", output); // spins used up, the free spinners claimed (Step61): its last step
 			}
 		}
 

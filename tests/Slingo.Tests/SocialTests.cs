@@ -123,11 +123,12 @@ namespace Slingo.Tests
         [Fact]
         public void ADeclinedFriendsPermissionShowsThePermissionsDialogsAndTheLeaderboardsPanelUntilAskedForAlone()
         {
-            using (var run = MapTests.At("L2"))
+            using (var run = new ProgramRun())
             {
                 FacebookSettings(run, "\"declinedPermissions\": []", "\"declinedPermissions\": [\"user_friends\"]");
-                string output = run.Play(ToMap.Concat(MenuLogin).Concat(new[] { "screen", "tap closeButton", "wait 1", "tap MenuButton", "wait 1" })
-                    .Concat(OpenL1).Concat(new[] { "screen", "tap closeButton", "wait 2" }).Concat(OpenInbox).Concat(new[] { "screen", "tap actionButton", "wait 2",
+                // A new player logs in on the title; Play goes into L1, and quitting it shows its result with the leaderboard on the map.
+                string output = run.Play(new[] { "wait 3", "tap SocialNetworkButton", "wait 2", "screen", "tap closeButton", "wait 1", "tap ActionButton", "wait 10",
+                    "key Escape", "wait 1", "tap quitButton", "wait 20", "screen", "tap closeButton", "wait 2" }.Concat(OpenInbox).Concat(new[] { "screen", "tap actionButton", "wait 2",
                     "tap InboxButton", "wait 2", "screen" }).ToArray());
                 string[] screens = output.Split("\n--- ").Skip(1).ToArray();
                 Assert.Contains("FacebookPermissionsDialog(Clone)", screens[0]);
