@@ -44,9 +44,9 @@ namespace Slingo.Tests
 			GameObject managers = new GameObject("Managers");
 			managers.AddComponent<DataManager>().DeleteLocalPlayerData();
 			DataManager.Instance.CurrentLevelId = levelId;
+			managers.AddComponent<GameTutorial>(); // the scene's tutorial; it reads the config when it starts
 			if (tutorial)
 			{
-				managers.AddComponent<GameTutorial>();
 				EngineHost.RunFrames(1);
 			}
 			new GameObject("SlingoKingdom").AddComponent<SlingoKingdom>();
