@@ -17,12 +17,13 @@ namespace Slingo.Tests
             using (var run = new ProgramRun())
             {
                 string output = run.Play(ToMap.Concat(new[] {
-                    "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2",
+                    "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2", "/showdialog Prefabs/Popups/NoSuchDialog",
                     "/addcoins 100", "/wingame3stars", "/slingoramatime", "/nosuch 1", "/powerup abc", "/cellreward", "wait 2", "screen" }).ToArray());
 
                 Assert.False(run.Player.Levels["L4"].Locked);
                 Assert.Equal(2, run.Player.Levels["L3"].MaxStars);
                 Assert.Contains("ComingSoonDialog(Clone)", output);
+                Assert.Contains("Cheat refused: bad argument for /showdialog", output);
                 Assert.Contains("Cheat refused: /addcoins works in ClassicMode only", output);
                 Assert.Contains("Cheat refused: /wingame3stars works in ClassicMode only", output);
                 Assert.Contains("Cheat refused: /slingoramatime works in ClassicMode only", output);
@@ -60,6 +61,8 @@ namespace Slingo.Tests
                 string[] screens = output.Split("--- MapMode ---");
                 Assert.DoesNotContain("DebugPanel", screens[1]);
                 Assert.Contains("Hotkey Item (Debug panel)", screens[2]);
+                Assert.Contains("Inventory Item (PUP_EXTRA_PLAY)", screens[2]);
+                Assert.DoesNotContain("Inventory Item (15)", screens[2]);
                 Assert.DoesNotContain("DebugPanel", screens[3]);
                 Assert.Equal("2", run.Player.Stats["cd.cdp"]);   // day 1 counted by the map, then the cheat's +1
                 Assert.Equal(1, run.Player.PowerUps["PUP_SUPER_JOKER"]);
@@ -77,6 +80,24 @@ namespace Slingo.Tests
                 Assert.DoesNotContain("[Exception]", output);
                 Assert.Matches("LevelLabel \"[^\"]+\"", output);
                 Assert.False(run.Player.Levels["L16"].Locked);
+            }
+        }
+
+        [Fact]
+        public void TheDebugPanelsDialogListOpensTheLevelAndGateDialogsWithTheLevelOfThePlayer()
+        {
+            using (var run = new ProgramRun())
+            {
+                var commands = new List<string>(ToMap);
+                foreach (string dialog in new[] { "WIN", "LOSE", "GATE", "GATE_UNLOCK_WITH_RINGO", "FINAL_SPINS" })
+                    commands.AddRange(new[] { "key F1", "tap Dialogs/DropdownButton", "tap \"" + dialog + "\"", "run 1", "screen", "tap closeButton", "wait 3" });
+                string output = run.Play(commands.ToArray());
+
+                Assert.DoesNotContain("[Exception]", output);
+                Assert.Contains("WinPopup(Clone)", output);
+                Assert.Contains("LosePopup(Clone)", output);
+                Assert.Contains("GateUnlockAskFriendsV2Dialog(Clone)", output);
+                Assert.Contains("Cheat refused: FINAL_SPINS opens in ClassicMode only", output);
             }
         }
 

@@ -68,6 +68,8 @@ namespace Slingo.Tests
 				// the result on the map: score and coins won; then the next level is open
 				Assert.Contains("SubTitleLabel \"4,500\"", output);
 				Assert.Contains("CoinsWonLabel \"You have won 20 coins!\"", output);
+				// round_end analytics: the coins won, the spins used and the next star's points
+				Assert.Contains("\"coinsWon\":\"20\",\"spinnersWon\":\"0\",\"rewardedVideoSpins\":\"0\",\"spinsUsed\":\"5\",\"nextGoal\":\"6000\"", output);
 				Assert.Matches("L2\\s+LevelNode\\(Clone\\)\\s+LevelNumber \"2\"", output);
 
 				Dictionary<string, object> end = run.Player.LevelEnds.Last();
@@ -90,6 +92,18 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void Level4sTutorialOffersFreeSpinnersWhenItsScriptedSpinsRunOut()
+		{
+			using (var run = MapTests.At("L4"))
+			{
+				string output = run.Play(Commands(new[] { "wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L4/LevelNode(Clone)/NodeButton",
+					"wait 3", "tap PowerupUnlockMoment/closeButton", "wait 2", "tap PowerupSlot1/PowerupIconMap(Clone)", "wait 1", "tap playButton", "wait 20",
+					"tap Step31/TutorialNextButton", "wait 2" }, Spins(10), new[] { "wait 10", "screen" }));
+				Assert.Matches("FinalSpins\\(Clone\\)\\s+freePanel\\s+freeBtn \\[tap\\]", output);
+			}
+		}
+
+		[Fact]
 		public void FinalSpinsBoughtWithSpinnersFillTheHopperAndPlayOn()
 		{
 			using (var run = new ProgramRun())
@@ -100,6 +114,20 @@ namespace Slingo.Tests
 				Assert.Equal(45, run.Player.Currency["PREMIUM_GOLD"]);
 				// offered before the purchase, and again if the bought (random) spins are spent without a win
 				Assert.InRange(Regex.Matches(output, "FinalSpins\\(Clone\\)").Count, 1, 2);
+			}
+		}
+
+		[Fact]
+		public void FinalSpinsVideoGivesASpinAndPlayGoesOn()
+		{
+			using (var run = MapTests.At("L3"))
+			{
+				string output = run.Play(Commands(new[] { "wait 12", "tap L3/LevelNode(Clone)/NodeButton", "wait 3", "tap playButton", "wait 16" }, Spins(7),
+					new[] { "wait 10", "screen", "tap RewardedVideoButton", "wait 10" }, Spins(1)));
+				Assert.Contains("RewardedVideoAwardLabel \"+1\\nSpin\"", output);
+				string after = output.Substring(output.IndexOf("tapped RewardedVideoButton"));
+				Assert.Contains("\"type\":\"rewarded_video_last_spins\"", after);
+				Assert.Contains("\"action\":\"spin\"", after);
 			}
 		}
 
