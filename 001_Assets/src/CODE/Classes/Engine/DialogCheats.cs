@@ -59,16 +59,19 @@ public class DialogCheats : MonoBehaviour
 	
 	void OnGridItemClick(DialogType dialogType)
 	{
-		if (dialogType == DialogType.FINAL_SPINS && DataManager.Instance.CurrentScene != SceneMode.ClassicMode)
-		{
-			Debug.Log("Cheat refused: " + dialogType + " opens in " + SceneMode.ClassicMode + " only");
-			return;
-		}
 		if (DataManager.Instance.CurrentLevelId == null)
 		{
 			DataManager.Instance.CurrentLevelId = DataManager.Instance.GetCurrentPlayer().CurrentLevelId;
 		}
-		GameObject poppedDialog = PopupManager.Instance.RequestPushDialog(dialogType, DataManager.Instance.CurrentLevelId);
+		GameObject poppedDialog = null;
+		if (dialogType == DialogType.FINAL_SPINS && DataManager.Instance.CurrentScene != SceneMode.ClassicMode)
+		{
+			Debug.Log("Cheat refused: " + dialogType + " opens in " + SceneMode.ClassicMode + " only");
+		}
+		else
+		{
+			poppedDialog = PopupManager.Instance.RequestPushDialog(dialogType, DataManager.Instance.CurrentLevelId);
+		}
 		
 		if (poppedDialog != null)
 		{
