@@ -68,6 +68,7 @@ public class DataManager : BaseManager
         DontDestroyOnLoad(gameObject);
 
         IsNewPlayer = !File.Exists(SavePath(playerSavePath));
+        currentPlayer = LoadPlayerData();
         serverConfig.LoadFromDisk();
         giftHistory = Json.Deserialize(PlayerPrefs.GetString(giftHistoryKey, "{}")) as Dictionary<string, object>;
     }
