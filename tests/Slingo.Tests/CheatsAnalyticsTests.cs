@@ -8,13 +8,14 @@ namespace Slingo.Tests
     /// <summary>The developer tools (typed cheat commands, the debug panel) and the analytics the game sends (Swrve, Adjust stand-ins log what they record).</summary>
     public class CheatsAnalyticsTests
     {
+        // A player seeded on the map (MapTests.At) comes back to it through the title.
         static readonly string[] ToMap = { "wait 3", "tap ActionButton", "wait 10" };
-        static readonly string[] IntoLevel1 = { "wait 3", "tap ActionButton", "wait 10", "tap L1/LevelNode(Clone)/NodeButton", "wait 2", "tap playButton", "wait 12" };
+        static readonly string[] IntoLevel1 = { "wait 3", "tap ActionButton", "wait 12" };   // a new player's Play goes into level 1
 
         [Fact]
         public void TypedCommandsOnTheMapRunThereAndOthersAreRefusedWithAMessage()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] {
                     "/unlocklevel L4 2", "/showdialog Prefabs/Popups/ComingSoonDialog", "wait 2", "/showdialog Prefabs/Popups/NoSuchDialog",
@@ -52,7 +53,7 @@ namespace Slingo.Tests
         [Fact]
         public void TheDebugPanelOpensFromItsHotkeyAndItsButtonsRunTheirCheats()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] {
                     "screen", "key F1", "screen", "tap Fireworks/IncrementButton",
@@ -73,7 +74,7 @@ namespace Slingo.Tests
         [Fact]
         public void TheDebugPanelRefusesAMissingLevelAndUnlocksEveryLevelOfTheLastMap()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] { "key F1", "tap UnlockButton", "screen", "tap UnlockAllButton", "wait 3" }).ToArray());
 
@@ -86,7 +87,7 @@ namespace Slingo.Tests
         [Fact]
         public void TheDebugPanelsDialogListOpensTheLevelAndGateDialogsWithTheLevelOfThePlayer()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 var commands = new List<string>(ToMap);
                 foreach (string dialog in new[] { "WIN", "LOSE", "GATE", "GATE_UNLOCK_WITH_RINGO", "FINAL_SPINS" })
@@ -120,7 +121,7 @@ namespace Slingo.Tests
         [Fact]
         public void APurchaseIsRecorded()
         {
-            using (var run = new ProgramRun())
+            using (var run = MapTests.At("L2"))
             {
                 string output = run.Play(ToMap.Concat(new[] { "tap CoinsButton", "wait 2", "tap StoreCoinRefillItem(Clone)", "wait 3" }).ToArray());
 

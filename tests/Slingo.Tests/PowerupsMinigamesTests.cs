@@ -15,8 +15,7 @@ namespace Slingo.Tests
 
         static ProgramRun Start()
         {
-            var run = new ProgramRun();
-            run.Play("wait 3", "tap ActionButton", "wait 12", "/unlocklevel L16 2", "wait 5");
+            var run = MapTests.At("L16");
             foreach (string pup in Pups) run.Player.PowerUps["PUP_" + pup] = 2;
             return run;
         }
