@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Slingo.Tests
@@ -62,15 +63,17 @@ namespace Slingo.Tests
         {
             using (var run = new ProgramRun(hostServer: true))
             {
+                // A new player wins L1 (the tutorial level) to reach the map, then is taken to L8.
                 string[] again = { "tap MainMenuButton", "wait 3", "tap ActionButton", "wait 10" };
-                string output = run.Play(new[] { "wait 3", "tap ActionButton", "wait 10", "/unlocklevel L8", "wait 3", "tap ChallengeMapIcon", "wait 3",
-                    "tap actionButton", "wait 10", "/wingame3stars", "wait 20", "tap closeButton", "wait 2", "clock 7.00:01" }.Concat(again)
-                    .Concat(new[] { "tap closeButton", "wait 2", "tap ChallengeMapIcon", "wait 3", "screen", "clock 0.01:00" }).Concat(again)
-                    .Concat(new[] { "tap actionButton", "wait 5", "screen" }).ToArray());
+                string output = run.Play(new[] { "wait 3", "tap ActionButton", "wait 10", "/wingame3stars", "wait 15", "tap NextButton", "wait 6",
+                    "/unlocklevel L8", "wait 3", "tap ChallengeMapIcon", "wait 3", "tap actionButton", "wait 10", "/wingame3stars", "wait 20", "tap closeButton",
+                    "wait 2", "clock 7.00:01" }.Concat(again).Concat(new[] { "tap closeButton", "wait 2", "tap ChallengeMapIcon", "wait 3", "screen", "clock 0.01:00" })
+                    .Concat(again).Concat(new[] { "screen", "tap actionButton", "wait 5", "screen" }).ToArray());
                 string[] screens = output.Split("--- MapMode ---").Skip(1).ToArray();
                 Assert.Contains("BodyText \"The weekly challenge is being tallied.\"", screens[0]);
                 Assert.Contains("titleLabel \"You Won!\"", screens[1]);
-                Assert.Contains("CoinsLabel \"2,000\"", screens[1]);
+                long[] coins = screens.Skip(1).Select(screen => long.Parse(Regex.Match(screen, "CoinsLabel \"([0-9,]+)\"").Groups[1].Value.Replace(",", ""))).ToArray();
+                Assert.Equal(coins[0] + 1000, coins[1]);
             }
         }
 

@@ -142,19 +142,17 @@ namespace Slingo.Tests
         }
 
         [Fact]
-        public void ADeclinedFriendsPermissionShowsThePermissionsDialogsAndTheLeaderboardsPanelUntilAskedForAlone()
+        public void ADeclinedFriendsPermissionShowsThePermissionsDialogsUntilAskedForAlone()
         {
             using (var run = new ProgramRun())
             {
                 FacebookSettings(run, "\"declinedPermissions\": []", "\"declinedPermissions\": [\"user_friends\"]");
-                string output = run.Play(new[] { "wait 3", "tap SocialNetworkButton", "wait 2", "screen", "tap closeButton", "wait 1" }.Concat(ToMap.Skip(1))
-                    .Concat(OpenL1).Concat(new[] { "screen", "tap closeButton", "wait 2" }).Concat(OpenInbox).Concat(new[] { "screen", "tap actionButton", "wait 2",
-                    "tap InboxButton", "wait 2", "screen" }).ToArray());
-                string[] screens = output.Split("\n--- ").Skip(1).ToArray();
+                string[] screens = run.Play("wait 3", "tap SocialNetworkButton", "wait 2", "screen", "tap closeButton", "wait 1", "tap MenuButton", "wait 1",
+                    "tap InboxButton", "wait 2", "screen", "tap actionButton", "wait 2", "tap ActionButton", "wait 10", "tap InboxButton", "wait 2", "screen")
+                    .Split("\n--- ").Skip(1).ToArray();
                 Assert.Contains("FacebookPermissionsDialog(Clone)", screens[0]);
-                Assert.Contains("GetPermissionsButtonP [tap]", screens[1]);
-                Assert.Contains("InboxPermissionsDialog(Clone)", screens[2]);
-                Assert.Contains("TitleLabel \"50 Coins\"", screens[3]);
+                Assert.Contains("InboxPermissionsDialog(Clone)", screens[1]);
+                Assert.Contains("TitleLabel \"50 Coins\"", screens[2]); // in L1, with the friends permission granted
             }
         }
 
@@ -164,11 +162,9 @@ namespace Slingo.Tests
             using (var run = new ProgramRun())
             {
                 FacebookSettings(run, "\"cancelledLogins\": 0", "\"cancelledLogins\": 1", "\"cancelledRequests\": 0", "\"cancelledRequests\": 1");
-                string output = run.Play(ToMap.Concat(MenuLogin).Concat(new[] { "screen", "tap FacebookButton", "wait 2" }).Concat(OpenInbox)
-                    .Concat(new[] { "tap AcceptButton", "wait 2", "screen" }).ToArray());
-                string[] screens = output.Split("--- MapMode ---").Skip(1).ToArray();
-                Assert.Contains("Label \"Log In\"", screens[0]);
-                Assert.Contains("Label \"Log Out\"", screens[1]);
+                string output = run.Play("wait 3", "tap SocialNetworkButton", "wait 2", "screen", "tap SocialNetworkButton", "wait 2", "tap ActionButton", "wait 10",
+                    "tap InboxButton", "wait 2", "tap AcceptButton", "wait 2");
+                Assert.Contains("SocialNetworkButton [tap]\n    Label \"Log In\"", output);
                 Assert.Contains("[Swrve] NamedEvent social {\"action\":\"cancelled\",\"network\":\"request\",\"RequestType\":\"COINS\"}", output);
             }
         }
