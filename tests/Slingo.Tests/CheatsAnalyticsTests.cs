@@ -8,8 +8,9 @@ namespace Slingo.Tests
     /// <summary>The developer tools (typed cheat commands, the debug panel) and the analytics the game sends (Swrve, Adjust stand-ins log what they record).</summary>
     public class CheatsAnalyticsTests
     {
+        // A player seeded on the map (MapTests.At) comes back to it through the title.
         static readonly string[] ToMap = { "wait 3", "tap ActionButton", "wait 10" };
-        static readonly string[] IntoLevel1 = { "wait 3", "tap ActionButton", "wait 20" }; // a new player goes straight into level 1
+        static readonly string[] IntoLevel1 = { "wait 3", "tap ActionButton", "wait 12" };   // a new player's Play goes into level 1
 
         [Fact]
         public void TypedCommandsOnTheMapRunThereAndOthersAreRefusedWithAMessage()
