@@ -52,12 +52,16 @@ namespace Slingo.Example
 							break;
 						case "clock":
 							// Moves the game server stand-in's clock forward by a time ("d.hh:mm", e.g. 7.01:00), as the tests do; the game reads it from the server's answers.
-							server.TimeOffsetMs += (long)TimeSpan.Parse(arg, System.Globalization.CultureInfo.InvariantCulture).TotalMilliseconds;
-							Console.WriteLine("server clock +" + TimeSpan.FromMilliseconds(server.TimeOffsetMs));
+							try
+							{
+								server.TimeOffsetMs += (long)TimeSpan.Parse(arg, System.Globalization.CultureInfo.InvariantCulture).TotalMilliseconds;
+								Console.WriteLine("server clock +" + TimeSpan.FromMilliseconds(server.TimeOffsetMs));
+							}
+							catch (Exception e) { Debug.LogException(e); }   // printed, and the program goes on, as for a typed cheat
 							break;
 						case "swrve":
 							// A press of a Swrve in-app message's custom button with this action text: the SDK calls the game's listener.
-							SwrveComponent.Instance.SDK.GlobalCustomButtonListener.OnAction(arg);
+							try { SwrveComponent.Instance.SDK.GlobalCustomButtonListener.OnAction(arg); } catch (Exception e) { Debug.LogException(e); }
 							EngineHost.RunSeconds(0.5f);
 							break;
 						case "quit": Application.Quit(); break;

@@ -65,6 +65,7 @@ namespace Slingo.Tests
 				// out of spins: the final spins offer, declined
 				Assert.Contains("title \"Last Ringo!\"", output);
 				Assert.Contains("subtitle \"1,500 points to go!\"", output);
+				Assert.DoesNotContain("[Exception]", output); // no level reached yet: no final-spins video before its starting level
 				// the result on the map: score and coins won; then the next level is open
 				Assert.Contains("SubTitleLabel \"4,500\"", output);
 				Assert.Contains("CoinsWonLabel \"You have won 20 coins!\"", output);
@@ -174,7 +175,8 @@ namespace Slingo.Tests
 			using (var run = MapTests.At("L2"))
 			{
 				string output = run.Play("wait 12", "tap L2/LevelNode(Clone)/NodeButton", "wait 3", "tap GotitButton", "wait 1", "tap playButton", "wait 16",
-					"key F1", "tap ReelList1", "tap \"SYM_COINS\"", "key F1", "tap SpinButton", "wait 12", "/wingame1stars", "wait 15", "screen");
+					"key F1", "tap ReelList1", "tap \"SYM_COINS\"", "key F1", "tap SpinButton", "wait 12", "screen", "/wingame1stars", "wait 15", "screen");
+				Assert.Contains("CoinsLabel \"1,025\"", output.Substring(output.IndexOf("--- ClassicMode ---"))); // the reel's coin on the level's top bar
 				Assert.Contains("CoinsWonLabel \"You have won 10 coins!\"", output);
 				Assert.Contains("CoinsLabel \"1,035\"", output.Substring(output.LastIndexOf("--- MapMode ---")));
 				Assert.Equal(1035, run.Player.Currency["COINS"]); // 1,000, the reel's 25 (coins.json), the star's 10 (level end)

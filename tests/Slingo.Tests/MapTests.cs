@@ -92,7 +92,7 @@ namespace Slingo.Tests
 			{
 				run.Play(ToMap);
 				run.Server.Dispose();
-				string[] screens = run.Play("wait 3", "screen", "tap CustomMessageDialog(Clone)/ActionButton", "wait 2", "screen").Split("\n--- ").Skip(1).ToArray();
+				string[] screens = run.Play("wait 3", "screen", "tap CustomMessageDialog(Clone)/closeButton", "wait 2", "screen").Split("\n--- ").Skip(1).ToArray();
 				Assert.StartsWith("LoadingMode ---", screens[0]);
 				Assert.Contains("title \"No Connection\"", screens[0]);
 				Assert.StartsWith("TitleScreenMode ---", screens[1]);

@@ -63,10 +63,17 @@ namespace TelmeVan.Development.MCM
                     string value;
                     if (bind != null && overrides.TryGetValue(bind.Name ?? member.Name, out value))
                     {
-                        if (member is FieldInfo field)
-                            field.SetValue(null, Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
-                        else if (member is PropertyInfo prop && prop.CanWrite)
-                            prop.SetValue(null, Convert.ChangeType(value, prop.PropertyType, CultureInfo.InvariantCulture));
+                        try
+                        {
+                            if (member is FieldInfo field)
+                                field.SetValue(null, Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
+                            else if (member is PropertyInfo prop && prop.CanWrite)
+                                prop.SetValue(null, Convert.ChangeType(value, prop.PropertyType, CultureInfo.InvariantCulture));
+                        }
+                        catch (Exception e) when (e is FormatException || e is OverflowException)
+                        {
+                            // not a value of its type: the member keeps its default, as Get, GetBool and GetFloat give it
+                        }
                     }
                 }
             }

@@ -429,7 +429,7 @@ namespace com.pellano.network
 		}
 
 		public void AwardCoins(LevelToken levelToken, string levelId, string mapId, CoinAwardType awardType, int amount, string gameStateOrigin) {
-			CoinAwardRequest request = new CoinAwardRequest(awardType, amount, levelToken.Token, null, null);
+			CoinAwardRequest request = new CoinAwardRequest(awardType, amount, levelToken.Token, (r, json) => ApplyPlayerData(json), null);
 			request.levelId = levelId;
 			request.mapId = mapId;
 			Send(request);

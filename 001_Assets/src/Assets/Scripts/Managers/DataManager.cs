@@ -309,8 +309,9 @@ public class DataManager : BaseManager
         return nodeId;
     }
 
+    /// <summary>The level's number; 0 for none (a new player has no level reached yet).</summary>
     public int GetLevelIdAsInt(string levelId) {
-        return StringUtils.NodeIdToInt(levelId);
+        return levelId == null ? 0 : StringUtils.NodeIdToInt(levelId);
     }
 
     public int GetCurrentLevelIdAsInt() {

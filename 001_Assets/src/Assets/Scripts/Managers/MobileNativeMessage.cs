@@ -11,10 +11,10 @@ public class MobileNativeMessage
         CustomMessagePopup popup = go.GetComponent<CustomMessagePopup>();
         popup.SetTitle(title);
         popup.SetCaption(message);
-        popup.SetAction(() => {
+        popup.DialogFinishedEvent += () => {   // whichever way it closes: its button, its X or Escape
             if (OnComplete != null) {
                 OnComplete();
             }
-        });
+        };
     }
 }
