@@ -393,9 +393,11 @@ public class CharStartDialogController : CharBaseDialog
         // Set up the listener after the icons are equipped
         foreach (var powerup in this.PowerupButtons)
         {
+            powerup.ClickEvent -= this.OnPowerupIconClicked;
             powerup.ClickEvent += this.OnPowerupIconClicked;
         }
 
+        EventDispatcher.RemoveListener(SlingoEventType.INVENTORY_UPDATED_LOCAL, OnInventoryUpdated);
         EventDispatcher.AddListener(SlingoEventType.INVENTORY_UPDATED_LOCAL, OnInventoryUpdated);
         
         EventDispatcher.TriggerEvent(new RequestInventoryLocalEvent());
