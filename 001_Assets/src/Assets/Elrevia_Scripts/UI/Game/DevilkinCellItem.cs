@@ -142,6 +142,7 @@ public class DevilkinCellItem : MonoBehaviour {
         }
 
 		if (this.peekAnimations != null && !string.IsNullOrEmpty(this.DevilkinId)) {
+            this.HidePeekAnimation();
             this.DevilkinPeekId = RandomProvider.GetThreadRandom().Next() % this.peekAnimations.Count;
 
             UISpriteAnimation cellPeekAnim = this.peekAnimations[this.DevilkinPeekId];
@@ -232,6 +233,10 @@ public class DevilkinCellItem : MonoBehaviour {
             }
 
 			if (this.DevilkinCellBorder != null) {
+				if (this.borderTween != null) {
+					this.borderTween.Kill();
+					this.borderTween = null;
+				}
 				HOTween.To(this.DevilkinCellBorder, 0.5f, "alpha", 0);
             }
 			this.DevilkinId = string.Empty;
