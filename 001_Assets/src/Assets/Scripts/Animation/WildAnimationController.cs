@@ -202,6 +202,11 @@ public class WildAnimationController : MonoBehaviour
                     AudioManager.instance.Play(soundId);
                 }
             }
+
+            if (wowMomentData == null && curItem == null)
+            {
+                OnAnimationComplete();
+            }
 		} else {
 			donePlayingAnimations();
 		}
