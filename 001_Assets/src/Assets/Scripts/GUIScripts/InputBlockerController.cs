@@ -42,6 +42,9 @@ public class InputBlockerController {
 		
 		PopupManager.Instance.RequestPop(inputBlocker, false);
 		
+		if(clickAction != null && uiButton != null) {
+			uiButton.onClick.Remove(clickAction);
+		}
 		clickAction = null;
 	}
 	
