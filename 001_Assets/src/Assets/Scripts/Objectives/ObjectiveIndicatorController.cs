@@ -154,6 +154,10 @@ public class ObjectiveIndicatorController : MonoBehaviour
             SetupObjective(Objectives[0], false);
             StartCoroutine(Appear());
             isVisible = true;
+            if (TargetIndex > CurrentIndex && Animating == false)
+            {
+                StartCoroutine(TransitionToTargetObjective());
+            }
         }
     }
 
@@ -172,7 +176,7 @@ public class ObjectiveIndicatorController : MonoBehaviour
 
         TargetIndex = GetObjectiveIndexByScore(CurrentScore);
 
-        if (Animating == false)
+        if (Animating == false && CurrentIndex >= 0)
         {
             StartCoroutine(TransitionToTargetObjective());
         }
