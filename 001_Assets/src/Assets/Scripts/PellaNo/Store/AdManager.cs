@@ -156,7 +156,7 @@ namespace com.pellano.slingo
 
 			if(interstitial != null)
 			{
-				while (!IsAdLoaded())
+				while (AdIsLoading() && !IsAdLoaded())
 				{
 					yield return null;
 				}
