@@ -46,13 +46,13 @@ public sealed class TutorialManager
     public bool IsTutorialOn
     {
         get { return tutorial.IsTutorialOn; }
-        set { tutorial.IsTutorialOn = value; }
+        set { if (!ObjectUtils.IsNull(tutorial)) tutorial.IsTutorialOn = value; }
     }
 
     public bool IsTutorialConstructed
     {
         get { return tutorial.IsTutorialConstructed; }
-        set { tutorial.IsTutorialConstructed = value; }
+        set { if (!ObjectUtils.IsNull(tutorial)) tutorial.IsTutorialConstructed = value; }
     }
 
     public void UpdateController(TutorialBase tutorial)
