@@ -112,8 +112,9 @@ public class TutorialStepController : MonoBehaviour
         for (int i = 0; i < currentMovedObjects.Count; i++)
         {
             Transform cellTransform = currentMovedObjects[i];
+            bool wasActive = cellTransform.gameObject.activeSelf;
             cellTransform.gameObject.SetActive(false);
-            cellTransform.gameObject.SetActive(true);
+            cellTransform.gameObject.SetActive(wasActive);
             CellItem cell = cellTransform.gameObject.GetComponent<CellItem>();
             if (cell != null)
             {
