@@ -7,7 +7,7 @@ public class SuperJokerItem : PowerupIconGame {
     protected override void OnStart() {
         superJokerItem = (GameObject)Instantiate(Resources.Load(activeIconPrefabPath));
         superJokerItem.transform.parent = transform;
-        superJokerItem.transform.position = superJokerItem.transform.position;
+        superJokerItem.transform.position = transform.position;
         superJokerItem.transform.localScale = Vector3.one;
         base.OnStart();
     }
