@@ -281,6 +281,21 @@ public class LeaderboardController : MonoBehaviour
 
     public void ClearEntries()
     {
+        if (this.leaderboardEntries != null)
+        {
+            foreach (var entries in this.leaderboardEntries)
+            {
+                entries.Value.FriendGiftEvent -= this.OnGiftEvent;
+                entries.Key.FriendGiftEvent -= this.OnGiftEvent;
+            }
+            this.leaderboardEntries.Clear();
+        }
+
+        if (this.leaderboardEntriesReverse != null)
+        {
+            this.leaderboardEntriesReverse.Clear();
+        }
+
         if (gridL != null)
         {
             while (gridL.transform.childCount > 0)
