@@ -16,6 +16,8 @@ namespace com.pellano.slingo.audio
 		//	one weakpoint here is no syncronization for changing values in parallel (play/fade, delay/fade, etc) we're just going to have to watch out for this
 		private Queue<IAudioOp> opsQueue = new Queue<IAudioOp>();
 
+		private bool paused = false;
+
 		#endregion
 
 		#region object management
@@ -61,7 +63,7 @@ namespace com.pellano.slingo.audio
 			// Looped clips are stream clips that exceed the streaming buffer. Currently unused, but here for future use cases.
 			bool stream_loop = ( soundData != null && soundData.isLoop && soundData.isStream );
 
-			if ( startedPlaying && ! this.audioSource.isPlaying )
+			if ( startedPlaying && ! this.paused && ! this.audioSource.isPlaying )
 			{
 				// do a proper cleanup! if it's a stream loop, simulate looping. If not, just stop.
 				if ( stream_loop )
@@ -109,6 +111,7 @@ namespace com.pellano.slingo.audio
 			}
 
 			this.startedPlaying = true;
+			this.paused = false;
 		}
 
 
@@ -176,6 +179,7 @@ namespace com.pellano.slingo.audio
 			}
 
 			this.startedPlaying = false;
+			this.paused = false;
 
 			this.audioSource.Stop();
 			this.audioSource.clip = null;
@@ -191,6 +195,7 @@ namespace com.pellano.slingo.audio
 		public void Pause()
 		{
 			this.audioSource.Pause();
+			this.paused = true;
 		}
 
 		public void Mute()
@@ -215,7 +220,7 @@ namespace com.pellano.slingo.audio
 
 		public bool FinishedPlaying()
 		{
-			return this.startedPlaying && ! this.audioSource.isPlaying;
+			return this.startedPlaying && ! this.paused && ! this.audioSource.isPlaying;
 		}
 
 		#endregion
