@@ -189,7 +189,7 @@ namespace com.pellano.slingo.audio
 				return 0f;
 			}
 
-			return Single.Parse( attr.InnerXml );
+			return Single.Parse( attr.InnerXml, System.Globalization.CultureInfo.InvariantCulture );
 		}
 
 
