@@ -39,6 +39,12 @@ public class HeartsHappyHourBanner : MonoBehaviour
 
 	public void EndPromotion()
 	{
+		IsEnabled = false;
+		if (CountdownCoroutine != null)
+		{
+			StopCoroutine(CountdownCoroutine);
+			CountdownCoroutine = null;
+		}
 		BannerAnimator.SetTrigger(AnimTriggers.CLOSE);
 	}
 
@@ -46,6 +52,8 @@ public class HeartsHappyHourBanner : MonoBehaviour
 
 	internal void Hide()
 	{
+		IsEnabled = false;
+		CountdownCoroutine = null;
 		this.gameObject.SetActive(false);
 	}
 
