@@ -22,7 +22,7 @@ namespace com.pellano.elrevia.analytics
             string[] pairs = customAction.Split('&');
             foreach (string pair in pairs)
             {
-                string[] keyValue = pair.Split('=');
+                string[] keyValue = pair.Split(new char[] { '=' }, 2);
                 if(keyValue.Length > 1)
                 {
                     actionMap.Add(keyValue[0], keyValue[1]);
