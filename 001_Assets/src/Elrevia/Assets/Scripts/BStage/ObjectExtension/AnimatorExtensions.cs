@@ -36,6 +36,7 @@ public static class AnimatorExtensions
 
         var animName = layerName + "." + stateName;
         animator.Play( animName );
+        yield return null;
         yield return Coroutiner.StartCoroutine( WaitAnimatorFinish( animator ));
         if ( onComplete != null ) onComplete();
     }
