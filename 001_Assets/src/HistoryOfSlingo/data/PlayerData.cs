@@ -363,7 +363,7 @@ namespace com.pellano.slingo.data
 
 		public void SetAccountData(string statName, object val)
 		{
-			if(accountData.ContainsKey(statName))
+			if(playerData.ContainsKey("accountData") && accountData.ContainsKey(statName))
 			{
 				(playerData["accountData"] as Dictionary<string, object>)[statName] = val;
 			}
@@ -452,9 +452,9 @@ namespace com.pellano.slingo.data
 		}
 		
 		public void SetCurrency(CurrencyType type, int value){
-			var currencyDictionary = (Dictionary<string, object>)playerData["currency"];
+			var currencyDictionary = playerData.ContainsKey("currency") ? (Dictionary<string, object>)playerData["currency"] : null;
 			string currencyType = type.ToString();
-			if(currencyDictionary.ContainsKey(currencyType ))
+			if(currencyDictionary != null && currencyDictionary.ContainsKey(currencyType ))
 			{		
 				currencyDictionary[currencyType] = value;
 			}
