@@ -9,8 +9,9 @@ public class PVEDevilController : PVEEnemyController
 	public float waitTime = 0.5f;
 
 	#region Mono Messages
-	void Start ()
+	protected override void Start ()
 	{
+		base.Start();
 		spriteAnimation.gameObject.SetActive(false);
 	}
 

@@ -5,7 +5,7 @@ public class PVEEnemyController : MonoBehaviour
 	protected SpriteLoader spriteLoader;
 
 	#region Mono Messages
-	void Start ()
+	protected virtual void Start ()
 	{
 		spriteLoader = gameObject.GetComponent<SpriteLoader>();
 	}
