@@ -30,6 +30,7 @@ public class PVELoopController : MonoBehaviour
 					yield return StartCoroutine(pveManager.Cascade());
 				}
 			}
+			yield return null;
 		}
 	}
 }
