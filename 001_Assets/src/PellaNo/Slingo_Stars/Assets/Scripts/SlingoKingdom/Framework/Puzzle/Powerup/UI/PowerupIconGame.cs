@@ -294,8 +294,7 @@ public class PowerupIconGame : PowerupIcon
 
         this.powerup = powerup;
 
-        HideInstanceCounter();
-        ShowAddIcon();
+        DetermineInstanceCounterVisibility();
         
         UpdateView();
         
@@ -401,7 +400,7 @@ public class PowerupIconGame : PowerupIcon
                 HideAddIcon();
                 HideInstanceCounter();
             }
-            else if( iconState == PowerupIconGameState.IDLE ) // Powerup is available
+            else if( iconState == PowerupIconGameState.IDLE && !disabledOverrideActive ) // Powerup is available
             {
                 SetSprite( powerup.Type ); // set the base icon depending on the state
                 gameObject.SetActive( true );
@@ -412,7 +411,7 @@ public class PowerupIconGame : PowerupIcon
                 PowerupSprite.color = originalColor;
                 AddIcon.alpha = originalAlpha;
             }
-            else if( iconState == PowerupIconGameState.ACTIVE_NON_CLICKABLE ) // Powerup is active and can NOT be clicked
+            else if( iconState == PowerupIconGameState.ACTIVE_NON_CLICKABLE && !disabledOverrideActive ) // Powerup is active and can NOT be clicked
             {
                 SetSprite( powerup.Type ); // set the base icon depending on the state
                 gameObject.SetActive( true );
