@@ -356,7 +356,11 @@ namespace com.pellano.challenge
         try
         {
           bool success = (bool)response["success"];
-          if (!success) return;
+          if (!success)
+          {
+            failCallback();
+            return;
+          }
           
           if (response["challenge"] == null)
           {
