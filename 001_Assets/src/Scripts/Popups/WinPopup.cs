@@ -371,6 +371,11 @@ public class WinPopup : BaseLevelPopup
                 }
             }
 
+            if (insertIndex == -1)
+            {
+                insertIndex = leaderboardData.Count;
+            }
+
             if (!userFound && insertIndex > -1)
             {
                 Player player = dm.GetCurrentPlayer();
