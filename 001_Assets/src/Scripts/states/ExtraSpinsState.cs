@@ -101,6 +101,7 @@ namespace com.pellano.slingo.states {
             EventDispatcher.RemoveListener(SlingoEventType.EXTRA_SPINS_OPTION_A, OnExtraSpinsOptionA);
             EventDispatcher.RemoveListener(SlingoEventType.EXTRA_SPINS_OPTION_B, OnExtraSpinsOptionB);
             EventDispatcher.RemoveListener(SlingoEventType.GAME_OVER, OnGameOver);
+            this.RemoveSpinnerStoreListeners();
 
             this.finalSpinsPopup = null;
 
