@@ -197,8 +197,8 @@ public class FrenzyMeterController : GameElementController
         meter = game.gameData.GetFrenzyMeter();
         depletePeriod = 1f;
         nextDepleteTime = 0f;
+        lastThreshold = currentThreshold;
         currentThreshold = 0;
-        lastThreshold = 0;
         
         UpdateFrenzyMeter(false);
     }
