@@ -13,6 +13,7 @@ public class DialogController : MonoBehaviour {
         if (GetComponent<BaseLevelPopup>() != null) 
         {
             GetComponent<BaseLevelPopup>().Configure(currentLevelId);
+            GetComponent<BaseLevelPopup>().DialogFinishedEvent -= OnDialogFinished;
             GetComponent<BaseLevelPopup>().DialogFinishedEvent += OnDialogFinished;
             UpdateOrientation();
         }
