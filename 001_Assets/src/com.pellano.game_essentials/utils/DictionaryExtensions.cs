@@ -13,7 +13,8 @@ public static class DictionaryExtensions
 		
 		try
 		{
-			tmpVal = (T)dictionary[key];
+			object value = dictionary[key];
+			tmpVal = value is T ? (T)value : (T)System.Convert.ChangeType(value, typeof(T));
 		}
 		catch( Exception )
 		{
