@@ -39,8 +39,16 @@ namespace Slingo.Example
 							if (Enum.TryParse(arg, true, out key)) { EngineHost.PressKey(key); EngineHost.RunSeconds(0.5f); }
 							else Console.WriteLine("no key " + arg);
 							break;
-						case "run": EngineHost.RunFrames(int.Parse(arg)); break;
-						case "wait": EngineHost.RunSeconds(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+						case "run":
+							int frames;
+							if (int.TryParse(arg, out frames)) EngineHost.RunFrames(frames);
+							else Console.WriteLine("no number " + arg);
+							break;
+						case "wait":
+							float seconds;
+							if (float.TryParse(arg, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out seconds)) EngineHost.RunSeconds(seconds);
+							else Console.WriteLine("no number " + arg);
+							break;
 						case "screen": Console.Write("--- " + Application.loadedLevelName + " ---\n" + EngineHost.ScreenText()); break;
 						case "sounds": Console.Write("--- sounds ---\n" + EngineHost.SoundsText()); break;
 						case "send":
