@@ -84,6 +84,13 @@ public class DevilkinDouserItem : PowerupIconGame
 		case PowerupIconGameState.IDLE:
 			iconTransform = idleIcon;
 			break;
+		case PowerupIconGameState.ACTIVE_CLICKABLE:
+		case PowerupIconGameState.ACTIVE_NON_CLICKABLE:
+			iconTransform = activeIcon;
+			break;
+		case PowerupIconGameState.ACTIVE_NON_CLICKABLE_DISABLED:
+			iconTransform = inactiveIcon;
+			break;
 		}
 		
 		if(iconTransform)
