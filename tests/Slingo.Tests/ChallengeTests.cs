@@ -30,13 +30,15 @@ namespace Slingo.Tests
             using (var run = MapTests.At("L2"))
             {
                 Assert.DoesNotContain("ChallengeMapIcon [tap]", NewPlayerAtL8(run));
-                string output = run.Play("wait 15", "tap closeButton", "wait 2", "screen", "tap ChallengeMapIcon", "wait 3", "screen");
+                string output = run.Play("wait 15", "tap closeButton", "wait 2", "screen", "tap ChallengeMapIcon", "wait 3", "screen", "tap PowerupIconMap(Clone)", "wait 2", "screen");
                 Assert.Contains("ChallengeMapIcon [tap]\n    hoursLabel \"167\"", output);
                 string start = output.Substring(output.IndexOf("CharStartDialog(Clone)"));
                 Assert.Contains("titleLabel \"Weekly Challenge\"", start);
                 Assert.Contains("actionButtonLabel \"Play\"", start);
                 Assert.Contains("leaderScoreLabel \"10,000\"", start);
                 Assert.Contains("prizeAmountLabel \"1,000\"", start);
+                // A powerup the player has none of opens its purchase popup once.
+                Assert.Single(Regex.Matches(output.Substring(output.LastIndexOf("--- MapMode ---")), "PowerupPurchaseDialog\\(Clone\\)"));
             }
         }
 

@@ -10,7 +10,7 @@ namespace Slingo.Tests
         {
             using (var run = new ProgramRun())
             {
-                string output = run.Play("wait 3", "screen", "key Escape", "screen");
+                string output = run.Play("wait 3", "wait x", "screen", "key Escape", "screen");   // a wait without a number leaves the program running
                 Assert.Contains("--- TitleScreenMode ---", output);
                 Assert.Contains("ActionButton [tap]", output);
                 Assert.Contains("\"Play\"", output);
