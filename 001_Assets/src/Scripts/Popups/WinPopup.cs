@@ -291,7 +291,7 @@ public class WinPopup : BaseLevelPopup
     [TelmeVan.Development.MCM.Tweaks.BindTrigger(Description = "Show AppTentive popup")]
     public static void ShowApptentivePopup(string v = "")
     {
-        AppTentitive.Engage("level_end");
+        Apptentive.Engage("level_end");
     }
 
     private void HighlightStar(int index)

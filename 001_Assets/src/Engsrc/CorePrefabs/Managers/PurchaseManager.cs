@@ -399,7 +399,7 @@ public class PurchaseManager : BaseManager
 		}
 
 		if (TelmeVan.Development.MCM.Tweaks.GetBool("apptentiveEnabled", true))
-			AppTentitive.FailedPurchaseDialog(DataManager.Instance.GetCurrentPlayer().UserId, SystemInfo.deviceModel, productId, localizedPrice);
+			Apptentive.FailedPurchaseDialog(DataManager.Instance.GetCurrentPlayer().UserId, SystemInfo.deviceModel, productId, localizedPrice);
 	}
 
 	private void onCancelled( PurchasableItem item) 

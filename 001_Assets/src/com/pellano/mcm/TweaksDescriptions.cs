@@ -58,7 +58,7 @@ namespace com.pellano.mcm
             Tweaks.AddTweakDescription("numDownloaderThreads", "Integer", "Sets the number of downloader threads (Requires reboot).");
             Tweaks.AddTweakDescription("forceDownloadAssetBundles", "Boolean", "Forces asset bundles to be downloaded instead of being retrieved from cache.");
 
-            Tweaks.AddTweakDescription("showAppTentitveFeedbackDialog", "Trigger", "Displays the AppTentitive feedback dialog.");
+            Tweaks.AddTweakDescription("showAppTentitveFeedbackDialog", "Trigger", "Displays the Apptentive feedback dialog.");
 
             Tweaks.AddTweakDescription("playMysteryBoxCoins", "Trigger", "Play the mystery box animation with a coin reward (classic mode only)");
             Tweaks.AddTweakDescription("playMysteryBoxSpinners", "Trigger", "Play the mystery box animation with a spinner reward (classic mode only)");

@@ -3,7 +3,7 @@ using System.Linq;
 using com.pellano.slingo.log;
 
 /// <summary>Apptentive (in-app feedback and ratings): engages its events; its interactions are the Apptentive SDK's, not part of this build.</summary>
-public static class AppTentitive
+public static class Apptentive
 {
 	public static void Engage(string eventName)
 	{
