@@ -141,8 +141,10 @@ namespace Slingo.Tests
         {
             using (var run = new ProgramRun())
             {
-                Screens(run, ToMap.Append("swrve adView=true").Append("wait 3").ToArray());
+                string output = run.Play(ToMap.Concat(new[] { "swrve adView=true", "wait 3", "swrve url=https://127.0.0.1/offer?id=1" }).ToArray());
+                Assert.DoesNotContain("[Exception]", output);
                 Assert.Equal(1, run.Player.PowerUps["PUP_SUPER_JOKER"]);
+                Assert.Contains("OpenURL: https://127.0.0.1/offer?id=1\n", output);   // a url button's address keeps its own '='
             }
         }
 
