@@ -162,6 +162,21 @@ namespace Slingo.Tests
         }
 
         [Fact]
+        public void AWinBelowEveryFriendsScoreListsThePlayerLastOnTheWinLeaderboard()
+        {
+            using (var run = new ProgramRun())
+            {
+                FacebookSettings(run, "\"installed\": false", "\"installed\": true");   // no invite rows: every row is a friend's score
+                run.Server.GetPlayer(Alice).Levels["L2"].MaxScore = 9000;
+                string output = run.Play("wait 3", "tap SocialNetworkButton", "wait 2", "tap ActionButton", "wait 12", "/wingame3stars", "wait 15",
+                    "tap NextButton", "wait 6", "tap Step1/L2Node/NodeButton", "wait 3", "tap playButton", "wait 15", "/wingame1stars", "wait 15", "screen");
+                string win = output.Substring(output.LastIndexOf("WinPopup(Clone)"));
+                Assert.Matches("LeaderboardEntry +1\n[^\"]*nameLabel \"Alice\"\n *scoreLabel \"9,000\"", win);
+                Assert.Matches("LeaderboardEntry +2\n[^\"]*nameLabel \"Sam\"\n *scoreLabel \"4,000\"", win);
+            }
+        }
+
+        [Fact]
         public void ADeepLinkOnTheTitleClaimsItsShareWhenTheMapStarts()
         {
             using (var run = MapTests.At("L2"))
