@@ -170,6 +170,19 @@ namespace Slingo.Tests
 		}
 
 		[Fact]
+		public void ALevelAlreadyWonStillPlacesItsMysteryRewardOnTheCard()
+		{
+			using (var run = MapTests.At("L6"))
+			{
+				// L5, won with 3 stars: the debug panel's rewards grid shows the card's rewards, "?" a mystery
+				string output = run.Play("wait 12", "tap DailyFireworksPowerup(Clone)/closeButton", "wait 2", "tap L5/LevelNode(Clone)/NodeButton", "wait 3",
+					"tap GotitButton", "wait 1", "tap playButton", "wait 20", "key F1", "screen");
+				Assert.Contains("GridItem_0-1 \"¢\"", output);
+				Assert.Matches("GridItem_\\d-\\d \"\\?\"", output);
+			}
+		}
+
+		[Fact]
 		public void TheCoinsOfAReelAndOfTheStarWonAllReachTheServer()
 		{
 			using (var run = MapTests.At("L2"))

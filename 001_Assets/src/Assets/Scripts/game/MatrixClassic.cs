@@ -242,32 +242,32 @@ namespace com.pellano.slingo.engine.game
             ServerLevelData levelData = player.GetLevelDataViaId(levelId);
             bool isNewLevel = (levelData != null && levelData.maxStars > 0) ? false : true;
 
-            if (isNewLevel == true && SlingoKingdom.instance.IsChallenge == false)
+            // iterate through the mystery items.
+            foreach (CellItemData rewardData in matrixData.CellRewards)
             {
-                // iterate through the mystery items.
-                foreach (CellItemData rewardData in matrixData.CellRewards)
+                if (rewardData.Item is CellItemMysteryReward)
                 {
-                    if (rewardData.Item is CellItemMysteryReward)
+                    CellItemMysteryReward mystery = (CellItemMysteryReward)rewardData.Item;
+                    // on a new level, resolve the reward now (roll for it); elsewhere it resolves when it is daubed.
+                    if (isNewLevel == true && SlingoKingdom.instance.IsChallenge == false)
                     {
-                        // resolve the reward (roll for it)
-                        CellItemMysteryReward mystery = (CellItemMysteryReward)rewardData.Item;
                         mystery.ResolveReward();
+                    }
 
-                        // pick a random spot from our valid locations for the mystery.
-                        int index = UnityEngine.Random.Range(0, validCoordinates.Count);
-                        rewardData.Coordinates = validCoordinates[index];
+                    // pick a random spot from our valid locations for the mystery.
+                    int index = UnityEngine.Random.Range(0, validCoordinates.Count);
+                    rewardData.Coordinates = validCoordinates[index];
 
-                        // remove it from our list of available coordinates.
-                        validCoordinates.RemoveAt(index);
+                    // remove it from our list of available coordinates.
+                    validCoordinates.RemoveAt(index);
 
-                        // get the cell at the coordinate.
-                        Cell cell = matrixData.cellSet.getCell(rewardData.Coordinates.x, rewardData.Coordinates.y);
+                    // get the cell at the coordinate.
+                    Cell cell = matrixData.cellSet.getCell(rewardData.Coordinates.x, rewardData.Coordinates.y);
 
-                        // add the item to the cell's items.
-                        if (cell != null)
-                        {
-                            cell.items.Add(rewardData.Item);
-                        }
+                    // add the item to the cell's items.
+                    if (cell != null)
+                    {
+                        cell.items.Add(rewardData.Item);
                     }
                 }
             }
