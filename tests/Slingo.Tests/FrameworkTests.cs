@@ -31,5 +31,16 @@ namespace Slingo.Tests
             EngineHost.RunFrames(2);
             Assert.Equal(1, runs);
         }
+
+        [Fact]
+        public void ADialogRequestedBeforeThePopupManagerStartsOpensOnTheNextFrame()
+        {
+            UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Managers/PopupManager"));
+            // as another component's Start that runs before the manager's own
+            GameObject dialog = PopupManager.Instance.RequestPushDialog(DialogType.NOT_ONLINE);
+            EngineHost.RunFrames(1);
+            Assert.True(dialog.activeInHierarchy);
+            Assert.Contains(dialog.GetComponentsInChildren<UILabel>(), label => label.text == "No Connection");
+        }
     }
 }

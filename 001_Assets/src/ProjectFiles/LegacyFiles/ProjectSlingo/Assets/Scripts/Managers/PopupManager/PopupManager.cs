@@ -39,6 +39,7 @@ public class PopupManager : MonoBehaviour{
 		
 		popups = new List<GameObject>();
 		requests = new List<PopupManagerRequest>();
+		currentProfiles = new Dictionary<GameObject, DialogProfile>();
 
         dialogProfiles = new Dictionary<DialogType, DialogProfile>() {
             { DialogType.HEART_STORE, DialogProfileFactory.GetDialogProfile(DialogType.HEART_STORE) },
@@ -67,8 +68,6 @@ public class PopupManager : MonoBehaviour{
 	}
 	
 	public void Start(){
-        currentProfiles = new Dictionary<GameObject, DialogProfile>();
-
 		EventDispatcher.AddListener(SlingoEventType.SHOW_ACTIVITY_INDICATOR, OnShowActivityIndicator);
 		EventDispatcher.AddListener(SlingoEventType.HIDE_ACTIVITY_INDICATOR, OnHideActivityIndicator);
 		EventDispatcher.AddListener(SlingoEventType.CREATE_POPUP, OnCreatePopup);
