@@ -150,6 +150,7 @@ public class TopBarManager : MonoBehaviour
 	public void OnEnable()
 	{
 		AddListeners();
+		StartCoroutine(UpdateHeartTimeLeft());
 
 		if(!ObjectUtils.IsNull(HHHBanner))
 		{
@@ -162,6 +163,8 @@ public class TopBarManager : MonoBehaviour
 	public void OnDisable()
 	{
 		RemoveListeners();
+		// disabling stops the heart timer's coroutine, so it may start again when enabled
+		updatingTime = false;
 	}
 
     private void Start()
